@@ -1,0 +1,110 @@
+using UnityEngine;
+
+public class BounceFactory
+{
+    public BounceFactory()
+    {
+
+    }
+
+    //依类型生成块管理器
+    public static bool TryCreateBlockMgrByType(BlockMgrType type, Transform parent, GamingScene scene, int key, out BaseBlockMgr blockMgr)
+    {
+        blockMgr = null;
+        switch (type)
+        {
+            case BlockMgrType.BaseStage:
+                blockMgr = new BaseStageBlockMgr(parent, scene, key);
+                break;
+            default:
+                return false;
+        }
+        return true;
+    }
+
+    //依类型创建砖块
+    public static BaseBlock CreateBaseBlockByType(int type, int number, int row, int column, BaseBlockMgr blockMgr, GamingScene scene)
+    {
+        BaseBlock entity = null;
+        switch (type)
+        {
+            case 1:
+                entity = new SquareBlock(number, row, column, blockMgr, scene);
+                break;
+            case 2:
+                // Type 2 is a square block whose starting number is doubled, e.g. a level value of
+                // 7 gives 14.
+                entity = new SquareBlock(number * 2, row, column, blockMgr, scene);
+                break;
+            case 3:
+                entity = new TriangleBL(number, row, column, blockMgr, scene);
+                break;
+            case 4:
+                entity = new TriangleBR(number, row, column, blockMgr, scene);
+                break;
+            case 6:
+                entity = new TriangleTL(number, row, column, blockMgr, scene);
+                break;
+            // Codes 5 and 6 do not follow the order of the triangle names: 6 is TL and 5 is TR.
+            case 5:
+                entity = new TriangleTR(number, row, column, blockMgr, scene);
+                break;
+            case 7:
+                entity = new ColumnBoomBlock(number, row, column, blockMgr, scene);
+                break;
+            case 10:
+                entity = new RowBoomBlock(number, row, column, blockMgr, scene);
+                break;
+            case 8:
+                entity = new DoubleBoomBlock(number, row, column, blockMgr, scene);
+                break;
+            case 9:
+                entity = new RoundBoomBlock(number, row, column, blockMgr, scene);
+                break;
+            default:
+                Debug.LogError("type = " + type + "不存在！");
+                break;
+        }
+        return entity;
+    }
+
+    //依类型创建道具
+    public static BaseProp CreateBasePropByType(int type, int row, int column, GamingScene scene)
+    {
+        BaseProp entity = null;
+        switch (type)
+        {
+            case 21:
+                entity = new AddBallProp(row, column, scene);
+                break;
+            case 32:
+                entity = new AddStarProp(row, column, scene);
+                break;
+            case 31:
+                entity = new CopyBallProp(row, column, scene);         
+                break;
+            case 24:
+                entity = new ScatterProp(row, column, scene);
+                break;
+            case 18:
+                entity = new RaycastPropR(row, column, scene);
+                break;
+            case 19:
+                entity = new RaycastPropC(row, column, scene);
+                break;
+            // Codes 19 and 20 both create a RaycastPropC.
+            case 20:
+                entity = new RaycastPropC(row, column, scene);
+                break;
+            case 33:
+                entity = new ReboundProp(row, column, scene);
+                break;
+            case 34:
+                entity = new DeadProp(row, column, scene);
+                break;
+            default:
+                break;
+        }
+        return entity;
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Connection lifecycle of a client.
+/// </summary>
+public enum ClientState
+{
+    NotConnect,
+    Connecting,
+    Connected,
+    Closing
+}

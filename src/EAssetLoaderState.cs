@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum EAssetLoaderState
+{
+    Adding,
+    Loading,
+    Initing,
+    Completed,
+}

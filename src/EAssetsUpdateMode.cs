@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum EAssetsUpdateMode
+{
+	Request,
+	Auto,
+	Wifi,
+	Off,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ERetrieveType
+{
+	ToPool,
+	ToDestroy,
+	ToDestroyAndUnLoad,
+}

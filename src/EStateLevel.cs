@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum EStateLevel
+{
+	Trunk,//轨道
+	Branch,//细节
+}

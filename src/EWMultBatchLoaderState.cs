@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EWMultBatchLoaderState
+{
+	Waiting,
+	Loading,
+	Complete,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Kinds of gift a player can give.
+/// </summary>
+public enum GiftType
+{
+    Coin,
+    Ball
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Status of a sent message that is waiting for a reply.
+/// </summary>
+public enum MessageState
+{
+    Waiting,
+    Finish,
+    TimeOut
+}

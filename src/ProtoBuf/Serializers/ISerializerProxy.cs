@@ -1,0 +1,7 @@
+namespace ProtoBuf.Serializers
+{
+    interface ISerializerProxy
+    {
+        IProtoSerializer Serializer { get; }
+    }
+}

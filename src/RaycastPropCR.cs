@@ -1,0 +1,88 @@
+using UnityEngine;
+
+public class RaycastPropCR : BaseProp
+{
+
+    private Animator _animator;
+    public RaycastPropCR(int row, int column, GamingScene scene)
+        : base(10016, row, column, 20, scene)
+    {
+
+    }
+    /// <summary>
+    /// The beam child starts hidden and is shown only on a hit.
+    /// </summary>
+    protected override void InitGameObject()
+    {
+        base.InitGameObject();
+        if (loadGameobject != null)
+        {
+            Transform[] ts = loadGameobject.transform.GetComponentsInChildren<Transform>(true);
+            for (int i = 0; i < ts.Length; ++i)
+            {
+                if (ts[i].gameObject.name == "shexian")
+                {
+                    _animator = ts[i].GetComponent<Animator>();
+                    if (_animator != null)
+                    {
+                        _animator.gameObject.SetActive(false);
+                    }
+                    break;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Hits both this column and this row on every ball touch; a layer 10 collider removes the
+    /// prop.
+    /// </summary>
+    protected override void OnTriggerEnter2D(Collider2D obj)
+    {
+        base.OnTriggerEnter2D(obj);
+        if (obj.gameObject.layer != 10)
+        {
+            _isTouch = true;
+            if (_animator != null)
+            {
+                if (!_animator.gameObject.activeSelf)
+                {
+                    _animator.gameObject.SetActive(true);
+                }
+                _animator.Play("shexian", 0, 0);
+            }
+            // The column is hit before the row, so blocks on both the row and the column are hit
+            // twice.
+            ownerScene.HitBlocksByColumn(column);
+            ownerScene.HitBlocksByRow(row);
+            WEntry.instance.GetManager<WAudioManager>().Play(_rowData.hitaudio);
+
+            if (_scaleCount < 0)
+            {
+                _scaleCount = 3;
+            }
+        }
+        else
+        {
+            DoDestroy();
+        }
+    }
+
+    /// <summary>
+    /// Hides the beam before the prop is removed.
+    /// </summary>
+    public override void DoDestroy()
+    {
+        if (_animator != null)
+        {
+            _animator.gameObject.SetActive(false);
+        }
+        base.DoDestroy();
+    }
+
+    public override void UpdateRowState()
+    {
+        _propExist--;
+        base.UpdateRowState();
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum ShopState
+{
+    /// <summary>
+    /// Shop item lock state.
+    /// </summary>
+    isLocked,
+    unLocked,
+}
