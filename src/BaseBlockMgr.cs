@@ -60,7 +60,7 @@ public abstract class BaseBlockMgr : WLogic
             onChangeScore(score, fillCount);
         }
     }
-    protected void OnChangeConfig(int config_1, string config_2)
+    protected void OnChangeConfig(int config_1, string config_2 = null)
     {
         if (onChangeConfig != null) {
             onChangeConfig(config_1, config_2);

@@ -219,9 +219,9 @@ public class BaseStageBlockMgr : BaseBlockMgr
         int dieRow = GetEntityByTransform<BaseBlock>(transform).row;
         Debug.Log("<color=green>downRow = " + dieRow + "</color>");
         // Revive clears the three rows starting at the row of the block that reached the bottom.
-        HitBlocksByRow(dieRow);
-        HitBlocksByRow(1 + dieRow);
-        HitBlocksByRow(2 + dieRow);
+        HitBlocksByRow(dieRow, 0, true);
+        HitBlocksByRow(1 + dieRow, 0, true);
+        HitBlocksByRow(2 + dieRow, 0, true);
         
         if (_num2WillShowRow < 0 && IsAllBlockCrashed())
         {
@@ -523,7 +523,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
     /// </summary>
     private string URL2SendHTTP(int sortIndex, int section, int score, int winOrfail, int key)
     {
-        string temp = "http://203.0.113.10:9993/?game_name=" + Application.productName + "&stcs_type=2&i_param1=" + sortIndex + "&i_param2=" + section + "&i_param3=" + score + "&i_param4="+ winOrfail + "&i_param9=" + key + "&str_param7=" + Application.version;
+        string temp = MyDefine.SendHTTPMsg + "game_name=" + Application.productName + "&stcs_type=2&i_param1=" + sortIndex + "&i_param2=" + section + "&i_param3=" + score + "&i_param4="+ winOrfail + "&i_param9=" + key + "&str_param7=" + Application.version;
         return temp;
     }
     private void Begin2SendHTTPMessage(int sortIndex, int section, int score, int winOrfail, int key)

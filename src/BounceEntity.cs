@@ -37,9 +37,9 @@ public class BounceEntity : WEntity
         get { return _column; }
     }
 
-    public GameScene ownerScene
+    public GamingScene ownerScene
     {
-        get { return _ownerScene; }
+        get { return (GamingScene)_ownerScene; }
     }
 
     public GamingCamera gamingCamera

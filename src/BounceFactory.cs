@@ -13,7 +13,7 @@ public class BounceFactory
         blockMgr = null;
         switch (type)
         {
-            case BlockMgrType.BaseStage:
+            case BlockMgrType.stageBlockMgr:
                 blockMgr = new BaseStageBlockMgr(parent, scene, key);
                 break;
             default:
@@ -92,9 +92,8 @@ public class BounceFactory
             case 19:
                 entity = new RaycastPropC(row, column, scene);
                 break;
-            // Codes 19 and 20 both create a RaycastPropC.
             case 20:
-                entity = new RaycastPropC(row, column, scene);
+                entity = new RaycastPropCR(row, column, scene);
                 break;
             case 33:
                 entity = new ReboundProp(row, column, scene);

@@ -30,7 +30,7 @@ public class ChallengeSuccessPanel : CPanel
       GamingScene gamingScene = WEntry.instance.GetManager<GameSceneManager>().currentScene as GamingScene;
       if (gamingScene == null)
         return;
-      this._successEffect = new WEffect(10004, (Camera) null, (System.Action<WEffect>) null);
+      this._successEffect = new WEffect(10004);
       this._successEffect.transform.parent = this._crown_image.transform;
       this._successEffect.transform.localPosition = Vector3.forward * 1f;
       // Layer 5 is Unity's built-in UI layer, so the effect is drawn by the UI camera.
@@ -38,8 +38,8 @@ public class ChallengeSuccessPanel : CPanel
       gamingScene.AddEffect(this._successEffect);
       // The field is reassigned, so only this second effect is tracked; its end starts the scene
       // change in DoUpdate.
-      this._successEffect = new WEffect(10003, (Camera) null, (System.Action<WEffect>) null);
-      this._successEffect.transform.parent = this.gameobject.transform;
+      this._successEffect = new WEffect(10003);
+      this._successEffect.transform.parent = this.gameObject.transform;
       this._successEffect.transform.localScale = Vector3.one;
       this._successEffect.transform.localPosition = Vector3.forward * 1f;
       WTools.SetLayer(this._successEffect.transform.gameObject, 5, true);
@@ -57,7 +57,7 @@ public class ChallengeSuccessPanel : CPanel
       {
         (object) WEntry.instance.GetLogic<MainScene>(),
         (object) 10000
-      }, typeof (GamingState), (Type) null, (Action<bool>) (obj => WEntry.instance.GetManager<WUIManager>().OpenPanel<ChallengePanel>(false, (Action<WPanel>) null, new object[0])));
+      }, typeof (GamingState), (StateArgs) null, (Action<bool>) (obj => WEntry.instance.GetManager<WUIManager>().OpenPanel<ChallengePanel>(false, (Action<WPanel>) null, new object[0])));
       WEntry.instance.gameMachine.Enter<WLoadingState>((StateArgs) args);
       this._successEffect = (WEffect) null;
       WEntry.instance.GetManager<WUIManager>().ClosePanel(this.GetType());

@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public enum ConfigKey
 {
-    NONE, GAME_SERVER_IP, GAME_SERVER_PORT, CDN, UPDATE_MODE, ASSETS_ENCRYPT, WWW_SYNC_NUM, SHOW_LOG, SHOW_GUI, TIME_SCALE, CLEAN_CACHE,FORCE_LANGUAGE
+    NONE, GAME_SERVER_IP, GAME_SERVER_PORT, CDN, UPDATE_MODE, ASSETS_ENCRYPT, WWW_SYNC_NUM, SHOW_LOG, SHOW_GUI, TIME_SCALE, CLEAN_CACHE,FORCE_LANGUAGE, STATS_SERVER
 }
 
 /// <summary>
@@ -89,6 +89,7 @@ public static class ClientConfig
     public static bool SHOW_GUI = true;
     public static int START_UP_TIMES = 0;
     public static float TIME_SCALE = 1;
+    public static string STATS_SERVER = "203.0.113.10:9993";
     public static SystemLanguage LANGUAGE = Application.systemLanguage ;
 
     /// <summary>
@@ -217,6 +218,9 @@ public static class ClientConfig
 
                                 Debug.Log("系统语言 " + Application.systemLanguage);
                                 Debug.Log("游戏语言 " + LANGUAGE);
+                                break;
+                            case ConfigKey.STATS_SERVER:
+                                STATS_SERVER = arr[1];
                                 break;
                             default:
                                 break;

@@ -120,7 +120,7 @@ public static class MyDefine
     public const string FaceBookURL = "http://webappcallup.example/transfer.html?fbUrl=fb://page/000000000000000&normalUrl=https://short.example/page";
 
     //数据统计
-    public const string SendHTTPMsg = "http://203.0.113.10:9993/?";
+    public static string SendHTTPMsg { get { return "http://" + ClientConfig.STATS_SERVER + "/?"; } }
     public const string Game_name = "game_name=";
     public const string Stcs_type = "stcs_type=";
     public const string Param1 = "i_param1=";

@@ -404,7 +404,7 @@ public class StapassPanel : CPanel
         _img_bubble.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "img_bubble_2");
         _img_bubDiamond.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "img_diamond_2");
         WEffect effect = new WEffect(10003, null);
-        effect.transform.parent = gameobject.transform;
+        effect.transform.parent = gameObject.transform;
         effect.transform.localScale = Vector3.one;
         effect.transform.localPosition = Vector3.forward * 1.0f;
         WTools.SetLayer(effect.transform.gameObject, 5);

@@ -70,8 +70,8 @@ public class WConnectsManager : WLogicManager
             {
                 if (!_client2WaitMsgBuff.ContainsKey(client))
                     _client2WaitMsgBuff.Add(client, new List<WWaitMessage>());
-                // WS_CL_Connect as waitId marks a plain send with no reply expected.
-                _client2WaitMsgBuff[client].Add(new WWaitMessage(sendId, MsgID.WS_CL_Connect, msg));
+                // Min as waitId marks a plain send with no reply expected.
+                _client2WaitMsgBuff[client].Add(new WWaitMessage(sendId, MsgID.Min, msg, false));
                 // A plain send while offline starts a connect with 500 retries.
                 client.Connect(500);
             }
@@ -126,7 +126,7 @@ public class WConnectsManager : WLogicManager
             while (_client2WaitMsgBuff[client].Count != 0)
             {
                 WWaitMessage waitMsgEntity = _client2WaitMsgBuff[client][0];
-                if (waitMsgEntity.waitId != MsgID.WS_CL_Connect)
+                if (waitMsgEntity.waitId != MsgID.Min)
                     SendMessage(waitMsgEntity.resendID, waitMsgEntity.waitId, waitMsgEntity.msg, waitMsgEntity.only);
                 else
                     SendMessage(waitMsgEntity.resendID, waitMsgEntity.msg);

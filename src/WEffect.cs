@@ -28,7 +28,7 @@ public class WEffect : WGameObject
     /// Uses WEffectPool when no pool is given. If no row matches key, nothing is loaded and the
     /// effect stays inert.
     /// </summary>
-    public WEffect(int key, Transform parent, WMultInstancePool pool = null)
+    public WEffect(int key, Transform parent = null, WMultInstancePool pool = null)
         : base(pool == null ? WEntry.instance.GetLogic<WEffectPool>() : pool, parent)
     {
         this._rowData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<EffectSheetData>(string.Empty).GetRowData(key);

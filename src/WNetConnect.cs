@@ -26,10 +26,10 @@ public class WNetConnect : WLogic
             this.bufs = bufs;
             this.total = total;
 
-            // msgid is reset to WS_CL_Connect as the value used between messages.
+            // msgid is reset to Min as the value used between messages.
             current = 0;
             state = EReadState.ReadHeader;
-            msgid = MsgID.WS_CL_Connect;
+            msgid = MsgID.Min;
         }
         public enum EReadState
         {
@@ -644,7 +644,7 @@ public class WNetConnect : WLogic
             rio.bufs = new byte[HEAD_SIZE];
             rio.total = HEAD_SIZE;
             rio.current = 0;
-            rio.msgid = MsgID.WS_CL_Connect;
+            rio.msgid = MsgID.Min;
             rio.state = RecvItemObject.EReadState.ReadHeader;
 
             rio.client.GetStream().BeginRead(rio.bufs, 0, HEAD_SIZE, OnEndRead, rio);

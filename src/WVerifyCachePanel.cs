@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class WVerifyCachePanel : WPanel
+public class WVerifyCachePanel : WBaseLoadingPanel
 {
     //背景图片
     private RawImage _fullBg;
@@ -49,8 +49,16 @@ public class WVerifyCachePanel : WPanel
 
             if(_progress_slider != null)
             {
-                _progress_slider.value = _verifyCacheState.currentCheckStateProgress;
+                _progress_slider.value = _verifyCacheState.progress;
             }
         }
+    }
+
+    /// <summary>
+    /// Complete once the shown progress has reached 1.
+    /// </summary>
+    public override bool isComplete
+    {
+        get { return _progress_slider != null && _progress_slider.value >= 1f; }
     }
 }

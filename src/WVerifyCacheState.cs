@@ -100,8 +100,8 @@ public sealed class WVerifyCacheState : WGameState
             _progress = 0;
 
             //初始化加载面板
-            _currentLoadingPanel = WEntry.instance.GetManager<WUIManager>().GetPanel<WFirstLoadingPanel>();
-            WEntry.instance.GetManager<WUIManager>().OpenPanel<WFirstLoadingPanel>(false, null, new object[0]);
+            _currentLoadingPanel = WEntry.instance.GetManager<WUIManager>().GetPanel<WVerifyCachePanel>();
+            WEntry.instance.GetManager<WUIManager>().OpenPanel<WVerifyCachePanel>(false, null, new object[0]);
 
             _verifyStartDT = DateTime.Now;
             //初始化当前版本资源
@@ -375,7 +375,7 @@ public sealed class WVerifyCacheState : WGameState
                         // The number of requests in flight is capped at www_max_num. Each pass of
                         // foreach starts at most one new request and then breaks, so the while
                         // loop re-enters it until the cap is reached or nothing is left.
-                        while (_allWaitingCacheBundleDict.Count > 0 && _inChachingWWWList.Count < WEntry.instance.config.www_max_num)
+                        while (_allWaitingCacheBundleDict.Count > 0 && _inChachingWWWList.Count < ClientConfig.WWW_SYNC_NUM)
                         {
                             foreach (var eachProject2Manifest in _packProject2ManifestDict)
                             {
@@ -385,7 +385,7 @@ public sealed class WVerifyCacheState : WGameState
                                 if (_allWaitingCacheBundleDict.ContainsKey(eachProject2Manifest.Value) && _allWaitingCacheBundleDict[eachProject2Manifest.Value].Count > 0)
                                 {
                                     Hash128 cachingHash128 = eachProject2Manifest.Value.GetAssetBundleHash(_allWaitingCacheBundleDict[eachProject2Manifest.Value][0]);
-                                    string cachingAssetUrl = WEntry.instance.config.pack_asset_root_path + WTools.GetAssetPathPrefix(eachProject2Manifest.Key) + "/" + _allWaitingCacheBundleDict[eachProject2Manifest.Value][0];
+                                    string cachingAssetUrl = ClientConfig.PACK_ASSET_ROOT_PATH + WTools.GetAssetPathPrefix(eachProject2Manifest.Key) + "/" + _allWaitingCacheBundleDict[eachProject2Manifest.Value][0];
                                     if (cachingAssetUrl.Contains("http"))
                                     {
                                         cachingAssetUrl = Uri.EscapeUriString(cachingAssetUrl);
@@ -455,7 +455,7 @@ public sealed class WVerifyCacheState : WGameState
                     }
 
                     //成功缓存了内置资源
-                    if (_inChachingWWWList.Count == 0)
+                    if (_inChachingWWWList.Count == 0 && _allWaitingCacheBundleDict.Count == 0)
                     {
                         //为内置资源检查出新的资源，保存内置资源的配置版本号
                         if (_hasNewAssetCacheFromPack || (!_hasNewAssetCacheFromPack && !PlayerPrefs.HasKey(WPlayerPrefsKey.Valid_full_manifest_version_code.ToString())))
@@ -678,14 +678,14 @@ public sealed class WVerifyCacheState : WGameState
                     {
                         // This follows the same capped, one request per pass scheduling as the
                         // pack bundle step.
-                        while (_allWaitingCacheBundleDict.Count > 0 && _inChachingWWWList.Count < WEntry.instance.config.www_max_num)
+                        while (_allWaitingCacheBundleDict.Count > 0 && _inChachingWWWList.Count < ClientConfig.WWW_SYNC_NUM)
                         {
                             foreach (var eachProject2Manifest in _serverProject2ManifestDict)
                             {
                                 if (_allWaitingCacheBundleDict.ContainsKey(eachProject2Manifest.Value) && _allWaitingCacheBundleDict[eachProject2Manifest.Value].Count > 0)
                                 {
                                     Hash128 cachingHash128 = eachProject2Manifest.Value.GetAssetBundleHash(_allWaitingCacheBundleDict[eachProject2Manifest.Value][0]);
-                                    string cachingAssetUrl = WEntry.instance.config.server_asset_root_path + WTools.GetAssetPathPrefix(eachProject2Manifest.Key) + "/" + _allWaitingCacheBundleDict[eachProject2Manifest.Value][0];
+                                    string cachingAssetUrl = ClientConfig.REOMTE_ASSET_ROOT_PATH + WTools.GetAssetPathPrefix(eachProject2Manifest.Key) + "/" + _allWaitingCacheBundleDict[eachProject2Manifest.Value][0];
                                     if (cachingAssetUrl.Contains("http"))
                                     {
                                         cachingAssetUrl = Uri.EscapeUriString(cachingAssetUrl);
@@ -760,10 +760,10 @@ public sealed class WVerifyCacheState : WGameState
                         else
                         {
                             Debug.LogWarning("无法完整的更新到当前资源服务器的资源版本!");
-                            // A partial update is accepted unless the update mode is Close. In
-                            // Close mode the server resources are required, so the step retries
+                            // A partial update is accepted unless the update mode is Request. In
+                            // Request mode the server resources are required, so the step retries
                             // without end.
-                            if (WEntry.instance.config.assets_update_mode != EAssetsUpdateMode.Close)
+                            if (ClientConfig.UPDATE_MODE != EAssetsUpdateMode.Request)
                             {
                                 _progress = 1;
                                 _checkState = ECheckState.Complete;
@@ -840,7 +840,7 @@ public sealed class WVerifyCacheState : WGameState
         //发送缓存AssetBundle的www
         foreach (var eachAssetMgr in WMainfestPool.project2versionInfoPath)
         {
-            string url = WEntry.instance.config.pack_asset_root_path + eachAssetMgr.Value;
+            string url = ClientConfig.PACK_ASSET_ROOT_PATH + eachAssetMgr.Value;
             // Only http urls are escaped. Local file paths from the pack root are passed as they
             // are.
             if (url.Contains("http"))
@@ -875,7 +875,7 @@ public sealed class WVerifyCacheState : WGameState
         //发送缓存AssetBundle的www
         foreach (var eachAssetMgr in WMainfestPool.project2manifestPath)
         {
-            string url = WEntry.instance.config.pack_asset_root_path + eachAssetMgr.Value;
+            string url = ClientConfig.PACK_ASSET_ROOT_PATH + eachAssetMgr.Value;
             if (url.Contains("http"))
             {
                 url = Uri.EscapeUriString(url);
@@ -894,13 +894,13 @@ public sealed class WVerifyCacheState : WGameState
     private void CacheServerVersionInfo()
     {
         Debug.Log("当前网络环境 Application.internetReachability " + Application.internetReachability);
-        Debug.Log("当前热更新配置 " + WEntry.instance.config.assets_update_mode);
-        // Server loading runs in four cases: mode Close, where it is forced; mode Auto on any
+        Debug.Log("当前热更新配置 " + ClientConfig.UPDATE_MODE);
+        // Server loading runs in four cases: mode Request, where it is forced; mode Auto on any
         // network; mode Wifi on a local-area network only. Otherwise the step ends at once with
         // the cached resources.
-        if (WEntry.instance.config.assets_update_mode == EAssetsUpdateMode.Close
-            || (Application.internetReachability != NetworkReachability.NotReachable && WEntry.instance.config.assets_update_mode == EAssetsUpdateMode.Auto)
-            || (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork && WEntry.instance.config.assets_update_mode == EAssetsUpdateMode.Wifi))
+        if (ClientConfig.UPDATE_MODE == EAssetsUpdateMode.Request
+            || (Application.internetReachability != NetworkReachability.NotReachable && ClientConfig.UPDATE_MODE == EAssetsUpdateMode.Auto)
+            || (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork && ClientConfig.UPDATE_MODE == EAssetsUpdateMode.Wifi))
         {
             _inChachingWWWList.Clear();
             _serverWWW2ProjectDict.Clear();
@@ -912,7 +912,7 @@ public sealed class WVerifyCacheState : WGameState
             //发送缓存AssetBundle的www
             foreach (var eachAssetMgr in WMainfestPool.project2versionInfoPath)
             {
-                string url = WEntry.instance.config.server_asset_root_path + eachAssetMgr.Value;
+                string url = ClientConfig.REOMTE_ASSET_ROOT_PATH + eachAssetMgr.Value;
                 if (url.Contains("http"))
                 {
                     url = Uri.EscapeUriString(url);
@@ -957,7 +957,7 @@ public sealed class WVerifyCacheState : WGameState
         //发送缓存AssetBundle的www
         foreach (var eachAssetMgr in WMainfestPool.project2manifestPath)
         {
-            string url = WEntry.instance.config.server_asset_root_path + eachAssetMgr.Value;
+            string url = ClientConfig.REOMTE_ASSET_ROOT_PATH + eachAssetMgr.Value;
             if (url.Contains("http"))
             {
                 url = Uri.EscapeUriString(url);

@@ -1,0 +1,6 @@
+/// <summary>
+/// Instances of UI component prefabs, by short path.
+/// </summary>
+public class WComponentPool : WMultInstancePool
+{
+}

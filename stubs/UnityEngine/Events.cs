@@ -1,0 +1,58 @@
+// Stand-in for the game engine (events): UnityEvent and UnityAction, listeners added at run time.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        public void RemoveAllListeners() => Clear();
+        internal abstract void Clear();
+        public int GetPersistentEventCount() => 0;
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> m_calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) => m_calls.Add(call);
+        public void RemoveListener(UnityAction call) => m_calls.Remove(call);
+        internal override void Clear() => m_calls.Clear();
+        /// <summary>Calls every listener, in the order they were added.</summary>
+        public void Invoke()
+        {
+            foreach (UnityAction call in m_calls.ToArray()) call();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> m_calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) => m_calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => m_calls.Remove(call);
+        internal override void Clear() => m_calls.Clear();
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in m_calls.ToArray()) call(arg0);
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        readonly List<UnityAction<T0, T1>> m_calls = new List<UnityAction<T0, T1>>();
+        public void AddListener(UnityAction<T0, T1> call) => m_calls.Add(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => m_calls.Remove(call);
+        internal override void Clear() => m_calls.Clear();
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (UnityAction<T0, T1> call in m_calls.ToArray()) call(arg0, arg1);
+        }
+    }
+}

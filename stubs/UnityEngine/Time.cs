@@ -1,0 +1,45 @@
+// Stand-in for the game engine (time): frame time advanced by the Host, 1/60 s per frame.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        const float Frame = 1f / 60f;
+        static float s_timeScale = 1f;
+
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float timeSinceLevelLoad => time;
+        /// <summary>Simulated like the other clocks (no real-time waiting): the unscaled frame time.</summary>
+        public static float realtimeSinceStartup => unscaledTime;
+        public static float fixedTime => time;
+        public static float fixedDeltaTime { get; set; } = Frame;
+        public static float fixedUnscaledDeltaTime => Frame;
+        public static float smoothDeltaTime => deltaTime;
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static int frameCount { get; private set; }
+        public static float timeScale
+        {
+            get => s_timeScale;
+            set => s_timeScale = value < 0f ? 0f : value;
+        }
+
+        internal static void Advance()
+        {
+            unscaledDeltaTime = Frame;
+            deltaTime = Frame * s_timeScale;
+            unscaledTime += unscaledDeltaTime;
+            time += deltaTime;
+            frameCount++;
+        }
+
+        internal static void Reset()
+        {
+            s_timeScale = 1f;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+            fixedDeltaTime = Frame;
+            frameCount = 0;
+        }
+    }
+}
