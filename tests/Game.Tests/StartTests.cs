@@ -1,0 +1,41 @@
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    /// <summary>Job 1: two starts of the host program on one data folder.</summary>
+    [Fact]
+    public void Start_reaches_home_and_a_second_start_keeps_coins_and_counts_two()
+    {
+        string dataPath = Directory.CreateTempSubdirectory("game-test-").FullName;
+        for (int i = 0; i < 2; i++)
+        {
+            var psi = new ProcessStartInfo("dotnet", "example.dll 120") { RedirectStandardOutput = true, WorkingDirectory = System.AppContext.BaseDirectory };
+            psi.Environment["GAME_DATA_PATH"] = dataPath;
+            using Process p = Process.Start(psi);
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            Assert.Contains("config read", output);
+            Assert.Contains("open panel verifyassets_panel", output);
+            Assert.Contains("open panel home_panel", output);
+            Assert.DoesNotContain("[Error]", output);
+            Assert.DoesNotContain("[Exception]", output);
+        }
+        new GameRun(dataPath);
+        Assert.Equal(2, PlayerPrefs.GetInt(WPlayerPrefsKey.StartUpTimes.ToString()));
+        Assert.Equal(500 + 10, DataRecord.Coins);
+    }
+
+    /// <summary>Job 1 in process: the boot's states and the home screen with the daily gift over it.</summary>
+    [Fact]
+    public void Start_enters_the_gaming_scene_and_opens_home()
+    {
+        var run = new GameRun().Start();
+        Assert.True(WEntry.instance.gameMachine.isInState<GamingState>());
+        Assert.IsType<GamingScene>(WEntry.instance.GetManager<WSceneManager>().currentScene);
+        Assert.NotNull(WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<TextSheetData>());
+        Assert.Empty(run.Errors());
+    }
+}
