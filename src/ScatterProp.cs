@@ -35,9 +35,8 @@ public class ScatterProp : BaseProp
                     // adding to the old one.
                     ball.rigidbody2D.velocity = Vector2.zero;
                     var finalAngle = (angle + Random.Range(-5f, 5f)) * Mathf.Deg2Rad;
-                    // Sin is negated to keep the ball falling; the jitter is at most 5 degrees
-                    // either way.
-                    ball.rigidbody2D.AddForce(new Vector2(Mathf.Cos(finalAngle) * ball.rowData.speed, -Mathf.Sin(finalAngle) * ball.rowData.speed));
+                    // The ball keeps falling; the jitter is at most 5 degrees either way.
+                    ball.rigidbody2D.AddForce(new Vector2(Mathf.Cos(finalAngle) * ball.rowData.speed, Mathf.Sin(finalAngle) * ball.rowData.speed));
                 }
                 else
                 {

@@ -1,0 +1,437 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs 5, 6 and 7: a turn of play, clearing a stage, failing and reviving, and the rules they rest on.
+/// Physics is the host's part: the tests deliver the contacts the engine would report.
+/// </summary>
+public class PlayTests
+{
+    /// <summary>Job 5: aim and shoot, ball-block and ball-prop contacts, balls back, next line and undo point.</summary>
+    [Fact]
+    public void A_turn_shoots_the_balls_hits_blocks_and_props_and_brings_the_next_line()
+    {
+        var run = new GameRun().Start();
+        PlayStage(run, 1);
+        int coins = DataRecord.Coins;
+        Aim(run);
+        var inPlay = new List<int>();
+        for (int i = 0; i < 30; i++) { Host.RunFrame(); inPlay.Add(InPlay().Count); }
+        Assert.Equal(new[] { 0, 1, 2, 3 }, inPlay.Distinct());
+        List<Ball> balls = InPlay();
+
+        BaseBlock twice = Block(2, 0), tri = Block(1, 0), boom = Block(2, 6), belowBoom = Block(1, 6);
+        Hit(balls[0], twice);
+        Assert.Equal(1, twice.number);
+        Assert.False(twice.isDestroyed);
+        Hit(balls[1], tri);
+        Assert.True(tri.isDestroyed);
+        Assert.Equal("10", run.Text(run.Panel<GamePanel>(), "Text_stascore"));
+        Hit(balls[2], boom);
+        Assert.True(boom.isDestroyed && belowBoom.isDestroyed);
+        Assert.Equal(10 + 20 + 30, Scene.blockMgr.presentScore);
+        Touch(Prop(1, 2).collider2D.gameObject, balls[0].collider2D);
+        Host.RunFrame();
+        Assert.Single(Balls(), b => b.isNewBall);
+        Touch(Prop(1, 4).collider2D.gameObject, balls[1].collider2D);
+        Assert.Equal(coins + 1, DataRecord.Coins);
+
+        float y = twice.transform.position.y;
+        EndTurn(run);
+        Assert.True(Scene.isReady);
+        Assert.Empty(Balls());
+        Assert.Equal(3 + 1, Scene.ballMgr.ballsCount);
+        Assert.Equal(y - 1, twice.transform.position.y, 3);
+        var types = new int[6, 7];
+        var numbers = new int[6, 7];
+        DataRecord.GetStageBlocksMessage(types, numbers, out int down, out int _, out int score, out int _, out int key);
+        Assert.Equal((1, 60, 101), (down, score, key));
+        Assert.Equal((BlockType.SQUARE, 1), (types[2 - down, 0], numbers[2 - down, 0]));
+        Assert.Equal(0, types[2 - down, 6]);
+        Assert.Empty(run.Errors());
+    }
+
+    /// <summary>Job 6: the last block of stage 1 goes in one turn: StapassPanel, 3 stars, saves, unlock, +5 coins, Next.</summary>
+    [Fact]
+    public void Clearing_a_stage_opens_stapass_saves_unlocks_pays_and_next_starts_the_next_stage()
+    {
+        var run = new GameRun().Start();
+        PlayStage(run, 1);
+        int coins = DataRecord.Coins;
+        ClearStage1(run, Shoot(run));
+        StapassPanel pass = run.Panel<StapassPanel>();
+        Assert.Equal(WTools.GetLanguageText(106008), run.Text(pass, "Text_title"));
+        Assert.Equal(2, DataRecord.UnlockStageCount);
+        Assert.Equal(210, DataRecord.GetStageScoreByIndex(1, 0));
+        Assert.Equal(3, DataRecord.GetStageStarsByIndex(1));
+        run.Frames(120);
+        Assert.True(new[] { "Image_star1", "Image_star2", "Image_star3" }.All(s => GameRun.Node(pass.gameObject.transform, s).gameObject.activeSelf));
+        Assert.Equal(coins + 5, DataRecord.Coins);
+        Assert.Equal((coins + 5).ToString(), run.Text(pass, "Text_coins"));
+
+        DismissRatePrompt<StapassPanel>(run);
+        run.Click(pass, "Button_next_over");
+        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
+        Assert.Equal(102, Scene.blockMgr.key);
+        Assert.EndsWith("2", run.Text(run.Panel<GamePanel>(), "Text_stasortindex"));
+        Assert.Equal(9, Board().OfType<BaseBlock>().Count());
+    }
+
+    /// <summary>Job 7: a block at the fail line opens RevivePanel; its countdown ends in StafailPanel; after Replay, Continue clears three rows and play goes on.</summary>
+    [Fact]
+    public void Failing_offers_a_revive_whose_countdown_ends_in_stafail_and_whose_continue_clears_three_rows()
+    {
+        var run = new GameRun().Start();
+        DataRecord.UnlockStageCount = 3;
+        PlayStage(run, 3);
+        Shoot(run);
+        EndTurn(run);
+        run.Until(() => run.OnTop<RevivePanel>());
+        RevivePanel revive = run.Panel<RevivePanel>();
+        Assert.Equal("5", run.Text(revive, "Text_revivetime"));
+        run.Frames(4 * 60);
+        Assert.True(run.OnTop<RevivePanel>());
+        run.Until(() => Opened<StafailPanel>(run), 3 * 60);
+        DismissRatePrompt<StafailPanel>(run);
+
+        run.Click(run.Panel<StafailPanel>(), "Button_replay_over");
+        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
+        Assert.Equal(7, Board().OfType<BaseBlock>().Count());
+        Shoot(run);
+        EndTurn(run);
+        run.Until(() => run.OnTop<RevivePanel>());
+        run.Click(run.Panel<RevivePanel>(), "Button_continue");
+        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
+        Assert.Contains("[MagicSDK] show video", run.log);
+        Assert.Equal(new[] { 4, 5, 5, 5, 5 }, Board().OfType<BaseBlock>().Select(b => b.row).OrderBy(r => r));
+        Assert.Equal(3, Shoot(run).Count);
+        EndTurn(run);
+        Assert.True(run.OnTop<GamePanel>() && Scene.isReady);
+    }
+
+    /// <summary>Stars: 180 of bestScore 300 (kills 3+2+2+2+2) gives 1, exactly 70% (3+3+3+2) gives 2 and raises the stored stars; no bonus below 3.</summary>
+    [Fact]
+    public void Stars_follow_the_best_score_and_seventy_percent()
+    {
+        var run = new GameRun().Start();
+        DataRecord.UnlockStageCount = 3;
+        PlayStage(run, 3);
+        int coins = DataRecord.Coins;
+        Turn(run, B(1, 0), B(1, 3), B(1, 6));
+        Turn(run, B(3, 0), B(3, 6));
+        Turn(run, B(3, 3), B(5, 0));
+        Turn(run, B(4, 3), B(5, 2));
+        Turn(run, B(5, 4), B(5, 6));
+        run.Until(() => Opened<StapassPanel>(run));
+        Assert.Equal(WTools.GetLanguageText(106006), run.Text(run.Panel<StapassPanel>(), "Text_title"));
+        Assert.Equal((180, 1), (DataRecord.GetStageScoreByIndex(3, 0), DataRecord.GetStageStarsByIndex(3)));
+        DismissRatePrompt<StapassPanel>(run);
+
+        run.Click(run.Panel<StapassPanel>(), "Button_replay_over");
+        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
+        Turn(run, B(1, 0), B(1, 3), B(1, 6));
+        Turn(run, B(3, 0), B(3, 6), B(5, 0));
+        Turn(run, B(3, 3), B(5, 2), B(5, 4));
+        Turn(run, B(4, 3), B(5, 6));
+        run.Until(() => Opened<StapassPanel>(run));
+        Assert.Equal(WTools.GetLanguageText(106007), run.Text(run.Panel<StapassPanel>(), "Text_title"));
+        Assert.Equal((210, 2), (DataRecord.GetStageScoreByIndex(3, 0), DataRecord.GetStageStarsByIndex(3)));
+        run.Frames(120);
+        Assert.Equal(coins, DataRecord.Coins);
+    }
+
+    /// <summary>Replay restarts the stage once; clearing it again unlocks nothing more and pays no second 3-star bonus; Home goes to the stage list.</summary>
+    [Fact]
+    public void Replaying_an_older_stage_unlocks_nothing_and_pays_no_second_bonus()
+    {
+        var run = new GameRun().Start();
+        PlayStage(run, 1);
+        ClearStage1(run, Shoot(run));
+        run.Frames(120);
+        DismissRatePrompt<StapassPanel>(run);
+        int coins = DataRecord.Coins, plays = DataRecord.PlayStageTrack;
+        run.Click(run.Panel<StapassPanel>(), "Button_replay_over");
+        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
+        Assert.Equal(plays + 1, DataRecord.PlayStageTrack);
+        ClearStage1(run, Shoot(run));
+        run.Frames(120);
+        Assert.Equal(2, DataRecord.UnlockStageCount);
+        Assert.Equal(coins, DataRecord.Coins);
+        Assert.Equal(3, DataRecord.GetStageStarsByIndex(1));
+        run.Click(run.Panel<StapassPanel>(), "Button_home_over");
+        run.Until(() => run.OnTop<ChallengePanel>());
+    }
+
+    /// <summary>Revive once per attempt: after a Continue the next fail goes straight to StafailPanel, whose Rate and Home work.</summary>
+    [Fact]
+    public void Revive_is_offered_once_per_attempt()
+    {
+        var run = new GameRun().Start();
+        DataRecord.UnlockStageCount = 3;
+        PlayStage(run, 3);
+        Shoot(run);
+        EndTurn(run);
+        run.Until(() => run.OnTop<RevivePanel>());
+        run.Click(run.Panel<RevivePanel>(), "Button_continue");
+        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
+        for (int turn = 2; turn <= 4; turn++)
+        {
+            Shoot(run);
+            EndTurn(run);
+        }
+        run.Until(() => Opened<StafailPanel>(run), 60);
+        Assert.Single(run.log.Split('\n'), l => l.Contains("open panel revive_panel"));
+        DismissRatePrompt<StafailPanel>(run);
+        run.Click(run.Panel<StafailPanel>(), "Button_rate_over");
+        run.Until(() => run.OnTop<RatePanel>());
+        run.Click(run.Panel<RatePanel>(), "Button_close_rate");
+        run.Until(() => Opened<StafailPanel>(run));
+        run.Click(run.Panel<StafailPanel>(), "Button_home_over");
+        run.Until(() => run.OnTop<ChallengePanel>());
+    }
+
+    /// <summary>The stats GET of a cleared stage goes to ClientConfig.STATS_SERVER with the stage's values.</summary>
+    [Fact]
+    public async Task The_stats_request_goes_to_the_configured_server()
+    {
+        var run = new GameRun().Start();
+        string saved = ClientConfig.STATS_SERVER;
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using var listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        try
+        {
+            ClientConfig.STATS_SERVER = "127.0.0.1:" + port;
+            Task<HttpListenerContext> request = listener.GetContextAsync();
+            PlayStage(run, 1);
+            ClearStage1(run, Shoot(run));
+            for (int i = 0; i < 500 && !request.IsCompleted; i++)
+            {
+                Host.RunFrame();
+                System.Threading.Thread.Sleep(10);
+            }
+            Assert.True(request.IsCompleted);
+            HttpListenerContext context = await request;
+            HttpListenerRequest got = context.Request;
+            context.Response.Close();
+            Assert.Equal("GET", got.HttpMethod);
+            Assert.Equal("/", got.Url.AbsolutePath);
+            Assert.Equal("game_name=" + Application.productName + "&stcs_type=2&i_param1=1&i_param2=4&i_param3=210&i_param4=1&i_param9=101&str_param7=" + Application.version,
+                WebUtility.UrlDecode(got.Url.Query.TrimStart('?')));
+        }
+        finally
+        {
+            ClientConfig.STATS_SERVER = saved;
+        }
+    }
+
+    /// <summary>Boom blocks: a row boom clears its row, a round boom the 3x3 around it, a double boom its row and column.</summary>
+    [Fact]
+    public void Boom_blocks_clear_their_row_area_or_cross()
+    {
+        var run = new GameRun().Start();
+        DataRecord.UnlockStageCount = 3;
+        PlayStage(run, 2);
+        Ball ball = Shoot(run)[0];
+        Hit(ball, Block(3, 0));
+        Assert.Equal(new[] { (1, 0), (1, 2), (1, 4), (1, 6), (2, 0), (2, 3), (2, 6) }, Cells());
+        Hit(ball, Block(2, 3));
+        Assert.Equal(new[] { (1, 0), (1, 6), (2, 0), (2, 6) }, Cells());
+
+        Scene.StartGame(BlockMgrType.stageBlockMgr, 103);
+        run.Until(() => Scene.isReady);
+        Hit(Shoot(run)[0], Block(4, 3));
+        Assert.Equal(new[] { (1, 0), (1, 6), (3, 0), (3, 6) }, Cells());
+        Assert.Empty(run.Errors());
+    }
+
+    /// <summary>Props: lasers hit their row; copy copies a ball once; scatter turns a rising ball upward, a falling one by at most 5 degrees; rebound until the bottom wall; dead kills.</summary>
+    [Fact]
+    public void Props_do_their_effects()
+    {
+        var run = new GameRun().Start();
+        DataRecord.UnlockStageCount = 3;
+        PlayStage(run, 2);
+        List<Ball> balls = Shoot(run);
+        Touch(Prop(3, 5).collider2D.gameObject, balls[0].collider2D);
+        Assert.DoesNotContain(Board().OfType<BaseBlock>(), b => b.row == 3);
+        Touch(Prop(1, 5).collider2D.gameObject, balls[0].collider2D);
+        Assert.DoesNotContain(Board().OfType<BaseBlock>(), b => b.row == 1);
+        Assert.Equal(3, Board().OfType<BaseBlock>().Count());
+
+        Scene.StartGame(BlockMgrType.stageBlockMgr, 103);
+        run.Until(() => Scene.isReady);
+        balls = Shoot(run);
+        GameObject copy = Prop(4, 1).collider2D.gameObject;
+        Touch(copy, balls[0].collider2D);
+        Touch(copy, balls[0].collider2D);
+        Host.RunFrame();
+        Assert.Equal(4, InPlay().Count);
+        Touch(copy, InPlay().Except(balls).Single().collider2D);
+        Host.RunFrame();
+        Assert.Equal(4, InPlay().Count);
+
+        GameObject scatter = Prop(4, 5).collider2D.gameObject;
+        Vector2 v = balls[1].rigidbody2D.velocity;
+        Touch(scatter, balls[1].collider2D);
+        Vector2 w = balls[1].rigidbody2D.velocity;
+        Assert.True(w.y >= 0 && w != v && Mathf.Abs(w.magnitude - v.magnitude) < 0.01f);
+        balls[1].rigidbody2D.velocity = v = new Vector2(v.x, -v.y);
+        Touch(scatter, balls[1].collider2D);
+        w = balls[1].rigidbody2D.velocity;
+        Assert.True(w.y < 0 && Vector2.Angle(v, w) <= 5.01f && Mathf.Abs(w.magnitude - v.magnitude) < 0.01f, "falling ball scattered to " + w);
+
+        Touch(Prop(2, 1).collider2D.gameObject, balls[2].collider2D);
+        Assert.True(balls[2].isRebounding && balls[2].collider2D.gameObject.layer == 15);
+        GameObject downWall = Object.FindObjectsOfType<Collision2DDivertor>().First(d => d.gameObject.layer == 9).gameObject;
+        downWall.SendMessage("OnCollisionExit2D", new Collision2D(balls[2].collider2D));
+        Assert.False(balls[2].isRebounding);
+        Assert.Equal(12, balls[2].collider2D.gameObject.layer);
+
+        Touch(Prop(2, 5).collider2D.gameObject, balls[2].collider2D);
+        Assert.True(balls[2].isDestroyed);
+        Assert.Equal(3, InPlay().Count);
+        Assert.Empty(run.Errors());
+    }
+
+    /// <summary>The first stage end asks for a rating (StarRatePanel) over the result panel: the back key closes it.</summary>
+    private static void DismissRatePrompt<T>(GameRun run) where T : WPanel
+    {
+        Assert.True(run.OnTop<StarRatePanel>());
+        Host.PressKey(KeyCode.Escape);
+        run.Until(() => run.OnTop<T>());
+    }
+
+    private static bool Opened<T>(GameRun run) where T : WPanel => run.Panel<T>() != null && run.Panel<T>().state == WDefine.Opened;
+
+    private static GamingScene Scene => (GamingScene)WEntry.instance.GetManager<GameSceneManager>().currentScene;
+
+    /// <summary>Home, Button_play_home, then the stage list's item of that sortIndex.</summary>
+    private static void PlayStage(GameRun run, int sortIndex)
+    {
+        run.Click(run.Panel<HomePanel>(), "Button_play_home");
+        run.Until(() => run.OnTop<ChallengePanel>());
+        Transform content = GameRun.Node(run.Panel<ChallengePanel>().gameObject.transform, "Content");
+        Transform item = Enumerable.Range(0, content.childCount).Select(content.GetChild)
+            .First(t => t.gameObject.activeSelf && t.Find("Text_item_title").GetComponent<Text>().text == sortIndex.ToString());
+        item.Find("item_challenge_component").GetComponent<Button>().onClick.Invoke();
+        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
+    }
+
+    /// <summary>Pointer down in the game area, a drag up and to the right, pointer up.</summary>
+    private static void Aim(GameRun run)
+    {
+        var area = GameRun.Node(run.Panel<GamePanel>().gameObject.transform, "GameWorld").GetComponent<WEventTriggerListener>();
+        Host.SetPointer(true, new Vector2(540, 600));
+        Host.RunFrame();
+        area.OnPointerDown(new PointerEventData(EventSystem.current));
+        Host.RunFrame();
+        Host.SetPointer(true, new Vector2(700, 900));
+        Host.RunFrames(2);
+        Host.SetPointer(false, new Vector2(700, 900));
+        Host.RunFrame();
+        area.OnPointerUp(new PointerEventData(EventSystem.current));
+    }
+
+    /// <summary>Aims and runs frames until the whole volley is out; the balls in play.</summary>
+    private static List<Ball> Shoot(GameRun run)
+    {
+        int count = Scene.ballMgr.ballsCount;
+        Aim(run);
+        run.Until(() => InPlay().Count == count, 120);
+        run.Frames(10);
+        return InPlay();
+    }
+
+    /// <summary>A turn: shoot, kill these blocks (by row and column), balls back, the board moves.</summary>
+    private static void Turn(GameRun run, params (int row, int column)[] kills)
+    {
+        List<Ball> balls = Shoot(run);
+        foreach (var (row, column) in kills)
+        {
+            BaseBlock block = Block(row, column);
+            while (!block.isDestroyed)
+                Hit(balls[0], block);
+        }
+        EndTurn(run);
+    }
+
+    private static (int, int) B(int row, int column) => (row, column);
+
+    /// <summary>Every ball in flight enters the fail line (the first one again after it is set back on the
+    /// bottom line), then frames run while the board moves; what reaches the fail line touches it.</summary>
+    private static void EndTurn(GameRun run)
+    {
+        List<Ball> balls = Balls();
+        foreach (Ball ball in balls)
+            Touch(FailLine.gameObject, ball.collider2D);
+        foreach (Ball ball in balls.Where(b => !b.isDestroyed && b.collider2D.gameObject.layer == 12))
+            Touch(FailLine.gameObject, ball.collider2D);
+        float failTop = FailLine.transform.position.y + FailLine.size.y / 2;
+        var touched = new HashSet<BounceEntity>();
+        run.Until(() =>
+        {
+            foreach (BounceEntity e in Board())
+                if (e.transform.position.y - 0.5f <= failTop && touched.Add(e))
+                    Touch(FailLine.gameObject, e.collider2D);
+            return Scene.isReady || !run.OnTop<GamePanel>();
+        }, 300);
+    }
+
+    /// <summary>All six blocks of stage 1 in one turn: 10+20+...+60 = 210 of bestScore 150.</summary>
+    private static void ClearStage1(GameRun run, List<Ball> balls)
+    {
+        foreach (BaseBlock block in Board().OfType<BaseBlock>().Where(b => b.row == 1 || b.column != 6).ToList())
+            while (!block.isDestroyed)
+                Hit(balls[0], block);
+        Hit(balls[1], Block(2, 6));
+        EndTurn(run);
+        run.Until(() => Opened<StapassPanel>(run));
+    }
+
+    /// <summary>A ball hits a block: the engine notifies both colliders' objects.</summary>
+    private static void Hit(Ball ball, BounceEntity block)
+    {
+        Collider2D a = ball.collider2D, b = block.collider2D;
+        b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(a));
+        a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(b));
+    }
+
+    /// <summary>A trigger contact: both objects get OnTriggerEnter2D with the other's collider.</summary>
+    private static void Touch(GameObject trigger, Collider2D other)
+    {
+        Collider2D own = trigger.GetComponent<Collider2D>();
+        trigger.SendMessage("OnTriggerEnter2D", other);
+        other.gameObject.SendMessage("OnTriggerEnter2D", own);
+    }
+
+    private static BoxCollider2D FailLine => Object.FindObjectsOfType<Trigger2DDivertor>().First(t => t.gameObject.layer == 10).GetComponent<BoxCollider2D>();
+
+    /// <summary>Live balls of the ball manager (shot, copied, new), found through their colliders.</summary>
+    private static List<Ball> Balls() => Object.FindObjectsOfType<Collider2D>()
+        .Select(c => Scene.ballMgr.GetEntityByTransform<Ball>(c.transform)).Where(b => b != null && !b.isDestroyed).Distinct().ToList();
+
+    private static List<Ball> InPlay() => Balls().Where(b => b.collider2D.gameObject.layer == 12 || b.collider2D.gameObject.layer == 15).ToList();
+
+    /// <summary>Live blocks and props on the board.</summary>
+    private static List<BounceEntity> Board() => Object.FindObjectsOfType<Collider2D>()
+        .Where(c => c.gameObject.layer == 11 || c.gameObject.layer == 14)
+        .Select(c => Scene.blockMgr.GetEntityByTransform<BounceEntity>(c.transform)).Where(e => e != null && !e.isDestroyed).Distinct().ToList();
+
+    private static (int, int)[] Cells() => Board().OfType<BaseBlock>().Select(b => (b.row, b.column)).OrderBy(c => c).ToArray();
+
+    private static BaseBlock Block(int row, int column) => Board().OfType<BaseBlock>().FirstOrDefault(b => b.row == row && b.column == column);
+
+    private static BaseProp Prop(int row, int column) => Board().OfType<BaseProp>().First(p => p.row == row && p.column == column);
+}
