@@ -27,9 +27,9 @@ public class MenuTests
     [Fact]
     public void Stage_list_shows_stages_in_order_locks_and_goes_back_home()
     {
-        var run = StartAtHome();
+        var run = GameRun.StartAtHome();
         DataRecord.UnlockStageCount = 2;
-        OpenStageList(run);
+        run.OpenStageList();
         ChallengePanel list = run.Panel<ChallengePanel>();
         Assert.Equal("Stage:2/3", run.Text(list, "Text_levelTips"));
         Assert.Equal(DataRecord.Coins.ToString(), run.Text(list, "Text_coins"));
@@ -38,7 +38,7 @@ public class MenuTests
         Assert.Equal(new[] { false, false, true }, items.Select(i => GameRun.Node(i, "Image_lock").gameObject.activeSelf));
         run.Click(list, "Button_back");
         run.Until(() => run.OnTop<HomePanel>(), 120);
-        OpenStageList(run);
+        run.OpenStageList();
         Host.PressKey(KeyCode.Escape);
         run.Until(() => run.OnTop<HomePanel>(), 120);
         Assert.Empty(run.Errors());
@@ -48,25 +48,24 @@ public class MenuTests
     [Fact]
     public void Tapping_an_unlocked_stage_starts_it_and_a_locked_one_does_nothing()
     {
-        var run = StartAtHome();
-        OpenStageList(run);
+        var run = GameRun.StartAtHome();
+        run.OpenStageList();
         List<Transform> items = Items(run.Panel<ChallengePanel>());
-        Tap(items[1]);
+        run.Click(items[1], "item_challenge_component");
         run.Frames(30);
         Assert.True(run.OnTop<ChallengePanel>());
         Assert.Contains("[Error] unlock", run.log);
-        Tap(items[0]);
+        run.Click(items[0], "item_challenge_component");
         run.Until(() => run.OnTop<GamePanel>(), 120);
         GamePanel game = run.Panel<GamePanel>();
         Assert.Equal("Stage 1", run.Text(game, "Text_stasortindex"));
         Assert.Equal(DataRecord.Coins.ToString(), run.Text(game, "Text_coins"));
         Assert.Equal("X3", run.Text(game, "Text_ballCount"));
-        GamingScene scene = (GamingScene)WEntry.instance.GetManager<GameSceneManager>().currentScene;
-        Assert.Equal(3, scene.ballMgr.ballsCount);
+        Assert.Equal(3, GameRun.Scene.ballMgr.ballsCount);
         // stage 101: bottom config row "5,0,21,0,32,0,1"/"1,0,0,0,0,0,1" on screen row 1, top row "1,0,3,0,4,0,7"/"2,0,1,0,1,0,1" on row 2
-        var blocks = Entities<BaseBlock>(scene).Select(b => (b.row, b.column, b.entityType, b.number)).OrderBy(b => b).ToArray();
+        var blocks = GameRun.Board().OfType<BaseBlock>().Select(b => (b.row, b.column, b.entityType, b.number)).OrderBy(b => b).ToArray();
         Assert.Equal(new[] { (1, 0, 5, 1), (1, 6, 1, 1), (2, 0, 1, 2), (2, 2, 3, 1), (2, 4, 4, 1), (2, 6, 7, 1) }, blocks);
-        var props = Entities<BaseProp>(scene).Select(p => (p.row, p.column, p.entityType)).OrderBy(p => p).ToArray();
+        var props = GameRun.Board().OfType<BaseProp>().Select(p => (p.row, p.column, p.entityType)).OrderBy(p => p).ToArray();
         Assert.Equal(new[] { (1, 2, 21), (1, 4, 32) }, props);
         Assert.DoesNotContain(run.Errors(), l => l != "[Error] unlock");
     }
@@ -95,12 +94,12 @@ public class MenuTests
     [Fact]
     public void Stage_list_reopened_after_an_unlock_shows_the_new_locks()
     {
-        var run = StartAtHome();
-        OpenStageList(run);
+        var run = GameRun.StartAtHome();
+        run.OpenStageList();
         run.Click(run.Panel<ChallengePanel>(), "Button_back");
         run.Until(() => run.OnTop<HomePanel>(), 120);
         DataRecord.UnlockStageCount = 3;
-        OpenStageList(run);
+        run.OpenStageList();
         ChallengePanel list = run.Panel<ChallengePanel>();
         Assert.Equal("Stage:3/3", run.Text(list, "Text_levelTips"));
         Assert.All(Items(list), i => Assert.False(GameRun.Node(i, "Image_lock").gameObject.activeSelf));
@@ -141,28 +140,11 @@ public class MenuTests
     [Fact]
     public void Back_key_on_home_shows_the_exit_dialog()
     {
-        var run = StartAtHome();
+        var run = GameRun.StartAtHome();
         Host.PressKey(KeyCode.Escape);
         run.Frames(1);
         Assert.Contains("[MagicSdk] show exit dialog", run.log);
         Assert.True(run.OnTop<HomePanel>());
-    }
-
-    private static GameRun StartAtHome()
-    {
-        var run = new GameRun().Start();
-        if (run.OnTop<DailyGiftPanel>())
-        {
-            run.Click(run.Panel<DailyGiftPanel>(), "Button_ok");
-        }
-        run.Until(() => run.OnTop<HomePanel>(), 120);
-        return run;
-    }
-
-    private static void OpenStageList(GameRun run)
-    {
-        run.Click(run.Panel<HomePanel>(), "Button_play_home");
-        run.Until(() => run.OnTop<ChallengePanel>(), 120);
     }
 
     /// <summary>The stage items under the list's Content node, in the order they were laid out (row by row).</summary>
@@ -176,23 +158,5 @@ public class MenuTests
                 items.Add(content.GetChild(i));
         }
         return items.OrderBy(t => -((RectTransform)t).anchoredPosition.y).ThenBy(t => ((RectTransform)t).anchoredPosition.x).ToList();
-    }
-
-    private static void Tap(Transform item)
-    {
-        GameRun.Node(item, "item_challenge_component").GetComponent<Button>().onClick.Invoke();
-        Host.RunFrame();
-    }
-
-    private static List<T> Entities<T>(GamingScene scene) where T : BounceEntity
-    {
-        var found = new List<T>();
-        foreach (Transform tf in UnityEngine.Object.FindObjectsOfType<Transform>())
-        {
-            T entity = scene.blockMgr.GetEntityByTransform<T>(tf);
-            if (entity != null && !found.Contains(entity))
-                found.Add(entity);
-        }
-        return found;
     }
 }

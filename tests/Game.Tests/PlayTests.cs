@@ -4,8 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -19,35 +17,35 @@ public class PlayTests
     public void A_turn_shoots_the_balls_hits_blocks_and_props_and_brings_the_next_line()
     {
         var run = new GameRun().Start();
-        PlayStage(run, 1);
+        run.PlayStage(1);
         int coins = DataRecord.Coins;
-        Aim(run);
+        run.Aim();
         var inPlay = new List<int>();
-        for (int i = 0; i < 30; i++) { Host.RunFrame(); inPlay.Add(InPlay().Count); }
+        for (int i = 0; i < 30; i++) { Host.RunFrame(); inPlay.Add(GameRun.InPlay().Count); }
         Assert.Equal(new[] { 0, 1, 2, 3 }, inPlay.Distinct());
-        List<Ball> balls = InPlay();
+        List<Ball> balls = GameRun.InPlay();
 
-        BaseBlock twice = Block(2, 0), tri = Block(1, 0), boom = Block(2, 6), belowBoom = Block(1, 6);
-        Hit(balls[0], twice);
+        BaseBlock twice = GameRun.Block(2, 0), tri = GameRun.Block(1, 0), boom = GameRun.Block(2, 6), belowBoom = GameRun.Block(1, 6);
+        GameRun.Hit(balls[0], twice);
         Assert.Equal(1, twice.number);
         Assert.False(twice.isDestroyed);
-        Hit(balls[1], tri);
+        GameRun.Hit(balls[1], tri);
         Assert.True(tri.isDestroyed);
         Assert.Equal("10", run.Text(run.Panel<GamePanel>(), "Text_stascore"));
-        Hit(balls[2], boom);
+        GameRun.Hit(balls[2], boom);
         Assert.True(boom.isDestroyed && belowBoom.isDestroyed);
-        Assert.Equal(10 + 20 + 30, Scene.blockMgr.presentScore);
-        Touch(Prop(1, 2).collider2D.gameObject, balls[0].collider2D);
+        Assert.Equal(10 + 20 + 30, GameRun.Scene.blockMgr.presentScore);
+        GameRun.Touch(Prop(1, 2).collider2D.gameObject, balls[0].collider2D);
         Host.RunFrame();
-        Assert.Single(Balls(), b => b.isNewBall);
-        Touch(Prop(1, 4).collider2D.gameObject, balls[1].collider2D);
+        Assert.Single(GameRun.Balls(), b => b.isNewBall);
+        GameRun.Touch(Prop(1, 4).collider2D.gameObject, balls[1].collider2D);
         Assert.Equal(coins + 1, DataRecord.Coins);
 
         float y = twice.transform.position.y;
-        EndTurn(run);
-        Assert.True(Scene.isReady);
-        Assert.Empty(Balls());
-        Assert.Equal(3 + 1, Scene.ballMgr.ballsCount);
+        run.EndTurn();
+        Assert.True(GameRun.Scene.isReady);
+        Assert.Empty(GameRun.Balls());
+        Assert.Equal(3 + 1, GameRun.Scene.ballMgr.ballsCount);
         Assert.Equal(y - 1, twice.transform.position.y, 3);
         var types = new int[6, 7];
         var numbers = new int[6, 7];
@@ -63,9 +61,9 @@ public class PlayTests
     public void Clearing_a_stage_opens_stapass_saves_unlocks_pays_and_next_starts_the_next_stage()
     {
         var run = new GameRun().Start();
-        PlayStage(run, 1);
+        run.PlayStage(1);
         int coins = DataRecord.Coins;
-        ClearStage1(run, Shoot(run));
+        run.ClearStage1();
         StapassPanel pass = run.Panel<StapassPanel>();
         Assert.Equal(WTools.GetLanguageText(106008), run.Text(pass, "Text_title"));
         Assert.Equal(2, DataRecord.UnlockStageCount);
@@ -78,10 +76,10 @@ public class PlayTests
 
         DismissRatePrompt<StapassPanel>(run);
         run.Click(pass, "Button_next_over");
-        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
-        Assert.Equal(102, Scene.blockMgr.key);
+        run.Until(() => run.OnTop<GamePanel>() && GameRun.Scene.isReady);
+        Assert.Equal(102, GameRun.Scene.blockMgr.key);
         Assert.EndsWith("2", run.Text(run.Panel<GamePanel>(), "Text_stasortindex"));
-        Assert.Equal(9, Board().OfType<BaseBlock>().Count());
+        Assert.Equal(9, GameRun.Board().OfType<BaseBlock>().Count());
     }
 
     /// <summary>Job 7: a block at the fail line opens RevivePanel; its countdown ends in StafailPanel; after Replay, Continue clears three rows and play goes on.</summary>
@@ -90,30 +88,26 @@ public class PlayTests
     {
         var run = new GameRun().Start();
         DataRecord.UnlockStageCount = 3;
-        PlayStage(run, 3);
-        Shoot(run);
-        EndTurn(run);
-        run.Until(() => run.OnTop<RevivePanel>());
+        run.PlayStage(3);
+        FailToRevive(run);
         RevivePanel revive = run.Panel<RevivePanel>();
         Assert.Equal("5", run.Text(revive, "Text_revivetime"));
         run.Frames(4 * 60);
         Assert.True(run.OnTop<RevivePanel>());
-        run.Until(() => Opened<StafailPanel>(run), 3 * 60);
+        run.Until(() => run.Opened<StafailPanel>(), 3 * 60);
         DismissRatePrompt<StafailPanel>(run);
 
         run.Click(run.Panel<StafailPanel>(), "Button_replay_over");
-        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
-        Assert.Equal(7, Board().OfType<BaseBlock>().Count());
-        Shoot(run);
-        EndTurn(run);
-        run.Until(() => run.OnTop<RevivePanel>());
+        run.Until(() => run.OnTop<GamePanel>() && GameRun.Scene.isReady);
+        Assert.Equal(7, GameRun.Board().OfType<BaseBlock>().Count());
+        FailToRevive(run);
         run.Click(run.Panel<RevivePanel>(), "Button_continue");
-        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
+        run.Until(() => run.OnTop<GamePanel>() && GameRun.Scene.isReady);
         Assert.Contains("[MagicSDK] show video", run.log);
-        Assert.Equal(new[] { 4, 5, 5, 5, 5 }, Board().OfType<BaseBlock>().Select(b => b.row).OrderBy(r => r));
-        Assert.Equal(3, Shoot(run).Count);
-        EndTurn(run);
-        Assert.True(run.OnTop<GamePanel>() && Scene.isReady);
+        Assert.Equal(new[] { 4, 5, 5, 5, 5 }, GameRun.Board().OfType<BaseBlock>().Select(b => b.row).OrderBy(r => r));
+        Assert.Equal(3, run.Shoot().Count);
+        run.EndTurn();
+        Assert.True(run.OnTop<GamePanel>() && GameRun.Scene.isReady);
     }
 
     /// <summary>Stars: 180 of bestScore 300 (kills 3+2+2+2+2) gives 1, exactly 70% (3+3+3+2) gives 2 and raises the stored stars; no bonus below 3.</summary>
@@ -122,25 +116,25 @@ public class PlayTests
     {
         var run = new GameRun().Start();
         DataRecord.UnlockStageCount = 3;
-        PlayStage(run, 3);
+        run.PlayStage(3);
         int coins = DataRecord.Coins;
         Turn(run, B(1, 0), B(1, 3), B(1, 6));
         Turn(run, B(3, 0), B(3, 6));
         Turn(run, B(3, 3), B(5, 0));
         Turn(run, B(4, 3), B(5, 2));
         Turn(run, B(5, 4), B(5, 6));
-        run.Until(() => Opened<StapassPanel>(run));
+        run.Until(() => run.Opened<StapassPanel>());
         Assert.Equal(WTools.GetLanguageText(106006), run.Text(run.Panel<StapassPanel>(), "Text_title"));
         Assert.Equal((180, 1), (DataRecord.GetStageScoreByIndex(3, 0), DataRecord.GetStageStarsByIndex(3)));
         DismissRatePrompt<StapassPanel>(run);
 
         run.Click(run.Panel<StapassPanel>(), "Button_replay_over");
-        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
+        run.Until(() => run.OnTop<GamePanel>() && GameRun.Scene.isReady);
         Turn(run, B(1, 0), B(1, 3), B(1, 6));
         Turn(run, B(3, 0), B(3, 6), B(5, 0));
         Turn(run, B(3, 3), B(5, 2), B(5, 4));
         Turn(run, B(4, 3), B(5, 6));
-        run.Until(() => Opened<StapassPanel>(run));
+        run.Until(() => run.Opened<StapassPanel>());
         Assert.Equal(WTools.GetLanguageText(106007), run.Text(run.Panel<StapassPanel>(), "Text_title"));
         Assert.Equal((210, 2), (DataRecord.GetStageScoreByIndex(3, 0), DataRecord.GetStageStarsByIndex(3)));
         run.Frames(120);
@@ -152,15 +146,15 @@ public class PlayTests
     public void Replaying_an_older_stage_unlocks_nothing_and_pays_no_second_bonus()
     {
         var run = new GameRun().Start();
-        PlayStage(run, 1);
-        ClearStage1(run, Shoot(run));
+        run.PlayStage(1);
+        run.ClearStage1();
         run.Frames(120);
         DismissRatePrompt<StapassPanel>(run);
         int coins = DataRecord.Coins, plays = DataRecord.PlayStageTrack;
         run.Click(run.Panel<StapassPanel>(), "Button_replay_over");
-        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
+        run.Until(() => run.OnTop<GamePanel>() && GameRun.Scene.isReady);
         Assert.Equal(plays + 1, DataRecord.PlayStageTrack);
-        ClearStage1(run, Shoot(run));
+        run.ClearStage1();
         run.Frames(120);
         Assert.Equal(2, DataRecord.UnlockStageCount);
         Assert.Equal(coins, DataRecord.Coins);
@@ -175,24 +169,22 @@ public class PlayTests
     {
         var run = new GameRun().Start();
         DataRecord.UnlockStageCount = 3;
-        PlayStage(run, 3);
-        Shoot(run);
-        EndTurn(run);
-        run.Until(() => run.OnTop<RevivePanel>());
+        run.PlayStage(3);
+        FailToRevive(run);
         run.Click(run.Panel<RevivePanel>(), "Button_continue");
-        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
+        run.Until(() => run.OnTop<GamePanel>() && GameRun.Scene.isReady);
         for (int turn = 2; turn <= 4; turn++)
         {
-            Shoot(run);
-            EndTurn(run);
+            run.Shoot();
+            run.EndTurn();
         }
-        run.Until(() => Opened<StafailPanel>(run), 60);
+        run.Until(() => run.Opened<StafailPanel>(), 60);
         Assert.Single(run.log.Split('\n'), l => l.Contains("open panel revive_panel"));
         DismissRatePrompt<StafailPanel>(run);
         run.Click(run.Panel<StafailPanel>(), "Button_rate_over");
         run.Until(() => run.OnTop<RatePanel>());
         run.Click(run.Panel<RatePanel>(), "Button_close_rate");
-        run.Until(() => Opened<StafailPanel>(run));
+        run.Until(() => run.Opened<StafailPanel>());
         run.Click(run.Panel<StafailPanel>(), "Button_home_over");
         run.Until(() => run.OnTop<ChallengePanel>());
     }
@@ -214,8 +206,8 @@ public class PlayTests
         {
             ClientConfig.STATS_SERVER = "127.0.0.1:" + port;
             Task<HttpListenerContext> request = listener.GetContextAsync();
-            PlayStage(run, 1);
-            ClearStage1(run, Shoot(run));
+            run.PlayStage(1);
+            run.ClearStage1();
             for (int i = 0; i < 500 && !request.IsCompleted; i++)
             {
                 Host.RunFrame();
@@ -242,16 +234,16 @@ public class PlayTests
     {
         var run = new GameRun().Start();
         DataRecord.UnlockStageCount = 3;
-        PlayStage(run, 2);
-        Ball ball = Shoot(run)[0];
-        Hit(ball, Block(3, 0));
+        run.PlayStage(2);
+        Ball ball = run.Shoot()[0];
+        GameRun.Hit(ball, GameRun.Block(3, 0));
         Assert.Equal(new[] { (1, 0), (1, 2), (1, 4), (1, 6), (2, 0), (2, 3), (2, 6) }, Cells());
-        Hit(ball, Block(2, 3));
+        GameRun.Hit(ball, GameRun.Block(2, 3));
         Assert.Equal(new[] { (1, 0), (1, 6), (2, 0), (2, 6) }, Cells());
 
-        Scene.StartGame(BlockMgrType.stageBlockMgr, 103);
-        run.Until(() => Scene.isReady);
-        Hit(Shoot(run)[0], Block(4, 3));
+        GameRun.Scene.StartGame(BlockMgrType.stageBlockMgr, 103);
+        run.Until(() => GameRun.Scene.isReady);
+        GameRun.Hit(run.Shoot()[0], GameRun.Block(4, 3));
         Assert.Equal(new[] { (1, 0), (1, 6), (3, 0), (3, 6) }, Cells());
         Assert.Empty(run.Errors());
     }
@@ -262,46 +254,46 @@ public class PlayTests
     {
         var run = new GameRun().Start();
         DataRecord.UnlockStageCount = 3;
-        PlayStage(run, 2);
-        List<Ball> balls = Shoot(run);
-        Touch(Prop(3, 5).collider2D.gameObject, balls[0].collider2D);
-        Assert.DoesNotContain(Board().OfType<BaseBlock>(), b => b.row == 3);
-        Touch(Prop(1, 5).collider2D.gameObject, balls[0].collider2D);
-        Assert.DoesNotContain(Board().OfType<BaseBlock>(), b => b.row == 1);
-        Assert.Equal(3, Board().OfType<BaseBlock>().Count());
+        run.PlayStage(2);
+        List<Ball> balls = run.Shoot();
+        GameRun.Touch(Prop(3, 5).collider2D.gameObject, balls[0].collider2D);
+        Assert.DoesNotContain(GameRun.Board().OfType<BaseBlock>(), b => b.row == 3);
+        GameRun.Touch(Prop(1, 5).collider2D.gameObject, balls[0].collider2D);
+        Assert.DoesNotContain(GameRun.Board().OfType<BaseBlock>(), b => b.row == 1);
+        Assert.Equal(3, GameRun.Board().OfType<BaseBlock>().Count());
 
-        Scene.StartGame(BlockMgrType.stageBlockMgr, 103);
-        run.Until(() => Scene.isReady);
-        balls = Shoot(run);
+        GameRun.Scene.StartGame(BlockMgrType.stageBlockMgr, 103);
+        run.Until(() => GameRun.Scene.isReady);
+        balls = run.Shoot();
         GameObject copy = Prop(4, 1).collider2D.gameObject;
-        Touch(copy, balls[0].collider2D);
-        Touch(copy, balls[0].collider2D);
+        GameRun.Touch(copy, balls[0].collider2D);
+        GameRun.Touch(copy, balls[0].collider2D);
         Host.RunFrame();
-        Assert.Equal(4, InPlay().Count);
-        Touch(copy, InPlay().Except(balls).Single().collider2D);
+        Assert.Equal(4, GameRun.InPlay().Count);
+        GameRun.Touch(copy, GameRun.InPlay().Except(balls).Single().collider2D);
         Host.RunFrame();
-        Assert.Equal(4, InPlay().Count);
+        Assert.Equal(4, GameRun.InPlay().Count);
 
         GameObject scatter = Prop(4, 5).collider2D.gameObject;
         Vector2 v = balls[1].rigidbody2D.velocity;
-        Touch(scatter, balls[1].collider2D);
+        GameRun.Touch(scatter, balls[1].collider2D);
         Vector2 w = balls[1].rigidbody2D.velocity;
         Assert.True(w.y >= 0 && w != v && Mathf.Abs(w.magnitude - v.magnitude) < 0.01f);
         balls[1].rigidbody2D.velocity = v = new Vector2(v.x, -v.y);
-        Touch(scatter, balls[1].collider2D);
+        GameRun.Touch(scatter, balls[1].collider2D);
         w = balls[1].rigidbody2D.velocity;
         Assert.True(w.y < 0 && Vector2.Angle(v, w) <= 5.01f && Mathf.Abs(w.magnitude - v.magnitude) < 0.01f, "falling ball scattered to " + w);
 
-        Touch(Prop(2, 1).collider2D.gameObject, balls[2].collider2D);
+        GameRun.Touch(Prop(2, 1).collider2D.gameObject, balls[2].collider2D);
         Assert.True(balls[2].isRebounding && balls[2].collider2D.gameObject.layer == 15);
         GameObject downWall = Object.FindObjectsOfType<Collision2DDivertor>().First(d => d.gameObject.layer == 9).gameObject;
         downWall.SendMessage("OnCollisionExit2D", new Collision2D(balls[2].collider2D));
         Assert.False(balls[2].isRebounding);
         Assert.Equal(12, balls[2].collider2D.gameObject.layer);
 
-        Touch(Prop(2, 5).collider2D.gameObject, balls[2].collider2D);
+        GameRun.Touch(Prop(2, 5).collider2D.gameObject, balls[2].collider2D);
         Assert.True(balls[2].isDestroyed);
-        Assert.Equal(3, InPlay().Count);
+        Assert.Equal(3, GameRun.InPlay().Count);
         Assert.Empty(run.Errors());
     }
 
@@ -313,125 +305,30 @@ public class PlayTests
         run.Until(() => run.OnTop<T>());
     }
 
-    private static bool Opened<T>(GameRun run) where T : WPanel => run.Panel<T>() != null && run.Panel<T>().state == WDefine.Opened;
-
-    private static GamingScene Scene => (GamingScene)WEntry.instance.GetManager<GameSceneManager>().currentScene;
-
-    /// <summary>Home, Button_play_home, then the stage list's item of that sortIndex.</summary>
-    private static void PlayStage(GameRun run, int sortIndex)
+    /// <summary>A turn on stage 3 that hits nothing: its bottom row reaches the fail line and RevivePanel opens.</summary>
+    private static void FailToRevive(GameRun run)
     {
-        run.Click(run.Panel<HomePanel>(), "Button_play_home");
-        run.Until(() => run.OnTop<ChallengePanel>());
-        Transform content = GameRun.Node(run.Panel<ChallengePanel>().gameObject.transform, "Content");
-        Transform item = Enumerable.Range(0, content.childCount).Select(content.GetChild)
-            .First(t => t.gameObject.activeSelf && t.Find("Text_item_title").GetComponent<Text>().text == sortIndex.ToString());
-        item.Find("item_challenge_component").GetComponent<Button>().onClick.Invoke();
-        run.Until(() => run.OnTop<GamePanel>() && Scene.isReady);
-    }
-
-    /// <summary>Pointer down in the game area, a drag up and to the right, pointer up.</summary>
-    private static void Aim(GameRun run)
-    {
-        var area = GameRun.Node(run.Panel<GamePanel>().gameObject.transform, "GameWorld").GetComponent<WEventTriggerListener>();
-        Host.SetPointer(true, new Vector2(540, 600));
-        Host.RunFrame();
-        area.OnPointerDown(new PointerEventData(EventSystem.current));
-        Host.RunFrame();
-        Host.SetPointer(true, new Vector2(700, 900));
-        Host.RunFrames(2);
-        Host.SetPointer(false, new Vector2(700, 900));
-        Host.RunFrame();
-        area.OnPointerUp(new PointerEventData(EventSystem.current));
-    }
-
-    /// <summary>Aims and runs frames until the whole volley is out; the balls in play.</summary>
-    private static List<Ball> Shoot(GameRun run)
-    {
-        int count = Scene.ballMgr.ballsCount;
-        Aim(run);
-        run.Until(() => InPlay().Count == count, 120);
-        run.Frames(10);
-        return InPlay();
+        run.Shoot();
+        run.EndTurn();
+        run.Until(() => run.OnTop<RevivePanel>());
     }
 
     /// <summary>A turn: shoot, kill these blocks (by row and column), balls back, the board moves.</summary>
     private static void Turn(GameRun run, params (int row, int column)[] kills)
     {
-        List<Ball> balls = Shoot(run);
+        List<Ball> balls = run.Shoot();
         foreach (var (row, column) in kills)
         {
-            BaseBlock block = Block(row, column);
+            BaseBlock block = GameRun.Block(row, column);
             while (!block.isDestroyed)
-                Hit(balls[0], block);
+                GameRun.Hit(balls[0], block);
         }
-        EndTurn(run);
+        run.EndTurn();
     }
 
     private static (int, int) B(int row, int column) => (row, column);
 
-    /// <summary>Every ball in flight enters the fail line (the first one again after it is set back on the
-    /// bottom line), then frames run while the board moves; what reaches the fail line touches it.</summary>
-    private static void EndTurn(GameRun run)
-    {
-        List<Ball> balls = Balls();
-        foreach (Ball ball in balls)
-            Touch(FailLine.gameObject, ball.collider2D);
-        foreach (Ball ball in balls.Where(b => !b.isDestroyed && b.collider2D.gameObject.layer == 12))
-            Touch(FailLine.gameObject, ball.collider2D);
-        float failTop = FailLine.transform.position.y + FailLine.size.y / 2;
-        var touched = new HashSet<BounceEntity>();
-        run.Until(() =>
-        {
-            foreach (BounceEntity e in Board())
-                if (e.transform.position.y - 0.5f <= failTop && touched.Add(e))
-                    Touch(FailLine.gameObject, e.collider2D);
-            return Scene.isReady || !run.OnTop<GamePanel>();
-        }, 300);
-    }
+    private static (int, int)[] Cells() => GameRun.Board().OfType<BaseBlock>().Select(b => (b.row, b.column)).OrderBy(c => c).ToArray();
 
-    /// <summary>All six blocks of stage 1 in one turn: 10+20+...+60 = 210 of bestScore 150.</summary>
-    private static void ClearStage1(GameRun run, List<Ball> balls)
-    {
-        foreach (BaseBlock block in Board().OfType<BaseBlock>().Where(b => b.row == 1 || b.column != 6).ToList())
-            while (!block.isDestroyed)
-                Hit(balls[0], block);
-        Hit(balls[1], Block(2, 6));
-        EndTurn(run);
-        run.Until(() => Opened<StapassPanel>(run));
-    }
-
-    /// <summary>A ball hits a block: the engine notifies both colliders' objects.</summary>
-    private static void Hit(Ball ball, BounceEntity block)
-    {
-        Collider2D a = ball.collider2D, b = block.collider2D;
-        b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(a));
-        a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(b));
-    }
-
-    /// <summary>A trigger contact: both objects get OnTriggerEnter2D with the other's collider.</summary>
-    private static void Touch(GameObject trigger, Collider2D other)
-    {
-        Collider2D own = trigger.GetComponent<Collider2D>();
-        trigger.SendMessage("OnTriggerEnter2D", other);
-        other.gameObject.SendMessage("OnTriggerEnter2D", own);
-    }
-
-    private static BoxCollider2D FailLine => Object.FindObjectsOfType<Trigger2DDivertor>().First(t => t.gameObject.layer == 10).GetComponent<BoxCollider2D>();
-
-    /// <summary>Live balls of the ball manager (shot, copied, new), found through their colliders.</summary>
-    private static List<Ball> Balls() => Object.FindObjectsOfType<Collider2D>()
-        .Select(c => Scene.ballMgr.GetEntityByTransform<Ball>(c.transform)).Where(b => b != null && !b.isDestroyed).Distinct().ToList();
-
-    private static List<Ball> InPlay() => Balls().Where(b => b.collider2D.gameObject.layer == 12 || b.collider2D.gameObject.layer == 15).ToList();
-
-    /// <summary>Live blocks and props on the board.</summary>
-    private static List<BounceEntity> Board() => Object.FindObjectsOfType<Collider2D>()
-        .Where(c => c.gameObject.layer == 11 || c.gameObject.layer == 14)
-        .Select(c => Scene.blockMgr.GetEntityByTransform<BounceEntity>(c.transform)).Where(e => e != null && !e.isDestroyed).Distinct().ToList();
-
-    private static (int, int)[] Cells() => Board().OfType<BaseBlock>().Select(b => (b.row, b.column)).OrderBy(c => c).ToArray();
-
-    private static BaseBlock Block(int row, int column) => Board().OfType<BaseBlock>().FirstOrDefault(b => b.row == row && b.column == column);
-
-    private static BaseProp Prop(int row, int column) => Board().OfType<BaseProp>().First(p => p.row == row && p.column == column);
+    private static BaseProp Prop(int row, int column) => GameRun.Board().OfType<BaseProp>().First(p => p.row == row && p.column == column);
 }
