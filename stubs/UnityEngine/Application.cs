@@ -7,11 +7,10 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
+        Android = 11,
     }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
     public enum SystemLanguage
     {
@@ -29,18 +28,12 @@ namespace UnityEngine
         static Assembly s_game;
 
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isMobilePlatform => true;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         /// <summary>"StreamingAssets" beside the running assembly.</summary>
         public static string streamingAssetsPath =>
             Path.Combine(AppContext.BaseDirectory, "StreamingAssets").Replace('\\', '/');
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\').Replace('\\', '/');
 
         /// <summary>The folder named by GAME_DATA_PATH, else ~/.local/share/game-data (created when missing).</summary>
         public static string persistentDataPath
@@ -54,7 +47,6 @@ namespace UnityEngine
                 return p.TrimEnd('/', '\\').Replace('\\', '/');
             }
         }
-        public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache").Replace('\\', '/');
 
         public static string productName => GameAssembly()?.GetCustomAttribute<AssemblyProductAttribute>()?.Product ?? "";
         public static string version
@@ -68,8 +60,6 @@ namespace UnityEngine
                 return plus >= 0 ? v.Substring(0, plus) : v;
             }
         }
-        public static string identifier => "com.standin." + productName.ToLowerInvariant();
-        public static string companyName => GameAssembly()?.GetCustomAttribute<AssemblyCompanyAttribute>()?.Company ?? "";
 
         /// <summary>The assembly named "Game" when loaded, else the entry assembly.</summary>
         static Assembly GameAssembly()
@@ -82,40 +72,18 @@ namespace UnityEngine
 
         /// <summary>There is no browser: the URL goes to the log.</summary>
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-
-        /// <summary>Logs and raises Host.QuitRequested; the host decides to stop.</summary>
-        public static void Quit()
-        {
-            Debug.Log("Application.Quit");
-            Host.QuitRequested = true;
-        }
-    }
-
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static float dpi => 420f;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool fullScreen { get; set; } = true;
     }
 
     public static class SystemInfo
     {
         public static string deviceModel => "StandIn Device";
-        public static string deviceName => "StandIn";
-        public static string deviceUniqueIdentifier => "standin-device-0001";
         public static string operatingSystem => "Android (stand-in)";
         public static bool supportsImageEffects => false;
-        public static int systemMemorySize => 4096;
     }
 }

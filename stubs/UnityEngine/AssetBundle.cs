@@ -13,9 +13,7 @@ namespace UnityEngine
     {
         readonly ulong m_hi, m_lo;
         Hash128(ulong hi, ulong lo) { m_hi = hi; m_lo = lo; }
-        public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3) : this(((ulong)u32_0 << 32) | u32_1, ((ulong)u32_2 << 32) | u32_3) { }
 
-        public bool isValid => m_hi != 0 || m_lo != 0;
         /// <summary>32 hex digits (shorter input is padded with zeros on the right); bad input gives the zero hash.</summary>
         public static Hash128 Parse(string hashString)
         {
@@ -26,21 +24,9 @@ namespace UnityEngine
                 ? new Hash128(hi, lo) : default;
         }
         public override string ToString() => m_hi.ToString("x16") + m_lo.ToString("x16");
-        public static bool operator ==(Hash128 a, Hash128 b) => a.Equals(b);
-        public static bool operator !=(Hash128 a, Hash128 b) => !a.Equals(b);
         public bool Equals(Hash128 o) => m_hi == o.m_hi && m_lo == o.m_lo;
         public override bool Equals(object o) => o is Hash128 h && Equals(h);
         public override int GetHashCode() => HashCode.Combine(m_hi, m_lo);
-    }
-
-    public class TextAsset : Object
-    {
-        byte[] m_bytes = new byte[0];
-        public TextAsset() { }
-        public TextAsset(string text) => m_bytes = Encoding.UTF8.GetBytes(text ?? "");
-        public string text => Encoding.UTF8.GetString(m_bytes);
-        public byte[] bytes => m_bytes;
-        public override string ToString() => text;
     }
 
     /// <summary>The bundle list of a project, read from {"type":"AssetBundleManifest","bundles":[{"name":..,"hash":..}]}.</summary>
@@ -50,11 +36,8 @@ namespace UnityEngine
         internal readonly Dictionary<string, Hash128> m_hashes = new Dictionary<string, Hash128>();
 
         public string[] GetAllAssetBundles() => m_names.ToArray();
-        public string[] GetAllAssetBundlesWithVariant() => new string[0];
         public Hash128 GetAssetBundleHash(string assetBundleName) =>
             assetBundleName != null && m_hashes.TryGetValue(assetBundleName, out Hash128 h) ? h : default;
-        public string[] GetAllDependencies(string assetBundleName) => new string[0];
-        public string[] GetDirectDependencies(string assetBundleName) => new string[0];
     }
 
     public sealed class AssetBundle : Object
@@ -68,16 +51,12 @@ namespace UnityEngine
 
         AssetBundle() { }
 
-        public bool isStreamedSceneAssetBundle => false;
-
         /// <summary>The bundle in that file, or null (with an error logged) when there is none.</summary>
         public static AssetBundle LoadFromFile(string path)
         {
             if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
             return FromBytes(File.ReadAllBytes(path), Path.GetFileName(path));
         }
-        public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path);
-        public static AssetBundle LoadFromMemory(byte[] binary) => FromBytes(binary, "");
 
         internal static AssetBundle FromBytes(byte[] bytes, string fileName)
         {
@@ -133,29 +112,13 @@ namespace UnityEngine
             return s_types[typeName] = found;
         }
 
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
         /// <summary>The object the file holds when it is of that type; from an empty file, a blank asset of that type.</summary>
-        public Object LoadAsset(string name, Type type)
-        {
-            if (m_blank) return Blank(type);
-            return m_asset != null && type.IsInstanceOfType(m_asset) ? m_asset : null;
-        }
-        public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
+        public T LoadAsset<T>(string name) where T : Object => m_blank ? (T)Blank(typeof(T)) : m_asset as T;
         public T[] LoadAllAssets<T>() where T : Object
         {
-            Object[] all = LoadAllAssets(typeof(T));
-            var typed = new T[all.Length];
-            for (int i = 0; i < all.Length; i++) typed[i] = (T)all[i];
-            return typed;
+            T o = LoadAsset<T>(m_assetName);
+            return o != null ? new[] { o } : new T[0];
         }
-        public Object[] LoadAllAssets(Type type)
-        {
-            Object o = LoadAsset(m_assetName, type);
-            return o != null ? new[] { o } : new Object[0];
-        }
-        public string[] GetAllAssetNames() => new[] { m_assetName.ToLowerInvariant() };
-        public bool Contains(string name) => string.Equals(name, m_assetName, StringComparison.OrdinalIgnoreCase);
 
         /// <summary>Blank asset named after the file. Objects and components come from one placeholder prefab
         /// (its transform a RectTransform) that grows children and components when asked.</summary>
@@ -170,7 +133,6 @@ namespace UnityEngine
                 }
                 return type == typeof(Object) || type == typeof(GameObject) ? m_blankPrefab : m_blankPrefab.GetComponent(type);
             }
-            if (type == typeof(Texture)) type = typeof(Texture2D);
             if (m_blanks.TryGetValue(type, out Object made) && made) return made;
             if (type.IsAbstract) return null;
             made = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);

@@ -6,14 +6,12 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public abstract class UnityEventBase
     {
         public void RemoveAllListeners() => Clear();
         internal abstract void Clear();
-        public int GetPersistentEventCount() => 0;
     }
 
     [Serializable]
@@ -21,7 +19,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> m_calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => m_calls.Add(call);
-        public void RemoveListener(UnityAction call) => m_calls.Remove(call);
         internal override void Clear() => m_calls.Clear();
         /// <summary>Calls every listener, in the order they were added.</summary>
         public void Invoke()
@@ -35,24 +32,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> m_calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => m_calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_calls.Remove(call);
         internal override void Clear() => m_calls.Clear();
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in m_calls.ToArray()) call(arg0);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        readonly List<UnityAction<T0, T1>> m_calls = new List<UnityAction<T0, T1>>();
-        public void AddListener(UnityAction<T0, T1> call) => m_calls.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => m_calls.Remove(call);
-        internal override void Clear() => m_calls.Clear();
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> call in m_calls.ToArray()) call(arg0, arg1);
-        }
     }
 }

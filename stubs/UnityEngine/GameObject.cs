@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public sealed class GameObject : Object
     {
         [NonSerialized] internal readonly List<Component> m_components = new List<Component>();
@@ -33,8 +31,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public Transform transform => m_transform;
         public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) => tag == t;
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy => m_activeSelf && !m_destroyed
             && (m_transform.m_parent == null ? !m_isAsset : m_transform.m_parent.m_gameObject.activeInHierarchy);
@@ -109,7 +105,6 @@ namespace UnityEngine
                 if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
             return m_placeholder ? Blank(type) : null;
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 
         /// <summary>A placeholder supplies a blank component of a type it lacks.</summary>
         Component Blank(Type type) =>
@@ -122,10 +117,8 @@ namespace UnityEngine
                 if (!c.m_destroyed && c is T t) list.Add(t);
             return list.ToArray();
         }
-        public Component[] GetComponents(Type type) => m_components.FindAll(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray();
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
         {
             var list = new List<Component>();
@@ -152,20 +145,7 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                foreach (Component c in t.m_gameObject.m_components)
-                    if (!c.m_destroyed && c is T found) return found;
-            }
-            return default;
-        }
-
         // ---- messages ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => SendMessage(methodName, value);
         /// <summary>Calls the method of that name (private too) on each behaviour of this active object.</summary>
         public void SendMessage(string methodName, object value)
         {
@@ -191,13 +171,6 @@ namespace UnityEngine
                 Transform t = slash < 0 ? go.m_transform : go.m_transform.Find(path.Substring(slash + 1));
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
-            return null;
-        }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Host.s_objects.ToArray())
-                if (go && go.activeInHierarchy && go.tag == tag) return go;
             return null;
         }
 
@@ -232,7 +205,7 @@ namespace UnityEngine
             var go = new GameObject(src.name)
             {
                 m_activeSelf = src.m_activeSelf, m_placeholder = src.m_placeholder, m_isAsset = true,
-                layer = src.layer, tag = src.tag,
+                layer = src.layer,
             };
             if (src.m_transform is RectTransform) go.ReplaceTransform(new RectTransform());
             map[src] = go;

@@ -10,9 +10,6 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static readonly List<KeyValuePair<Object, float>> s_pendingDestroy = new List<KeyValuePair<Object, float>>();
 
-        /// <summary>True once the game called Application.Quit.</summary>
-        public static bool QuitRequested { get; internal set; }
-
         /// <summary>One frame: time advances 1/60 s x timeScale; Start for new behaviours, FixedUpdate
         /// (not while timeScale is 0), Update, LateUpdate, tweens, then the end-of-frame destroys.</summary>
         public static void RunFrame()
@@ -70,7 +67,6 @@ namespace UnityEngine
             Caching.ClearCache();
             PlayerPrefs.Reload();
             Debug.unityLogger.logEnabled = true;
-            QuitRequested = false;
         }
 
         internal static void ScheduleDestroy(Object obj, float due) => s_pendingDestroy.Add(new KeyValuePair<Object, float>(obj, due));

@@ -1,10 +1,9 @@
-// Stand-in for the game engine (JSON): JsonUtility reads and writes the fields the engine serializes.
+// Stand-in for the game engine (JSON): JsonUtility reads the fields the engine serializes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -13,15 +12,6 @@ namespace UnityEngine
     /// not static, readonly or [NonSerialized]. Lists, arrays, nested classes and structs, enums (as numbers).</summary>
     public static class JsonUtility
     {
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json)) return null;
-            object o = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateBare(type) : Activator.CreateInstance(type, true);
-            using JsonDocument doc = JsonDocument.Parse(json);
-            Fill(doc.RootElement, o);
-            return o;
-        }
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             using JsonDocument doc = JsonDocument.Parse(json);
@@ -82,47 +72,6 @@ namespace UnityEngine
             object o = type.IsValueType ? (current ?? Activator.CreateInstance(type)) : Activator.CreateInstance(type, true);
             Fill(v, o);
             return o;
-        }
-
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null) return "";
-            var stream = new System.IO.MemoryStream();
-            using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint }))
-                Write(w, obj, obj.GetType());
-            return Encoding.UTF8.GetString(stream.ToArray());
-        }
-
-        static void Write(Utf8JsonWriter w, object v, Type type)
-        {
-            switch (v)
-            {
-                case null when type == typeof(string): w.WriteStringValue(""); return;
-                case null: w.WriteStartObject(); w.WriteEndObject(); return;
-                case string s: w.WriteStringValue(s); return;
-                case bool b: w.WriteBooleanValue(b); return;
-                case Enum en: w.WriteNumberValue(Convert.ToInt64(en)); return;
-                case float f: w.WriteNumberValue(f); return;
-                case double d: w.WriteNumberValue(d); return;
-                case Object o: w.WriteStartObject(); w.WriteNumber("instanceID", o.GetInstanceID()); w.WriteEndObject(); return;
-            }
-            if (type.IsPrimitive) { w.WriteNumberValue(Convert.ToInt64(v)); return; }
-            if (v is IList list)
-            {
-                Type et = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                w.WriteStartArray();
-                foreach (object item in list) Write(w, item, et);
-                w.WriteEndArray();
-                return;
-            }
-            w.WriteStartObject();
-            foreach (FieldInfo f in Fields(type))
-            {
-                w.WritePropertyName(f.Name);
-                Write(w, f.GetValue(v), f.FieldType);
-            }
-            w.WriteEndObject();
         }
     }
 }

@@ -5,18 +5,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
-using UnityEngine.Networking;
 
 namespace UnityEngine
 {
     public class AsyncOperation
     {
-        internal Func<bool> m_isDone;
-        internal Func<float> m_progress;
-        public bool isDone => m_isDone == null || m_isDone();
-        public float progress => m_progress?.Invoke() ?? (isDone ? 1f : 0f);
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     /// <summary>One download: file at once, http(s) in the background. Fields are read by the main thread.</summary>
@@ -27,7 +20,6 @@ namespace UnityEngine
         public volatile bool done;
         public byte[] bytes;
         public string error;
-        public long responseCode;
 
         public static bool IsRemote(string url) =>
             url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase);
@@ -46,7 +38,7 @@ namespace UnityEngine
         {
             if (IsRemote(url)) { Task.Run(() => Http(url, onDone)); return; }
             string path = LocalPath(url);
-            if (File.Exists(path)) { bytes = File.ReadAllBytes(path); responseCode = 200; }
+            if (File.Exists(path)) bytes = File.ReadAllBytes(path);
             else error = "Cannot connect to destination host";
             onDone?.Invoke(this);
             done = true;
@@ -57,7 +49,6 @@ namespace UnityEngine
             try
             {
                 using HttpResponseMessage r = await s_http.GetAsync(url);
-                responseCode = (long)r.StatusCode;
                 bytes = await r.Content.ReadAsByteArrayAsync();
                 if (!r.IsSuccessStatusCode) error = "HTTP/1.1 " + (int)r.StatusCode + " " + r.ReasonPhrase;
             }
@@ -76,26 +67,19 @@ namespace UnityEngine
 
         public string url { get; }
         public bool isDone => m_fetch.done;
-        public float progress => isDone ? 1f : 0f;
         public string error => isDone ? m_fetch.error : null;
-        public byte[] bytes => isDone ? m_fetch.bytes ?? new byte[0] : new byte[0];
-        public string text => System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
-        public AssetBundle assetBundle => isDone && m_fetch.error == null ? AssetBundle.FromBytes(m_fetch.bytes, Fetch.FileName(url)) : null;
+        public string text => System.Text.Encoding.UTF8.GetString(isDone ? m_fetch.bytes ?? new byte[0] : new byte[0]).TrimStart('\uFEFF');
         public void Dispose() { }
 
         /// <summary>URL-encodes as the engine does: spaces become '+', other reserved bytes %xx.</summary>
         public static string EscapeURL(string s) => System.Web.HttpUtility.UrlEncode(s);
-        public static string UnEscapeURL(string s) => System.Web.HttpUtility.UrlDecode(s);
     }
 
     /// <summary>Remembers which bundle URL was cached under which hash (this run only).</summary>
     public static class Caching
     {
         static readonly HashSet<string> s_cached = new HashSet<string>();
-        public static bool ready => true;
-        public static bool compressionEnabled { get; set; }
         public static bool IsVersionCached(string url, Hash128 hash) { lock (s_cached) return s_cached.Contains(url + "|" + hash); }
-        public static bool IsVersionCached(string url, int version) { lock (s_cached) return s_cached.Contains(url + "|v" + version); }
         public static bool ClearCache() { lock (s_cached) s_cached.Clear(); return true; }
         internal static void Add(string key) { lock (s_cached) s_cached.Add(key); }
     }
@@ -103,21 +87,10 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
-
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
         internal byte[] m_data;
-        public byte[] data => m_data;
-        public string text => m_data == null ? null : System.Text.Encoding.UTF8.GetString(m_data).TrimStart('\uFEFF');
-        public bool isDone { get; internal set; }
-        public void Dispose() { }
     }
-
-    public sealed class DownloadHandlerBuffer : DownloadHandler { }
 
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
     {
@@ -125,67 +98,50 @@ namespace UnityEngine.Networking
         AssetBundle m_bundle;
         public DownloadHandlerAssetBundle(string url, uint crc) => m_fileName = Fetch.FileName(url);
         /// <summary>The bundle read from the downloaded bytes (null when the request failed).</summary>
-        public AssetBundle assetBundle => m_bundle ??= isDone && m_data != null ? AssetBundle.FromBytes(m_data, m_fileName) : null;
+        public AssetBundle assetBundle => m_bundle ??= m_data != null ? AssetBundle.FromBytes(m_data, m_fileName) : null;
         public static AssetBundle GetContent(UnityWebRequest www) => (www?.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle;
     }
 
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET";
         Fetch m_fetch;
         string m_cacheKey;
 
-        public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 
         public string url { get; set; }
-        public string method { get; set; } = kHttpVerbGET;
-        public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool isDone => m_fetch != null && m_fetch.done;
         public string error => isDone ? m_fetch.error : null;
-        public bool isNetworkError => isDone && m_fetch.error != null && m_fetch.responseCode == 0;
-        public bool isHttpError => isDone && m_fetch.responseCode >= 400;
-        public long responseCode => isDone ? m_fetch.responseCode : 0;
         public float downloadProgress => isDone ? 1f : 0f;
-        public ulong downloadedBytes => isDone && m_fetch.bytes != null ? (ulong)m_fetch.bytes.Length : 0;
 
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerBuffer() };
-        public static UnityWebRequest GetAssetBundle(string uri) => GetAssetBundle(uri, 0u);
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc) =>
-            new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerAssetBundle(uri, crc) };
+        public static UnityWebRequest GetAssetBundle(string uri) =>
+            new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerAssetBundle(uri, 0u) };
         public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc)
         {
-            UnityWebRequest r = GetAssetBundle(uri, crc);
+            UnityWebRequest r = GetAssetBundle(uri);
             r.m_cacheKey = uri + "|v" + version;
             return r;
         }
         public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc)
         {
-            UnityWebRequest r = GetAssetBundle(uri, crc);
+            UnityWebRequest r = GetAssetBundle(uri);
             r.m_cacheKey = uri + "|" + hash;
             return r;
         }
 
-        public AsyncOperation Send() => SendWebRequest();
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public AsyncOperation Send()
         {
             if (m_fetch == null)
             {
                 m_fetch = new Fetch(url, f =>
                 {
                     if (downloadHandler != null) downloadHandler.m_data = f.bytes;
-                    if (downloadHandler != null) downloadHandler.isDone = true;
                     if (f.error == null && m_cacheKey != null) Caching.Add(m_cacheKey);
                 });
             }
-            return new UnityWebRequestAsyncOperation { webRequest = this, m_isDone = () => isDone, m_progress = () => downloadProgress };
+            return new AsyncOperation();
         }
-        public void Abort() { }
         public void Dispose() { }
-        public static string EscapeURL(string s) => WWW.EscapeURL(s);
-        public static string UnEscapeURL(string s) => WWW.UnEscapeURL(s);
     }
 }

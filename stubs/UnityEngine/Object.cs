@@ -14,7 +14,6 @@ namespace UnityEngine
         [NonSerialized] string m_name = "";
 
         public virtual string name { get => m_name; set => m_name = value ?? ""; }
-        public int GetInstanceID() => m_id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override int GetHashCode() => m_id;
         public override bool Equals(object other) => (other == null || other is Object) && Same(this, other as Object);
@@ -33,30 +32,19 @@ namespace UnityEngine
         public static implicit operator bool(Object exists) => !Same(exists, null);
 
         // ---- destruction ----
-        /// <summary>Destroys the object at the end of the current frame (after t seconds of game time).</summary>
-        public static void Destroy(Object obj, float t)
+        /// <summary>Destroys the object at the end of the current frame.</summary>
+        public static void Destroy(Object obj)
         {
-            if (obj) Host.ScheduleDestroy(obj, Time.time + t);
+            if (obj) Host.ScheduleDestroy(obj, Time.time);
         }
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
-        public static void DestroyObject(Object obj) => Destroy(obj, 0f);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyImmediate(obj);
+        public static void DestroyObject(Object obj) => Destroy(obj);
         public static void DestroyImmediate(Object obj)
         {
             if (obj) obj.DestroyNow();
         }
         internal virtual void DestroyNow() => m_destroyed = true;
 
-        public static void DontDestroyOnLoad(Object target) { }
-
         // ---- search ----
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in LiveObjects(type)) return o;
-            return null;
-        }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();
@@ -76,18 +64,9 @@ namespace UnityEngine
         }
 
         // ---- instantiation ----
-        public static Object Instantiate(Object original) => Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, false, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, true, position, rotation);
+        public static Object Instantiate(Object original) => Clone(original);
 
-        static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        static Object Clone(Object original)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<Object, Object>();
@@ -105,12 +84,7 @@ namespace UnityEngine
                 if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
             clone.name = srcGo.name + "(Clone)";
             Transform st = srcGo.transform, ct = clone.transform;
-            if (parent == null || worldStays)
-            {
-                ct.m_localPosition = st.position; ct.m_localRotation = st.rotation; ct.m_localScale = st.lossyScale;
-            }
-            if (parent != null) ct.SetParentRaw(parent, worldStays);
-            if (pos.HasValue) { ct.position = pos.Value; ct.rotation = rot.Value; }
+            ct.m_localPosition = st.position; ct.m_localRotation = st.rotation; ct.m_localScale = st.lossyScale;
             clone.m_isAsset = false;
             clone.RefreshHierarchy();
             return map[original];

@@ -10,14 +10,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float timeSinceLevelLoad => time;
-        /// <summary>Simulated like the other clocks (no real-time waiting): the unscaled frame time.</summary>
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float fixedTime => time;
-        public static float fixedDeltaTime { get; set; } = Frame;
-        public static float fixedUnscaledDeltaTime => Frame;
-        public static float smoothDeltaTime => deltaTime;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static float fixedDeltaTime => Frame;
         public static int frameCount { get; private set; }
         public static float timeScale
         {
@@ -38,7 +31,6 @@ namespace UnityEngine
         {
             s_timeScale = 1f;
             deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
-            fixedDeltaTime = Frame;
             frameCount = 0;
         }
     }

@@ -7,18 +7,13 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset = 0, Linear = 1, InSine = 2, OutSine = 3, InOutSine = 4, InQuad = 5, OutQuad = 6, InOutQuad = 7 }
-
     public abstract class Tween
     {
         internal object m_target;
         internal float m_delay, m_duration, m_elapsed, m_delayElapsed;
         internal bool m_independentUpdate, m_started, m_killed;
-        internal Ease m_ease = Ease.OutQuad;
         internal TweenCallback m_onComplete;
 
-        public bool active => !m_killed;
-        public object target => m_target;
         internal abstract void Begin();
         internal abstract void Apply(float t);
 
@@ -38,19 +33,8 @@ namespace DG.Tweening
             return t >= 1f;
         }
 
-        float Eased(float t)
-        {
-            switch (m_ease)
-            {
-                case Ease.Linear: return t;
-                case Ease.InSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-                case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2f);
-                case Ease.InOutSine: return -(Mathf.Cos(Mathf.PI * t) - 1f) / 2f;
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - (-2f * t + 2f) * (-2f * t + 2f) / 2f;
-                default: return 1f - (1f - t) * (1f - t);
-            }
-        }
+        /// <summary>The library's default ease (out quad).</summary>
+        static float Eased(float t) => 1f - (1f - t) * (1f - t);
 
         internal void Complete()
         {
@@ -98,20 +82,7 @@ namespace DG.Tweening
             s_tweens.RemoveAll(t => t.m_killed);
         }
 
-        public static int Kill(object targetOrId, bool complete = false)
-        {
-            int n = 0;
-            foreach (Tween t in s_tweens.ToArray())
-                if (!t.m_killed && Equals(t.m_target, targetOrId)) { t.Kill(complete); n++; }
-            return n;
-        }
-        public static int KillAll(bool complete = false)
-        {
-            int n = s_tweens.Count;
-            foreach (Tween t in s_tweens.ToArray()) t.Kill(complete);
-            s_tweens.Clear();
-            return n;
-        }
+        public static void KillAll() => s_tweens.Clear();
     }
 
     public static class ShortcutExtensions
@@ -125,18 +96,5 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.m_delay = delay; return t; }
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.m_independentUpdate = isIndependentUpdate; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.m_onComplete = action; return t; }
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.m_ease = ease; return t; }
-    }
-
-    public static class TweenExtensions
-    {
-        /// <summary>Stops the tween; with complete, the target jumps to the end and OnComplete runs.</summary>
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (t.m_killed) return;
-            if (complete) { if (!t.m_started) t.Begin(); t.Apply(1f); t.Complete(); }
-            t.m_killed = true;
-        }
-        public static bool IsActive(this Tween t) => !t.m_killed;
     }
 }

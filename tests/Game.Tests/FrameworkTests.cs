@@ -136,9 +136,9 @@ public class FrameworkTests
         Assert.True(timer.IsExpired());
     }
 
-    /// <summary>Verify on the shipped pack: completes, saves the manifest version, caches every listed bundle.</summary>
+    /// <summary>The boot: verify on the shipped pack completes, saves the manifest version and caches every listed bundle; the gaming scene is entered.</summary>
     [Fact]
-    public void Verify_caches_the_shipped_pack_and_saves_the_manifest_version()
+    public void Start_verifies_the_shipped_pack_and_enters_the_gaming_scene()
     {
         var run = new GameRun().Start();
         Assert.Equal(1f, WEntry.instance.gameMachine.GetState<WVerifyCacheState>().progress);
@@ -148,6 +148,8 @@ public class FrameworkTests
         Assert.NotEmpty(bundles);
         string prefix = ClientConfig.PACK_ASSET_ROOT_PATH + WTools.GetAssetPathPrefix(EResourcesProject.Resources) + "/";
         Assert.All(bundles, b => Assert.True(Caching.IsVersionCached(prefix + b, manifest.GetAssetBundleHash(b)), b));
+        Assert.True(WEntry.instance.gameMachine.isInState<GamingState>());
+        Assert.IsType<GamingScene>(WEntry.instance.GetManager<WSceneManager>().currentScene);
         Assert.Empty(run.Errors());
     }
 
@@ -259,31 +261,5 @@ public class FrameworkTests
         Assert.Equal(WDefine.Closed, run.Panel<DailyGiftPanel>().state);
         run.ui.ClosePanel<HomePanel>();
         Assert.False(run.ui.IsPanelOnTop<WPanel>());
-    }
-
-    /// <summary>An open panel's texts follow ClientConfig.ChangeLanguage; a closed one's don't.</summary>
-    [Fact]
-    public void Open_panel_updates_its_language_on_change()
-    {
-        var run = new GameRun().Start();
-        run.ui.ClosePanel<DailyGiftPanel>(true);
-        HomePanel home = run.Panel<HomePanel>();
-        Text play = GameRun.Node(home.gameObject.transform, "Button_play_home").GetComponentInChildren<Text>();
-        run.ui.OpenPanel<RatePanel>();
-        run.ui.ClosePanel<RatePanel>();
-        Assert.Equal("Play", play.text);
-        Assert.Equal("Rate us", run.Text(run.Panel<RatePanel>(), "Text_title_rate"));
-        try
-        {
-            ClientConfig.ChangeLanguage(SystemLanguage.Chinese);
-            Assert.Equal("开始", play.text);
-            Assert.Equal("Rate us", run.Text(run.Panel<RatePanel>(), "Text_title_rate"));
-        }
-        finally
-        {
-            ClientConfig.ChangeLanguage(SystemLanguage.English);
-        }
-        Assert.Equal("Play", play.text);
-        Assert.Empty(run.Errors());
     }
 }

@@ -105,7 +105,7 @@ public class MenuTests
         Assert.All(Items(list), i => Assert.False(GameRun.Node(i, "Image_lock").gameObject.activeSelf));
     }
 
-    /// <summary>Job 14: the open panels show config.ini's language (english) and ChangeLanguage switches them to the chinese column.</summary>
+    /// <summary>Job 14: the open panels show config.ini's language (english) and ChangeLanguage switches them to the chinese column; a closed panel keeps its texts.</summary>
     [Fact]
     public void Open_panels_show_the_configured_language_and_follow_ChangeLanguage()
     {
@@ -116,9 +116,12 @@ public class MenuTests
             Transform play = GameRun.Node(run.Panel<HomePanel>().gameObject.transform, "Button_play_home");
             Assert.Equal("Play", play.GetComponentInChildren<Text>().text);
             Assert.Equal("Daily gift", run.Text(run.Panel<DailyGiftPanel>(), "Text_title"));
+            run.ui.OpenPanel<RatePanel>();
+            run.ui.ClosePanel<RatePanel>();
             ClientConfig.ChangeLanguage(SystemLanguage.Chinese);
             Assert.Equal("开始", play.GetComponentInChildren<Text>().text);
             Assert.Equal("每日礼物", run.Text(run.Panel<DailyGiftPanel>(), "Text_title"));
+            Assert.Equal("Rate us", run.Text(run.Panel<RatePanel>(), "Text_title_rate"));
         }
         finally
         {

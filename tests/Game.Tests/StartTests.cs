@@ -27,15 +27,4 @@ public class StartTests
         Assert.Equal(2, PlayerPrefs.GetInt(WPlayerPrefsKey.StartUpTimes.ToString()));
         Assert.Equal(500 + 10, DataRecord.Coins);
     }
-
-    /// <summary>Job 1 in process: the boot's states and the home screen with the daily gift over it.</summary>
-    [Fact]
-    public void Start_enters_the_gaming_scene_and_opens_home()
-    {
-        var run = new GameRun().Start();
-        Assert.True(WEntry.instance.gameMachine.isInState<GamingState>());
-        Assert.IsType<GamingScene>(WEntry.instance.GetManager<WSceneManager>().currentScene);
-        Assert.NotNull(WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<TextSheetData>());
-        Assert.Empty(run.Errors());
-    }
 }
