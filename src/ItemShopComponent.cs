@@ -11,7 +11,6 @@ public class ItemShopComponent : WPoolUIComponent
     private BallRowData _rowData;
     private Action<BallRowData> _onClick;
 
-    private Button _item_button;
     private Image _img_ball;
     private GameObject _img_lock;
     private GameObject _img_select;
@@ -22,7 +21,7 @@ public class ItemShopComponent : WPoolUIComponent
         _rowData = rowData;
         _onClick = onClick;
 
-        _item_button = GetComponentInNode<Button>("item_shop_component");
+        Button button = GetComponentInNode<Button>("item_shop_component");
         _img_ball = GetComponentInNode<Image>("Image_ball");
         _img_lock = GetComponentInNode<RectTransform>("Image_lock").gameObject;
         _img_select = GetComponentInNode<RectTransform>("Image_select").gameObject;
@@ -32,14 +31,9 @@ public class ItemShopComponent : WPoolUIComponent
         string spriteName = _rowData.resPath.Replace(MyDefine.StartPathName, string.Empty).Replace(MyDefine.EndPathName, string.Empty);
         _img_ball.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Ball_Atlas, spriteName);
 
-        _item_button.onClick.AddListener(OnClick);
+        button.onClick.AddListener(OnClick);
 
         UpdateItemState();
-    }
-
-    public ShopState state
-    {
-        get { return DataRecord.IsUnLockBall(_rowData.key) ? ShopState.unLocked : ShopState.isLocked; }
     }
 
     /// <summary>
@@ -47,24 +41,14 @@ public class ItemShopComponent : WPoolUIComponent
     /// </summary>
     public void UpdateItemState()
     {
-        bool isLocked = state == ShopState.isLocked;
+        bool isLocked = !DataRecord.IsUnLockBall(_rowData.key);
         _img_lock.SetActive(isLocked);
         _text_price.text = isLocked ? _rowData.price.ToString() : string.Empty;
         _img_select.SetActive(PlayerPrefs.GetInt(PlayerPrefsKey.PresentBallKey.ToString(), 10001) == _rowData.key);
     }
 
-    public override void DoDestroy()
-    {
-        _item_button.onClick.RemoveAllListeners();
-        _onClick = null;
-        base.DoDestroy();
-    }
-
     private void OnClick()
     {
-        if (_onClick != null)
-        {
-            _onClick(_rowData);
-        }
+        _onClick(_rowData);
     }
 }

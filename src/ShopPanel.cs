@@ -11,7 +11,6 @@ public class ShopPanel : CPanel
 {
     private Text _text_title;
     private Text _text_coins;
-    private Button _button_back;
     private RectTransform _content;
 
     private List<ItemShopComponent> _itemList = new List<ItemShopComponent>();
@@ -28,10 +27,9 @@ public class ShopPanel : CPanel
         base.DoStart();
         _text_title = GetComponentInNode<Text>("Text_shop_title");
         _text_coins = GetComponentInNode<Text>("Text_coins");
-        _button_back = GetComponentInNode<Button>("Button_back");
         _content = GetComponentInNode<RectTransform>("Content");
 
-        _button_back.onClick.AddListener(OnClose);
+        GetComponentInNode<Button>("Button_back").onClick.AddListener(OnClose);
 
         DataSingleton.Instance.onUpdateCoinText += OnUpdateCoins;
     }
@@ -67,22 +65,6 @@ public class ShopPanel : CPanel
         _text_coins.text = DataSingleton.Instance.GameCoin.ToString();
 
         base.Open(direct, args);
-    }
-
-    public override void DoDestroy()
-    {
-        for (int i = 0, count = _itemList.Count; i < count; i++)
-        {
-            if (!_itemList[i].isDestroyed)
-            {
-                _itemList[i].DoDestroy();
-            }
-        }
-        _itemList.Clear();
-
-        DataSingleton.Instance.onUpdateCoinText -= OnUpdateCoins;
-
-        base.DoDestroy();
     }
 
     protected override void OnPressBack()
@@ -121,10 +103,7 @@ public class ShopPanel : CPanel
 
     private void OnUpdateCoins(int coins)
     {
-        if (_text_coins != null)
-        {
-            _text_coins.text = coins.ToString();
-        }
+        _text_coins.text = coins.ToString();
     }
 
     private void OnClose()

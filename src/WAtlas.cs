@@ -15,7 +15,7 @@ public class WAtlas : MonoBehaviour
     {
         for (int i = 0, len = sprites.Count; i < len; ++i)
         {
-            if (sprites[i] != null && sprites[i].name == spriteName)
+            if (sprites[i].name == spriteName)
             {
                 return sprites[i];
             }

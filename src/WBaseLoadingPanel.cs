@@ -3,7 +3,7 @@
 /// </summary>
 public abstract class WBaseLoadingPanel : WPanel
 {
-    public WBaseLoadingPanel(string prefabName, int sortingOrder = 0, bool isUnique = false)
+    public WBaseLoadingPanel(string prefabName, int sortingOrder, bool isUnique)
         : base(prefabName, sortingOrder, isUnique)
     { }
 

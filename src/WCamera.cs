@@ -29,9 +29,6 @@ public class WCamera : WLogic
     public override void DoDestroy()
     {
         base.DoDestroy();
-        if (_camera != null)
-        {
-            Object.Destroy(_camera.gameObject);
-        }
+        Object.Destroy(_camera.gameObject);
     }
 }

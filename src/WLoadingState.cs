@@ -25,7 +25,7 @@ public class WLoadingState : WGameState
     public override void DoUpdate()
     {
         base.DoUpdate();
-        if (_statePhase == EStatePhase.Doing && _loadingArgs.loader.isComplete)
+        if (_loadingArgs.loader.isComplete)
         {
             WEntry.instance.GetManager<WUIManager>().ClosePanel<WLoadingPanel>();
             _statePhase = EStatePhase.Complete;

@@ -24,12 +24,7 @@ public class WMultBatchLoader : WLogic
 
     public float progress
     {
-        get
-        {
-            if (_state == EWMultBatchLoaderState.Complete)
-                return 1f;
-            return _totalWeight > 0 ? _loadedWeight / _totalWeight : 0f;
-        }
+        get { return _totalWeight > 0 ? _loadedWeight / _totalWeight : 0f; }
     }
 
     public void AddLoader(WBatchLoader loader)

@@ -96,12 +96,8 @@ public abstract class WMultInstancePool : WLogic
         string key;
         if (_instance2Path.TryGetValue(obj, out key))
         {
-            List<Object> freeList = GetFreeList(key);
-            if (!freeList.Contains(obj))
-            {
-                Park(obj);
-                freeList.Add(obj);
-            }
+            Park(obj);
+            GetFreeList(key).Add(obj);
         }
         else
         {
@@ -160,7 +156,7 @@ public abstract class WMultInstancePool : WLogic
     private Object GetAsset(string shortPath)
     {
         Object asset;
-        if (!_path2Asset.TryGetValue(shortPath, out asset) || asset == null)
+        if (!_path2Asset.TryGetValue(shortPath, out asset))
         {
             asset = LoadAsset(shortPath);
             if (asset != null)

@@ -9,13 +9,11 @@ public abstract class WPanel : WUIComponent
 {
     /// <summary>
     /// Open panels are kept in sortingOrder, the most recently opened on top among equal orders.
-    /// isUnique is kept as given.
     /// </summary>
-    public WPanel(string prefabName, int sortingOrder = 0, bool isUnique = false)
+    public WPanel(string prefabName, int sortingOrder, bool isUnique = false)
     {
         _prefabName = prefabName;
         _sortingOrder = sortingOrder;
-        _isUnique = isUnique;
     }
 
     private string _prefabName;
@@ -30,14 +28,8 @@ public abstract class WPanel : WUIComponent
         get { return _sortingOrder; }
     }
 
-    private bool _isUnique;
-    public bool isUnique
-    {
-        get { return _isUnique; }
-    }
-
     /// <summary>
-    /// One of WDefine.Opening, Opened, Closing, Closed.
+    /// WDefine.Opened or WDefine.Closed.
     /// </summary>
     private string _state = WDefine.Closed;
     public string state
@@ -62,8 +54,7 @@ public abstract class WPanel : WUIComponent
     }
 
     /// <summary>
-    /// Takes an instance of the prefab, hidden under parent, and calls DoStart. Leaves gameObject
-    /// null when the prefab can't be loaded.
+    /// Takes an instance of the prefab, hidden under parent, and calls DoStart.
     /// </summary>
     public void Load(Transform parent)
     {
@@ -72,8 +63,6 @@ public abstract class WPanel : WUIComponent
         {
             _gameObject = asset as GameObject;
         });
-        if (_gameObject == null)
-            return;
         _gameObject.SetActive(false);
         _gameObject.transform.SetParent(parent, false);
         WTools.SetLayer(_gameObject, WDefine.Layer_UI, true);
@@ -87,7 +76,6 @@ public abstract class WPanel : WUIComponent
 
     public virtual void Open(bool direct = false, params object[] args)
     {
-        _state = WDefine.Opening;
         _gameObject.SetActive(true);
         UpdateLanguage(ClientConfig.LANGUAGE);
         // Removed first so that opening an open panel again doesn't subscribe twice.
@@ -99,7 +87,6 @@ public abstract class WPanel : WUIComponent
 
     public virtual void Close(bool direct = false)
     {
-        _state = WDefine.Closing;
         ClientConfig.onLanguageChange -= UpdateLanguage;
         _gameObject.SetActive(false);
         _state = WDefine.Closed;

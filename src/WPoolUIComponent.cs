@@ -15,7 +15,6 @@ public class WPoolUIComponent : WUIComponent
             _gameObject = asset as GameObject;
         });
         _gameObject.transform.SetParent(parent, false);
-        _gameObject.SetActive(true);
         _rectTf = _gameObject.transform as RectTransform;
         DoStart();
     }

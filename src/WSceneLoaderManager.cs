@@ -3,9 +3,8 @@
 /// </summary>
 public class WSceneLoaderManager : WLogicManager
 {
-    private WMultBatchLoader _currentLoader;
     /// <summary>
-    /// The loader now loading, else the one that loaded last, else null.
+    /// The loader now loading, else null.
     /// </summary>
     public WMultBatchLoader currentLoader
     {
@@ -16,10 +15,10 @@ public class WSceneLoaderManager : WLogicManager
                 WMultBatchLoader loader = logic as WMultBatchLoader;
                 if (loader != null && loader.state == EWMultBatchLoaderState.Loading)
                 {
-                    _currentLoader = loader;
+                    return loader;
                 }
             }
-            return _currentLoader;
+            return null;
         }
     }
 }

@@ -20,7 +20,7 @@ public abstract class WSingleAssetPool : WLogic
     public void GetObjectNoSync(string shortPath, AssetLoadCallBack callback = null, params object[] args)
     {
         Object asset;
-        if (!_path2Asset.TryGetValue(shortPath, out asset) || asset == null)
+        if (!_path2Asset.TryGetValue(shortPath, out asset))
         {
             asset = LoadAsset(shortPath);
             if (asset != null)
@@ -52,7 +52,7 @@ public abstract class WSingleAssetPool : WLogic
         }
         T[] assets = bundle.LoadAllAssets<T>();
         bundle.Unload(false);
-        if (assets == null || assets.Length == 0)
+        if (assets.Length == 0)
         {
             Debug.LogError("资源包中没有 " + typeof(T).Name + " 资源 " + shortPath);
             return null;

@@ -63,17 +63,6 @@ public abstract class WState : WLogic
     /// </summary>
     public void DelayCompleteCallBack(StateArgs stateArgs, bool result)
     {
-        if (stateArgs == null)
-        {
-            return;
-        }
-        if (_machine != null)
-        {
-            _machine.DelayCallBack(stateArgs, result);
-        }
-        else
-        {
-            stateArgs.CallBack(result);
-        }
+        _machine.DelayCallBack(stateArgs, result);
     }
 }

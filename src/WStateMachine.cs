@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Runs one trunk state and any number of branch states out of the registered ones. A state whose
@@ -39,18 +38,8 @@ public class WStateMachine : WLogic
     private WState GetState(Type stateType)
     {
         WState state;
-        if (_stateDict.TryGetValue(stateType, out state))
-        {
-            return state;
-        }
-        foreach (WState each in _stateDict.Values)
-        {
-            if (stateType.IsInstanceOfType(each))
-            {
-                return each;
-            }
-        }
-        return null;
+        _stateDict.TryGetValue(stateType, out state);
+        return state;
     }
 
     public bool isInState<T>() where T : WState
@@ -65,17 +54,10 @@ public class WStateMachine : WLogic
 
     /// <summary>
     /// A trunk state leaves the current trunk state and enters; a running state merges the args.
-    /// An unregistered type calls back false.
     /// </summary>
     public bool Enter(Type stateType, StateArgs stateArgs)
     {
         WState state = GetState(stateType);
-        if (state == null)
-        {
-            Debug.LogError("state not registered: " + stateType);
-            DelayCallBack(stateArgs, false);
-            return false;
-        }
         bool running = state == _currentTrunkState || _branchStates.Contains(state);
         if (running && state.statePhase != EStatePhase.Complete)
         {
@@ -197,7 +179,7 @@ public class WStateMachine : WLogic
 
     private void LeaveIfComplete(WState state)
     {
-        if (state.statePhase == EStatePhase.Complete && (state == _currentTrunkState || _branchStates.Contains(state)))
+        if (state.statePhase == EStatePhase.Complete)
         {
             Leave(state);
         }

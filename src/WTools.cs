@@ -26,7 +26,7 @@ public static class WTools
         }
         bool chinese = language == SystemLanguage.Chinese || language == SystemLanguage.ChineseSimplified || language == SystemLanguage.ChineseTraditional;
         string text = chinese ? row.chinese : row.english;
-        return args != null && args.Length > 0 ? string.Format(text, args) : text;
+        return args.Length > 0 ? string.Format(text, args) : text;
     }
 
     public static void SetLayer(GameObject go, int layer, bool includeChildren = false)

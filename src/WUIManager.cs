@@ -64,19 +64,9 @@ public class WUIManager : WLogicManager
     public void OpenPanel<T>(bool direct = false, Action<WPanel> callback = null, params object[] args) where T : WPanel
     {
         T panel = GetPanel<T>();
-        if (panel == null)
-        {
-            Debug.LogError("Panel " + typeof(T) + " is not registered");
-            return;
-        }
         if (panel.gameObject == null)
         {
             panel.Load(_canvas.transform);
-            if (panel.gameObject == null)
-            {
-                Debug.LogError("Panel " + panel.prefabName + " could not be loaded");
-                return;
-            }
         }
 
         _openPanels.Remove(panel);
@@ -149,12 +139,12 @@ public class WUIManager : WLogicManager
     }
 
     /// <summary>
-    /// Short path of a UI asset's bundle, e.g. "bundle_resources/assets/wpanels/home_panel.prefab.bundle".
+    /// Short path of a UI prefab's bundle (panel, component or atlas), e.g.
+    /// "bundle_resources/assets/wpanels/home_panel.prefab.bundle".
     /// </summary>
     public string GetUIAssetShortPath(string assetName, UIAssetType assetType)
     {
         string folder;
-        string suffix = ".prefab";
         switch (assetType)
         {
             case UIAssetType.Panel:
@@ -163,21 +153,11 @@ public class WUIManager : WLogicManager
             case UIAssetType.Component:
                 folder = WDefine.component_prefab_root;
                 break;
-            case UIAssetType.Atlas:
+            default:
                 folder = WDefine.atlas_prefab_root;
                 break;
-            case UIAssetType.UIEffect:
-                folder = WDefine.two_d_effect_prefab_root;
-                break;
-            case UIAssetType.Texture:
-                folder = WDefine.two_d_texture_root;
-                suffix = ".png";
-                break;
-            default:
-                folder = "Assets/WFonts";
-                break;
         }
-        return WTools.GetAssetPathPrefix(EResourcesProject.Resources) + "/" + folder.ToLower() + "/" + assetName + suffix + WGlobal.ABBundlSuffix;
+        return WTools.GetAssetPathPrefix(EResourcesProject.Resources) + "/" + folder.ToLower() + "/" + assetName + ".prefab" + WGlobal.ABBundlSuffix;
     }
 
     /// <summary>
