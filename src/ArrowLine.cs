@@ -81,15 +81,15 @@ public class ArrowLine : BounceEntity
             // The ray hits only layer 8 and reaches twice the given height.
             RaycastHit2D hit = Physics2D.Raycast(position, s, height*2f, 1 << 8);
                 // The length is 12 scaled by rate and floored at 3, then capped at the hit
-                // distance. The cap comes last, so a hit closer than 3 still shortens the line.
-                // For example, rate 0.5 gives 6, and a hit at 4 gives 4.
+                // distance when the ray hit something. The cap comes last, so a hit closer than 3
+                // still shortens the line. For example, rate 0.5 gives 6, and a hit at 4 gives 4.
                 Vector2 v = new Vector2(_lineSpriteRenderer.size.x, 12f);
                 v.y = v.y * rate;
                 if(v.y <= 3)
                 {
                     v.y = 3;
                 }
-                if(v.y >= Vector2.Distance(hit.point, position))
+                if(hit.collider != null && v.y >= Vector2.Distance(hit.point, position))
                 {
                     v.y = Vector2.Distance(hit.point, position);
                 }

@@ -364,10 +364,9 @@ public class BallMgr : WLogic
                 if (Input.GetMouseButton(0))
                 {
                     Vector3 tmpTouch = Vector3.zero;
-                    // The touch is read through GetTouch(0) even though the press is checked with
-                    // GetMouseButton(0), so this path expects a device that reports touches;
-                    // without one, GetTouch(0) has nothing to return.
-                    tmpTouch = new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, 0);
+                    // The pointer is read from mousePosition, as the press is checked with
+                    // GetMouseButton(0); a touch screen reports its first touch there too.
+                    tmpTouch = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0);
                     //射击的角度限制区域
                     if (tmpTouch.y > 0.1f * Screen.height && tmpTouch.y < 0.9f * Screen.height)
                     {
@@ -691,12 +690,12 @@ public class BallMgr : WLogic
             onBallPositionChange(_ballsCount, _ballCountUIPosition);
         }
         Debug.Log("加球后的数量为 = " + _ballsCount);
-        // Even when this returns false during a shot, the balls have already been added and the
-        // event already raised.
+        // During a shot the balls have already been added and the event raised, so this still
+        // reports success.
         if (_isShooting == true)
         {
             Debug.LogWarning("为什么能够在发射的时候增加球数？");
-            return false;
+            return true;
         }
         return true;
     }

@@ -300,18 +300,18 @@ public class BaseBlock : BounceEntity
                 Debug.LogError("highestNum = " + highestNum + "number = " + number + "rate = " + gap);
                 gap = 0;
             }
-            // Each gap of 5 below the highest value steps one colour down; for example highest 40
-            // and value 28 give gap 12, so needPos = 1 + 2 = 3.
+            // Each gap of 5 below the highest value steps one colour down from the top middle
+            // colour; for example highest 40 and value 28 give gap 12, so needPos = 1 + 2 = 3.
             int needPos = 1 + gap / 5;
 
-            // Large gaps wrap around modulo the middle-range count, so colours repeat for blocks
-            // far below the highest value.
-            if (needPos >= _contentList.Count - 1)
+            // Large gaps wrap around modulo the middle-range count, keeping needPos within the
+            // middle ranges, so colours repeat for blocks far below the highest value.
+            if (needPos > _contentList.Count)
             {
-                needPos = needPos % (_contentList.Count);
+                needPos = 1 + (needPos - 1) % (_contentList.Count);
             }
 
-            tmpColor = _range2ColorDict[_rangeList[_contentList.Count - 1 - needPos]];
+            tmpColor = _range2ColorDict[_rangeList[_rangeList.Count - 1 - needPos]];
         }
         return tmpColor;
     }

@@ -94,8 +94,8 @@ public class BaseStageBlockMgr : BaseBlockMgr
     }
 
     /// <summary>
-    /// Starts a fresh attempt: clears entities, resets score and revive, lays out the opening rows
-    /// and saves that as the undo point.
+    /// Starts a fresh attempt: clears entities, resets score, combo and revive, lays out the opening
+    /// rows and saves that as the undo point.
     /// </summary>
     public override int RestartGame()
     {
@@ -108,6 +108,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
         _parentDownCounter = 0;
         blocksTf.position = parentDefaultPos;
         _presentScore = 0;
+        _count2DeadOneTurn = 0;
         // One revive is allowed per attempt; Deal2ReviveGame sets this back to 0.
         _isCanRevive = 1;
 

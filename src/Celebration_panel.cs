@@ -55,9 +55,9 @@ public class Celebration_panel : CPanel
             _text_title.text = _celebrationArgs.title_text;
             _text_content.text = _celebrationArgs.content_text;
             this.ShowGiftInfo(_celebrationArgs.giftType, _celebrationArgs.number);
-            // ChangeButtonStyle reads buttonStyle without a null check, and CelebrationArgs
-            // defaults it to null, so callers must pass a style.
-            this.ChangeButtonStyle(_celebrationArgs.buttonStyle);
+            // CelebrationArgs defaults the style to null; the button then keeps its current style.
+            if (_celebrationArgs.buttonStyle != null)
+                this.ChangeButtonStyle(_celebrationArgs.buttonStyle);
         }
         else
             Debug.LogError("Celebration_panel 打开参数不正确");

@@ -128,9 +128,13 @@ public class ChallengePanel : CPanel
         }
 
         // Converts the scroll offset into a whole row count, rounding up, so the tile band matches
-        // the position just set.
+        // the position just set. Only a recycling list moves its band: with every row built and no
+        // scroll listener, rows taken away here would never come back.
         int index = Mathf.CeilToInt(_content.anchoredPosition.y / _itemSize.y);
-        OnItemListChange(index);
+        if (_itemAllRowCount > _showRowCount + _hideRowCount * 2)
+        {
+            OnItemListChange(index);
+        }
 
         _text_coins.text = DataSingleton.Instance.GameCoin.ToString();
 
@@ -342,12 +346,12 @@ public class ChallengePanel : CPanel
                 }
             }
 
-            // Stops at the first row outside 1.._itemAllRowCount; rows already built are skipped.
+            // Rows outside 1.._itemAllRowCount and rows already built are skipped.
             for (int i = moveToChangeStart; i < moveToChangeend; i++)
             {
                 if (i <= 0 || i > _itemAllRowCount)
                 {
-                    return;
+                    continue;
                 }
 
                 if (!_dictToShowingItem.ContainsKey(i))
@@ -401,7 +405,7 @@ public class ChallengePanel : CPanel
             {
                 if (i <= 0 || i > _itemAllRowCount)
                 {
-                    return;
+                    continue;
                 }
 
                 if (!_dictToShowingItem.ContainsKey(i))
@@ -429,8 +433,7 @@ public class ChallengePanel : CPanel
             }
         }
 
-        // Stored last, so an index is laid out only once and the early returns above still record
-        // it.
+        // Stored last, so an index is laid out only once.
         lastIndex = index;
     }
 }

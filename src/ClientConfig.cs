@@ -99,9 +99,8 @@ public static class ClientConfig
     /// </summary>
     public static void Init(string configs)
     {
-        // Splitting only on Environment.NewLine means a file with other line endings can come
-        // through as fewer lines than expected.
-        string[] lines = configs.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+        // Both CRLF and LF files split into their lines, whatever the platform's newline.
+        string[] lines = configs.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
         string[] arr = null;
         ConfigKey key = ConfigKey.NONE;
         foreach (string line in lines)
@@ -128,10 +127,9 @@ public static class ClientConfig
                                 GAME_SERVER_IP = arr[1];
                                 break;
                             case ConfigKey.GAME_SERVER_PORT:
-                                // If parsing fails, TryParse sets the out field to 0, not back to
-                                // its previous value. The bool and int cases below behave the same
-                                // way.
-                                int.TryParse(arr[1], out GAME_SERVER_PORT);
+                                // A value that fails to parse keeps the previous one. The bool and
+                                // int cases below do the same.
+                                GAME_SERVER_PORT = int.TryParse(arr[1], out int port) ? port : GAME_SERVER_PORT;
                                 break;
                             case ConfigKey.CDN:
                                 CDN_URL = arr[1];
@@ -160,16 +158,16 @@ public static class ClientConfig
                                 }
                                 break;
                             case ConfigKey.ASSETS_ENCRYPT:
-                                bool.TryParse(arr[1], out ASSETS_ENCRYPT);
+                                ASSETS_ENCRYPT = bool.TryParse(arr[1], out bool encrypt) ? encrypt : ASSETS_ENCRYPT;
                                 break;
                             case ConfigKey.WWW_SYNC_NUM:
-                                int.TryParse(arr[1], out WWW_SYNC_NUM);
+                                WWW_SYNC_NUM = int.TryParse(arr[1], out int syncNum) ? syncNum : WWW_SYNC_NUM;
                                 break;
                             case ConfigKey.SHOW_LOG:
-                                bool.TryParse(arr[1], out SHOW_LOG);
+                                SHOW_LOG = bool.TryParse(arr[1], out bool showLog) ? showLog : SHOW_LOG;
                                 break;
                             case ConfigKey.SHOW_GUI:
-                                bool.TryParse(arr[1], out SHOW_GUI);
+                                SHOW_GUI = bool.TryParse(arr[1], out bool showGui) ? showGui : SHOW_GUI;
                                 break;
                             case ConfigKey.TIME_SCALE:
                                 // A failed parse would leave 0 and freeze game time, so it falls
@@ -229,7 +227,7 @@ public static class ClientConfig
                     }
                     else
                     {
-                        Debug.LogWarning("无效配置," + arr);
+                        Debug.LogWarning("无效配置," + arr[0]);
                     }
                 }
                 catch (Exception)

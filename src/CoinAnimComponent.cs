@@ -6,6 +6,7 @@ public class CoinAnimComponent : WPoolUIComponent
     public CoinAnimComponent(Transform parent, Vector3 endValue)
         : base(string.Empty, parent)
     {
+        StartDoTweenMove(endValue);
     }
 
     /// <summary>

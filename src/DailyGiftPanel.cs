@@ -52,8 +52,7 @@ public class DailyGiftPanel : CPanel
         else
         {  
 			for(int i = 0; i < _itemList.Count;i++){
-				// Each refresh passes type 1 for today's day, which credits that day's coins again
-				// every time the panel opens.
+				// Each refresh passes type 1 for today's day; the item credits its coins only once.
 				_itemList[i].UpdateState(new DailyItemArgs(rowList[i].reward, i + 1, GetRewardType(i + 1)));
 			}
         }
@@ -144,6 +143,7 @@ public class DailyItemComp : WUIComponent
     private Image _img_mask;
     private DailyItemArgs _itemArgs;
     private CostCoinsComponent _costComp;//计算领取奖励表现
+    private bool _isClaimed;//今日奖励已领取
 
     public DailyItemComp(GameObject gb, Transform parent, DailyItemArgs args) : base(gb)
     {
@@ -194,9 +194,13 @@ public class DailyItemComp : WUIComponent
 			case 1://可领取
                 _img_mask.gameObject.SetActive(true);
                 _img_mask.GetComponent<Animation>().Play();   
-                // Building or refreshing an item with state 1 credits the reward straight away;
-                // nothing here records that it was claimed.
-                XSingleton<DataSingleton>.Instance.GameCoin += _itemArgs.reward;               
+                // The first build or refresh with state 1 credits the reward and records the
+                // claim, so a later open of the panel does not pay it again.
+                if (!_isClaimed)
+                {
+                    XSingleton<DataSingleton>.Instance.GameCoin += _itemArgs.reward;
+                    _isClaimed = true;
+                }
 
                 break;
 			case 2://未领取

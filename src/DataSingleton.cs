@@ -211,6 +211,11 @@ public class DataSingleton : XFramework.XSingleton<DataSingleton>
             {
                 return true;
             }
+            // The first smaller segment makes the running version older, whatever follows.
+            if (newVer[m] < oldVer[m])
+            {
+                return false;
+            }
         }
 
         return false;
@@ -303,8 +308,8 @@ public class DataSingleton : XFramework.XSingleton<DataSingleton>
         if (DataRecord.ClickIconTrack < _maxClickTime && DataRecord.ShowIconTrack < _maxShowTime)
         {
             // Random.Range(0, 100) on ints gives 0 to 99. A rate of 100 always shows the icon, and
-            // a rate of 0 still shows it on a roll of 0, which is 1 in 100.
-            bool isNeedShow = _iconShowRate >= UnityEngine.Random.Range(0, 100);
+            // a rate of 0 never does.
+            bool isNeedShow = _iconShowRate > UnityEngine.Random.Range(0, 100);
             Debug.Log("isNeedShow : " + isNeedShow);
             return isNeedShow;
         }

@@ -314,6 +314,7 @@ public class GamingScene : GameScene
             _ballMgr.onAddSpeed -= OnAddSpeedButtonShow;
             _ballMgr.onShowRecycleButton -= OnRecycleButtonShow;
             _ballMgr.onRecycleAllBall -= OnRecycleAllBalls;
+            _ballMgr.onShootBall -= OnShootBall;
             if (!_ballMgr.isDestroyed)
             {
                 _ballMgr.DoDestroy();

@@ -199,8 +199,6 @@ public class HomePanel : CPanel
     }
     private void OnPlayClassic()
     {
-        // Click sound id 10003 is played twice in a row here.
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
         WEntry.instance.GetManager<WAudioManager>().Play(10003);
         // Opening inside the close callback means the next panel appears only after this panel's
         // close animation has finished.

@@ -56,6 +56,8 @@ public class ItemIconComponent : WPoolUIComponent
     {
         base.DoDestroy();
         _icon_button.gameObject.SetActive(false);
+        // The render texture made in Deal2Icon is released with the component.
+        _videoPlayer.targetTexture.Release();
     }
     /// <summary>
     /// Playback starts only once preparation completes. This handler is wired in Deal2Icon and
@@ -184,8 +186,9 @@ public class ItemIconComponent : WPoolUIComponent
         _icon_button.gameObject.transform.localPosition = Vector3.zero;
     }
     private void Deal2Icon() {
-        // Reading .material gives this Image its own material instance, so the render queue change
-        // does not affect other images.
+        // An Image's material is shared (the default UI material when none is set), so this Image
+        // gets its own copy before the render queue changes, and other images are not affected.
+        _icon_image.material = new Material(_icon_image.material);
         Material mat = _icon_image.material;
         // The render queues order drawing: ring effect at 3005, icon at 3010, glow at 3015. The
         // ring draws behind the icon and the glow in front of it.

@@ -23,9 +23,10 @@ public class WCameraFader:MonoBehaviour
 	{
 		_currentColor = _fadeInColor;
 		_shader = Shader.Find ("Hidden/CameraFade");
-		// If image effects or the shader are unsupported, _material stays null. FadeIn and FadeOut
-		// then do nothing, and OnRenderImage passes the frame through unchanged.
-		if (!SystemInfo.supportsImageEffects || !_shader.isSupported)
+		// If image effects or the shader are unsupported, or the shader is missing, _material stays
+		// null. FadeIn and FadeOut then do nothing, and OnRenderImage passes the frame through
+		// unchanged.
+		if (!SystemInfo.supportsImageEffects || _shader == null || !_shader.isSupported)
 		{
 			return;
 		}

@@ -94,10 +94,9 @@ public class WConnectsManager : WLogicManager
             }
             else
             {
-                if(only)
+                // A client with no buffer yet has nothing pending to check.
+                if(only && _client2WaitMsgBuff.ContainsKey(client))
                 {
-                    // Indexing _client2WaitMsgBuff[client] before the ContainsKey check throws
-                    // when this client has no buffer yet.
                     for(int i=0,count = _client2WaitMsgBuff[client].Count;i<count;i++)
                     {
                         if(_client2WaitMsgBuff[client][i].resendID == sendId && _client2WaitMsgBuff[client][i].waitId == receiveId)
@@ -127,7 +126,7 @@ public class WConnectsManager : WLogicManager
             {
                 WWaitMessage waitMsgEntity = _client2WaitMsgBuff[client][0];
                 if (waitMsgEntity.waitId != MsgID.Min)
-                    SendMessage(waitMsgEntity.resendID, waitMsgEntity.waitId, waitMsgEntity.msg, waitMsgEntity.only);
+                    SendMessage(waitMsgEntity.resendID, waitMsgEntity.waitId, waitMsgEntity.msg, only: waitMsgEntity.only);
                 else
                     SendMessage(waitMsgEntity.resendID, waitMsgEntity.msg);
                 _client2WaitMsgBuff[client].RemoveAt(0);

@@ -87,9 +87,10 @@ public abstract class WEntity : WGameObject
 
     public void LoadGameObject(EEntityPartsType place, string path)
     {
-        // The indexer throws for a part type with no slot, for example once DoClean or DoDestroy
-        // has cleared the dictionary.
-        WGameObject subGameObject = this._type2LGameObject[place];
+        // A part type with no slot, for example once DoClean or DoDestroy has cleared the
+        // dictionary, loads nothing.
+        WGameObject subGameObject;
+        this._type2LGameObject.TryGetValue(place, out subGameObject);
         if (subGameObject != null)
         {
             subGameObject.LoadGameObject(path);
@@ -155,7 +156,7 @@ public abstract class WEntity : WGameObject
 
         foreach (EEntityPartsType type in _allAssemblyType)
         {
-            if (_type2LGameObject[type] != null)
+            if (_type2LGameObject.ContainsKey(type) && _type2LGameObject[type] != null)
             {
                 _type2LGameObject[type].DoUpdate();
             }
@@ -177,7 +178,7 @@ public abstract class WEntity : WGameObject
 		base.DoFixedUpdate ();
 		foreach (EEntityPartsType type in _allAssemblyType)
 	    {
-			if (_type2LGameObject [type] != null)
+			if (_type2LGameObject.ContainsKey(type) && _type2LGameObject [type] != null)
 			{
 				_type2LGameObject [type].DoFixedUpdate ();
 			}
@@ -199,7 +200,7 @@ public abstract class WEntity : WGameObject
         base.DoLateUpdate();
         foreach (EEntityPartsType type in _allAssemblyType)
         {
-            if (_type2LGameObject[type] != null)
+            if (_type2LGameObject.ContainsKey(type) && _type2LGameObject[type] != null)
             {
                 _type2LGameObject[type].DoLateUpdate();
             }
@@ -250,7 +251,8 @@ public abstract class WEntity : WGameObject
                 _type2LGameObject[type].DoClean();
             }
         }
-        // Slots are not recreated, so later lookups by part type find no key.
+        // Slots are not recreated, so later lookups by part type find no key; the Do* calls check
+        // for the key first.
         this._type2LGameObject.Clear();
 
         if (_machine != null)
@@ -272,7 +274,7 @@ public abstract class WEntity : WGameObject
 
         foreach (EEntityPartsType type in _allAssemblyType)
         {
-            if (_type2LGameObject[type] != null)
+            if (_type2LGameObject.ContainsKey(type) && _type2LGameObject[type] != null)
             {
                 _type2LGameObject[type].DoDestroy();
             }

@@ -96,6 +96,11 @@ public abstract class WGameObject : WLogic
                 // The actual request is deferred to the next DoUpdate.
                 _needLoad = true;
             }
+            else
+            {
+                // An empty path cancels a request still waiting for that update.
+                _needLoad = false;
+            }
         }
     }
 

@@ -48,6 +48,9 @@ public class WLoadingPanel : WPanel
     public override void Open(bool direct = false, params object[] args)
     {
         base.Open(direct, args);
+        // A new load starts from 0, not from the rates the previous load left at 1.
+        this._currentRate = 0;
+        this._targetRate = 0;
         this._progress_bar.value = 0;
         this._progress_text.text = "00%";
     }

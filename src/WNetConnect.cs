@@ -328,8 +328,13 @@ public class WNetConnect : WLogic
             for (int i = 0; i < count; i++)
             {
                 byte[] bufs = _sendMessageList[i].Msg;
-                // Body length and msgid are cast to ushort, so a body over 65535 bytes or an ID
-                // over 65535 is truncated.
+                // Body length and msgid are sent as ushort: a body over 65535 bytes can't be framed
+                // and is dropped with an error, and an ID over 65535 is truncated.
+                if (bufs.Length > ushort.MaxValue)
+                {
+                    Debug.LogError("消息 " + _sendMessageList[i].messageID + " 长度 " + bufs.Length + " 超过65535,无法发送!");
+                    continue;
+                }
                 ushort length = (ushort)bufs.Length; 
                 ushort msgid = (ushort)((int)_sendMessageList[i].messageID);
                 byte[] sendByte;
@@ -435,15 +440,16 @@ public class WNetConnect : WLogic
     /// </summary>
     public void SendMessage<T>(MsgID wProtocolID, T msg)
     {
-        Type msgType = typeof(T);
+        // The message's own type is checked, so one that WConnectsManager buffered as an object
+        // and replays is accepted too.
+        Type msgType = msg != null ? msg.GetType() : typeof(T);
         if (msgType.Namespace.Equals(typeof(EmptyMsg).Namespace))
         {
             MemoryStream memory = new MemoryStream();
             //二进制序列化
             Serializer.Serialize<T>(memory, msg);
-            // GetBuffer returns the whole internal buffer, which can be longer than the written
-            // bytes, so the sent length may include trailing padding.
-            _sendMessageList.Add(new WSendMessage(memory.GetBuffer(), wProtocolID));
+            // ToArray holds only the written bytes, so the sent length is the message's own.
+            _sendMessageList.Add(new WSendMessage(memory.ToArray(), wProtocolID));
         }
         else
         {
@@ -459,7 +465,7 @@ public class WNetConnect : WLogic
     /// <param name="receiveId">接收消息的协议ID</param>
     public void SendMessage<T>(MsgID sendId,MsgID receiveId, T msg,bool openCircle = true,bool only = false)
     {
-        Type msgType = typeof(T);
+        Type msgType = msg != null ? msg.GetType() : typeof(T);
         if (msgType.Namespace.Equals(typeof(EmptyMsg).Namespace))
         {
             if (state == ClientState.Connected)
@@ -502,11 +508,14 @@ public class WNetConnect : WLogic
                 }
 
                 // When not connected the request is parked as failed and a disconnect is raised
-                // instead of connecting.
+                // instead of connecting; a connect still in progress is left to finish.
                 WFailMessage failx = new WFailMessage(sendId, receiveId, msg, only);
                 _sendFailMessage.Add(failx);
-                _state = ClientState.NotConnect;
-                MakeNetworkMessage(MsgID.CLIENT_DISCONNECT);
+                if (_state != ClientState.Connecting)
+                {
+                    _state = ClientState.NotConnect;
+                    MakeNetworkMessage(MsgID.CLIENT_DISCONNECT);
+                }
             }
         }
         else
@@ -576,13 +585,21 @@ public class WNetConnect : WLogic
         catch (SocketException ex)
         {
             Debug.LogError(GetType() + " 连接服务器失败 error " + ex.Message);
-            _state = ClientState.NotConnect;
-            MakeNetworkMessage(MsgID.CLIENT_CONNECT_FAILED);
+            // Only the current client may report a failure; a stale attempt closed by a retry is
+            // ignored, as in OnEndWrite.
+            if (cl.Equals(_tcpClient))
+            {
+                _state = ClientState.NotConnect;
+                MakeNetworkMessage(MsgID.CLIENT_CONNECT_FAILED);
+            }
         }
         catch
         {
-            _state = ClientState.NotConnect;
-            MakeNetworkMessage(MsgID.CLIENT_CONNECT_FAILED);
+            if (cl.Equals(_tcpClient))
+            {
+                _state = ClientState.NotConnect;
+                MakeNetworkMessage(MsgID.CLIENT_CONNECT_FAILED);
+            }
         }
         finally
         {
@@ -598,11 +615,25 @@ public class WNetConnect : WLogic
     void OnEndRead(IAsyncResult ar)
     {
         RecvItemObject rio = (RecvItemObject)ar.AsyncState;
-        int count = rio.client.GetStream().EndRead(ar);
+        int count;
+        try
+        {
+            count = rio.client.GetStream().EndRead(ar);
+        }
+        catch
+        {
+            count = 0;
+        }
         if (count == 0)
         {
-            // A zero-byte read means the peer closed; this throws on the callback thread.
-            throw new Exception("remote close the connection");
+            // A zero-byte or failed read means the peer closed; the current client queues a
+            // disconnect, as in OnEndWrite, and reading stops.
+            if (rio.client.Equals(_tcpClient))
+            {
+                _state = ClientState.Closing;
+                MakeNetworkMessage(MsgID.CLIENT_DISCONNECT);
+            }
+            return;
         }
         rio.current += count;
         // Reads can return partial data, so the read continues until total bytes are filled.
@@ -620,7 +651,17 @@ public class WNetConnect : WLogic
             rio.total = bytes;
             rio.current = 0;
             rio.state = RecvItemObject.EReadState.ReadData;
-            rio.client.GetStream().BeginRead(rio.bufs, 0, bytes, OnEndRead, rio);
+            // An empty body completes the message with its header: no body read is started, and
+            // the next header is read at once.
+            if (bytes == 0)
+            {
+                AddReceiveMessage(new WReadMessage(rio.bufs, rio.msgid));
+                rio.bufs = new byte[HEAD_SIZE];
+                rio.total = HEAD_SIZE;
+                rio.msgid = MsgID.Min;
+                rio.state = RecvItemObject.EReadState.ReadHeader;
+            }
+            rio.client.GetStream().BeginRead(rio.bufs, 0, rio.total, OnEndRead, rio);
 
         }
         else if (rio.state == RecvItemObject.EReadState.ReadData)

@@ -188,10 +188,10 @@ public sealed class WVerifyCacheState : WGameState
                             }
                             else
                             {
-                                // A failed request adds no entry at all, so the compatibility
-                                // check never sees this project and cannot reject the pack on its
-                                // account.
+                                // A failed request records a null entry, so the compatibility
+                                // check below rejects the pack on its account.
                                 Debug.LogError("缓存内嵌资源版本信息失败,url " + _inChachingWWWList[i].url + " error " + _inChachingWWWList[i].error);
+                                _packWWW2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]], null);
                             }
                             // Dispose, unmap and remove first, then step i and len back by one so
                             // the element shifted into slot i is not skipped.
@@ -254,15 +254,19 @@ public sealed class WVerifyCacheState : WGameState
                                 Debug.LogError("内嵌资源包版本号和应用程序版本号规则不匹配!");
                                 break;
                             }
-                            // Each part is compared on its own, not in lexical order. With app
-                            // 1.2.0 and min 1.1.5, the last part (5 > 0) rejects the pack even
-                            // though 1.1.5 < 1.2.0. The break leaves only this inner loop.
+                            // Parts are compared in order and the first that differs decides: with
+                            // app 1.2.0 and min 1.1.5 the second part (1 < 2) accepts the pack.
+                            // The break leaves only this inner loop.
                             for (int i = 0, len = _currentPackVersionCodes.Count; i < len; ++i)
                             {
                                 if (asstAppNeedVersionCodes[i] > _currentPackVersionCodes[i])
                                 {
                                     canCacheInPackAsset = false;
                                     Debug.LogError("内嵌资源包不支持当前版本应用程序!");
+                                    break;
+                                }
+                                if (asstAppNeedVersionCodes[i] < _currentPackVersionCodes[i])
+                                {
                                     break;
                                 }
                             }
@@ -356,6 +360,10 @@ public sealed class WVerifyCacheState : WGameState
                         _allWaitingCacheBundleDict.Clear();
                         foreach (var eachAssetMainfest in _packProject2ManifestDict.Values)
                         {
+                            // A manifest that lists no bundles leaves nothing to wait for, so it
+                            // gets no entry.
+                            if (eachAssetMainfest.GetAllAssetBundles().Length == 0)
+                                continue;
                             _allWaitingCacheBundleDict.Add(eachAssetMainfest, WTools.ToDynList(eachAssetMainfest.GetAllAssetBundles()));
                             _currentCheckTotalProgress += _allWaitingCacheBundleDict[eachAssetMainfest].Count;
                         }
@@ -578,6 +586,10 @@ public sealed class WVerifyCacheState : WGameState
                                     Debug.LogError("服务器资源包不支持当前版本应用程序!");
                                     break;
                                 }
+                                if (serverAssetAppNeedVersionCode[i] < _currentPackVersionCodes[i])
+                                {
+                                    break;
+                                }
                             }
                         }
                         if (canCacheServerAsset)
@@ -660,6 +672,8 @@ public sealed class WVerifyCacheState : WGameState
                         _allWaitingCacheBundleDict.Clear();
                         foreach (var eachAssetMainfest in _serverProject2ManifestDict.Values)
                         {
+                            if (eachAssetMainfest.GetAllAssetBundles().Length == 0)
+                                continue;
                             _allWaitingCacheBundleDict.Add(eachAssetMainfest, WTools.ToDynList(eachAssetMainfest.GetAllAssetBundles()));
                             _currentCheckTotalProgress += _allWaitingCacheBundleDict[eachAssetMainfest].Count;
                         }
@@ -746,7 +760,7 @@ public sealed class WVerifyCacheState : WGameState
                     }
 
                     //成功缓存了服务器资源
-                    if (_inChachingWWWList.Count == 0)
+                    if (_inChachingWWWList.Count == 0 && _allWaitingCacheBundleDict.Count == 0)
                     {
                         // The manifest version is saved as usable only when every server manifest
                         // and bundle request succeeded.

@@ -73,9 +73,10 @@ public class WWaitMessage
 
         if (mTimer.IsExpired(false))
         {
-            this.mResendNum--;
-            // The timer is re-armed before the count check, so after the error the log repeats
-            // every 10 s.
+            // The count stops at 0 rather than wrapping around. The timer is re-armed before the
+            // count check, so after the error the log repeats every 10 s.
+            if (this.mResendNum > 0)
+                this.mResendNum--;
             this.mTimer.SetTimer(10.0F);
 
             if (this.mResendNum <= 0)

@@ -50,6 +50,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Vector2 point { get; set; }
+        public Collider2D collider { get; set; }
     }
 
     /// <summary>No simulation: queries hit nothing.</summary>

@@ -89,6 +89,12 @@ namespace UnityEngine
 
         Material() : this(Shader.Find("Standard")) { }
         public Material(Shader shader) => this.shader = shader;
+        /// <summary>A copy of source: its shader, render queue and properties.</summary>
+        public Material(Material source) : this(source.shader)
+        {
+            m_renderQueue = source.m_renderQueue;
+            foreach (var p in source.m_props) m_props[p.Key] = p.Value;
+        }
 
         public Shader shader { get; set; }
         public int renderQueue { get => m_renderQueue ?? 2000; set => m_renderQueue = value < 0 ? (int?)null : value; }
@@ -102,6 +108,8 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { }
+        /// <summary>Frees the texture's memory; nothing is held here.</summary>
+        public void Release() { }
     }
 
     public sealed class Sprite : Object

@@ -151,26 +151,17 @@ public class FrameworkTests
         Assert.True(WEntry.instance.gameMachine.isInState<GamingState>());
         Assert.IsType<GamingScene>(WEntry.instance.GetManager<WSceneManager>().currentScene);
         Assert.Empty(run.Errors());
+
+        // The loading panel reopened after a finished load starts again from 0.
+        run.ui.OpenPanel<WLoadingPanel>();
+        Assert.Equal(0f, run.ui.GetPanel<WLoadingPanel>().showRate);
     }
 
-    /// <summary>Verify on a pack that needs a newer app: rejected, nothing cached, server step skipped (UPDATE_MODE Off), boot goes on.</summary>
+    /// <summary>Verify on a pack that needs a newer app, or whose version info can't be read: rejected, nothing cached, server step skipped (UPDATE_MODE Off), boot goes on.</summary>
     [Fact]
-    public void Verify_rejects_a_pack_for_a_newer_app_and_skips_the_server_when_off()
+    public void Verify_rejects_a_pack_for_a_newer_app_or_without_version_info_and_skips_the_server_when_off()
     {
-        string path = ClientConfig.PACK_ASSET_ROOT_PATH + WMainfestPool.project2versionInfoPath[EResourcesProject.Resources];
-        byte[] original = File.ReadAllBytes(path);
-        DateTime written = File.GetLastWriteTimeUtc(path);
-        var run = new GameRun();
-        try
-        {
-            File.WriteAllText(path, "{\"type\":\"AssetsVersionInfo\",\"name\":\"version\",\"supportMinVersionCode\":\"99.0.0\"}");
-            new GameObject("WEntry").AddComponent<WEntry>();
-        }
-        finally
-        {
-            File.WriteAllBytes(path, original);
-            File.SetLastWriteTimeUtc(path, written);
-        }
+        GameRun run = StartWithPackFile(WMainfestPool.project2versionInfoPath[EResourcesProject.Resources], "{\"type\":\"AssetsVersionInfo\",\"name\":\"version\",\"supportMinVersionCode\":\"99.0.0\"}", "内嵌资源版本信息");
         run.Until(() => WEntry.instance.gameMachine.isInState<GamingState>(), 300);
         Assert.Equal(EAssetsUpdateMode.Off, ClientConfig.UPDATE_MODE);
         Assert.Single(run.Errors(), l => l.Contains("内嵌资源包不支持当前版本应用程序"));
@@ -178,6 +169,49 @@ public class FrameworkTests
         Assert.Contains("当前热更新配置 Off", run.log);
         Assert.DoesNotContain("服务器资源版本信息", run.log);
         Assert.Equal(1f, WEntry.instance.gameMachine.GetState<WVerifyCacheState>().progress);
+
+        run = StartWithPackFile(WMainfestPool.project2versionInfoPath[EResourcesProject.Resources], null, "内嵌资源版本信息");
+        run.Until(() => WEntry.instance.gameMachine.isInState<GamingState>(), 300);
+        Assert.Single(run.Errors(), l => l.Contains("缓存内嵌资源版本信息失败"));
+        Assert.False(PlayerPrefs.HasKey(WPlayerPrefsKey.Pre_manifest_version_code.ToString()));
+    }
+
+    /// <summary>Verify accepts a pack for an older app (0.9.5 against 1.0.0, the first differing part decides) and a manifest that lists no bundles.</summary>
+    [Fact]
+    public void Verify_accepts_an_older_minimum_version_and_a_manifest_without_bundles()
+    {
+        GameRun run = StartWithPackFile(WMainfestPool.project2versionInfoPath[EResourcesProject.Resources], "{\"type\":\"AssetsVersionInfo\",\"name\":\"version\",\"supportMinVersionCode\":\"0.9.5\"}", "内嵌资源版本信息");
+        run.Until(() => WEntry.instance.gameMachine.isInState<GamingState>(), 300);
+        Assert.Equal(1, PlayerPrefs.GetInt(WPlayerPrefsKey.Pre_manifest_version_code.ToString()));
+        Assert.Empty(run.Errors());
+
+        run = StartWithPackFile(WMainfestPool.project2manifestPath[EResourcesProject.Resources], "{\"type\":\"AssetBundleManifest\",\"name\":\"AssetBundleManifest\",\"bundles\":[]}", "缓存内嵌资源配置成功");
+        // Without its mend the verify state loops for ever inside one frame: the frames run on a thread of their own.
+        Exception failure = null;
+        var frames = new System.Threading.Thread(() =>
+        {
+            try { run.Until(() => !WEntry.instance.gameMachine.isInState<WVerifyCacheState>(), 60); }
+            catch (Exception e) { failure = e; }
+        }) { IsBackground = true };
+        frames.Start();
+        Assert.True(frames.Join(TimeSpan.FromSeconds(30)), "verify hangs on a manifest without bundles");
+        Assert.Null(failure);
+        Assert.Equal(1f, WEntry.instance.gameMachine.GetState<WVerifyCacheState>().progress);
+    }
+
+    /// <summary>An entity cleaned with DoClean, its parts dropped, still takes the Do* calls and a DoDestroy.</summary>
+    [Fact]
+    public void Entity_cleaned_still_updates_and_destroys()
+    {
+        var run = new GameRun().Start();
+        run.PlayStage(1);
+        BaseBlock block = GameRun.Block(1, 6);
+        block.DoClean();
+        block.DoUpdate();
+        block.DoFixedUpdate();
+        block.DoLateUpdate();
+        block.DoDestroy();
+        Assert.True(block.isDestroyed);
     }
 
     /// <summary>Sheet lookups: the first row wins on a repeated id, key 0 is null without a warning, vectors parse.</summary>
@@ -261,5 +295,30 @@ public class FrameworkTests
         Assert.Equal(WDefine.Closed, run.Panel<DailyGiftPanel>().state);
         run.ui.ClosePanel<HomePanel>();
         Assert.False(run.ui.IsPanelOnTop<WPanel>());
+    }
+
+    /// <summary>A start whose pack file at this short path holds content (null: the file is missing) until the log shows
+    /// that the verify state read it; the file is then restored (bytes and timestamp).</summary>
+    private static GameRun StartWithPackFile(string shortPath, string content, string readLog)
+    {
+        string path = ClientConfig.PACK_ASSET_ROOT_PATH + shortPath;
+        byte[] original = File.ReadAllBytes(path);
+        DateTime written = File.GetLastWriteTimeUtc(path);
+        var run = new GameRun();
+        try
+        {
+            if (content == null)
+                File.Delete(path);
+            else
+                File.WriteAllText(path, content);
+            new GameObject("WEntry").AddComponent<WEntry>();
+            run.Until(() => run.log.Contains(readLog), 60);
+        }
+        finally
+        {
+            File.WriteAllBytes(path, original);
+            File.SetLastWriteTimeUtc(path, written);
+        }
+        return run;
     }
 }

@@ -7,7 +7,7 @@ using Xunit;
 
 public class MenuTests
 {
-    /// <summary>Job 2: a first start on a new day opens the daily gift over Home, credits day 1, OK closes it.</summary>
+    /// <summary>Job 2: a first start on a new day opens the daily gift over Home, credits day 1, OK closes it; opened again that day it pays nothing more.</summary>
     [Fact]
     public void Daily_gift_opens_on_a_new_day_credits_the_day_and_OK_closes_it()
     {
@@ -20,6 +20,9 @@ public class MenuTests
         run.Click(run.Panel<DailyGiftPanel>(), "Button_ok");
         run.Frames(2);
         Assert.True(run.OnTop<HomePanel>());
+        run.ui.OpenPanel<DailyGiftPanel>();
+        Assert.True(run.OnTop<DailyGiftPanel>());
+        Assert.Equal(500 + 10, DataRecord.Coins);
         Assert.Empty(run.Errors());
     }
 
@@ -103,6 +106,27 @@ public class MenuTests
         ChallengePanel list = run.Panel<ChallengePanel>();
         Assert.Equal("Stage:3/3", run.Text(list, "Text_levelTips"));
         Assert.All(Items(list), i => Assert.False(GameRun.Node(i, "Image_lock").gameObject.activeSelf));
+    }
+
+    /// <summary>Stage list of many stages, opened scrolled down to the unlocked rows: every row is still built, as no scroll listener rebuilds one.</summary>
+    [Fact]
+    public void Stage_list_of_many_stages_opened_scrolled_down_keeps_every_row()
+    {
+        var run = GameRun.StartAtHome();
+        List<LevelInfoRowData> stages = DataSingleton.Instance.levelInfoDataList;
+        int shipped = stages.Count;
+        try
+        {
+            for (int i = shipped + 1; i <= 24; i++)
+                stages.Add(new LevelInfoRowData { key = 100 + i, sortIndex = i });
+            DataRecord.UnlockStageCount = 20;
+            run.OpenStageList();
+            Assert.Equal(Enumerable.Range(1, 24).Select(i => i.ToString()), Items(run.Panel<ChallengePanel>()).Select(i => GameRun.Node(i, "Text_item_title").GetComponent<Text>().text));
+        }
+        finally
+        {
+            stages.RemoveRange(shipped, stages.Count - shipped);
+        }
     }
 
     /// <summary>Job 14: the open panels show config.ini's language (english) and ChangeLanguage switches them to the chinese column; a closed panel keeps its texts.</summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 public class PanelTests
 {
-    /// <summary>Job 8: pause from the button and the back key; Continue, Restart and Home.</summary>
+    /// <summary>Job 8: pause from the button and the back key; Continue, Restart (a fresh combo too) and Home.</summary>
     [Fact]
     public void Pause_freezes_time_and_continue_restart_home_act()
     {
@@ -29,6 +29,9 @@ public class PanelTests
         run.Until(() => run.OnTop<GamePanel>());
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(opening, Numbers());
+        // Hit all kills the five blocks of 1 with a combo that starts afresh: 10 + 20 + 30 + 40 + 50.
+        run.Click(run.Panel<GamePanel>(), "Button_hitblocks");
+        Assert.Equal(150, GameRun.Scene.blockMgr.presentScore);
 
         run.Click(run.Panel<GamePanel>(), "Button_pause");
         run.Click(run.Panel<PausePanel>(), "Button_home_pause");

@@ -3,10 +3,11 @@ namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
     {
+        static Material s_defaultMaterial;
         Material m_material;
         public virtual Color color { get; set; } = Color.white;
-        /// <summary>The graphic's material (a default UI material is made when none is set).</summary>
-        public virtual Material material { get => m_material ??= new Material(Shader.Find("UI/Default")); set => m_material = value; }
+        /// <summary>The graphic's material; when none is set, the default UI material that every such graphic shares.</summary>
+        public virtual Material material { get => m_material ?? (s_defaultMaterial ??= new Material(Shader.Find("UI/Default"))); set => m_material = value; }
     }
 
     public class Image : Graphic
