@@ -1,5 +1,5 @@
 // Stand-in for the game engine (asset bundles): a bundle is a file holding a scriptable object as JSON, a manifest as
-// JSON, or nothing (a blank placeholder for missing art). See the brief's bundle format.
+// JSON, or nothing (a blank placeholder for missing art).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Settings (job 15) and what is kept in PlayerPrefs; ClientConfig statics are restored after each test.</summary>
+/// <summary>Settings and what is kept in PlayerPrefs; ClientConfig statics are restored after each test.</summary>
 public class ConfigTests : IDisposable
 {
     private readonly string _configPath = ClientConfig.CONFIG_FILE_PATH;
@@ -30,7 +30,7 @@ public class ConfigTests : IDisposable
         ClientConfig.GAME_SERVER_IP = _serverIp;
     }
 
-    /// <summary>Job 15: a config.ini of its own is applied at the start: time scale, language, cache wipe, no server step.</summary>
+    /// <summary>A config.ini of its own is applied at the start: time scale, language, cache wipe, no server step.</summary>
     [Fact]
     public void Start_applies_the_settings_of_config_ini()
     {

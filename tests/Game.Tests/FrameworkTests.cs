@@ -186,7 +186,7 @@ public class FrameworkTests
         Assert.Empty(run.Errors());
 
         run = StartWithPackFile(WMainfestPool.project2manifestPath[EResourcesProject.Resources], "{\"type\":\"AssetBundleManifest\",\"name\":\"AssetBundleManifest\",\"bundles\":[]}", "缓存内嵌资源配置成功");
-        // Without its mend the verify state loops for ever inside one frame: the frames run on a thread of their own.
+        // Were the verify state to wait on a manifest without bundles, it would loop for ever inside one frame: the frames run on a thread of their own.
         Exception failure = null;
         var frames = new System.Threading.Thread(() =>
         {

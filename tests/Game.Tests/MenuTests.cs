@@ -7,7 +7,7 @@ using Xunit;
 
 public class MenuTests
 {
-    /// <summary>Job 2: a first start on a new day opens the daily gift over Home, credits day 1, OK closes it; opened again that day it pays nothing more.</summary>
+    /// <summary>A first start on a new day opens the daily gift over Home, credits day 1, OK closes it; opened again that day it pays nothing more.</summary>
     [Fact]
     public void Daily_gift_opens_on_a_new_day_credits_the_day_and_OK_closes_it()
     {
@@ -26,7 +26,7 @@ public class MenuTests
         Assert.Empty(run.Errors());
     }
 
-    /// <summary>Job 3: Play on Home lists the stages in sortIndex order with locks; Back and the back key return Home.</summary>
+    /// <summary>Play on Home lists the stages in sortIndex order with locks; Back and the back key return Home.</summary>
     [Fact]
     public void Stage_list_shows_stages_in_order_locks_and_goes_back_home()
     {
@@ -47,7 +47,7 @@ public class MenuTests
         Assert.Empty(run.Errors());
     }
 
-    /// <summary>Job 4: tapping an unlocked stage opens GamePanel with its number, coins, balls and first rows; a locked one does nothing.</summary>
+    /// <summary>Tapping an unlocked stage opens GamePanel with its number, coins, balls and first rows; a locked one does nothing.</summary>
     [Fact]
     public void Tapping_an_unlocked_stage_starts_it_and_a_locked_one_does_nothing()
     {
@@ -129,7 +129,7 @@ public class MenuTests
         }
     }
 
-    /// <summary>Job 14: the open panels show config.ini's language (english) and ChangeLanguage switches them to the chinese column; a closed panel keeps its texts.</summary>
+    /// <summary>The open panels show config.ini's language (english) and ChangeLanguage switches them to the chinese column; a closed panel keeps its texts.</summary>
     [Fact]
     public void Open_panels_show_the_configured_language_and_follow_ChangeLanguage()
     {
@@ -163,7 +163,7 @@ public class MenuTests
         Assert.Equal("OK", WTools.GetLanguageText(114003));
     }
 
-    /// <summary>Job 13: the back key on Home asks the platform SDK for its exit dialog.</summary>
+    /// <summary>The back key on Home asks the platform SDK for its exit dialog.</summary>
     [Fact]
     public void Back_key_on_home_shows_the_exit_dialog()
     {

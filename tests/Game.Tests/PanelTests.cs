@@ -6,7 +6,7 @@ using Xunit;
 
 public class PanelTests
 {
-    /// <summary>Job 8: pause from the button and the back key; Continue, Restart (a fresh combo too) and Home.</summary>
+    /// <summary>Pause from the button and the back key; Continue, Restart (a fresh combo too) and Home.</summary>
     [Fact]
     public void Pause_freezes_time_and_continue_restart_home_act()
     {
@@ -40,7 +40,7 @@ public class PanelTests
         Assert.Empty(run.Errors());
     }
 
-    /// <summary>Job 9: hit all, add balls and back step cost 30 each; recall is free; the ad video gives 45.</summary>
+    /// <summary>Hit all, add balls and back step cost 30 each; recall is free; the ad video gives 45.</summary>
     [Fact]
     public void Coin_helpers_cost_thirty_and_recall_is_free()
     {
@@ -123,7 +123,7 @@ public class PanelTests
         Assert.Empty(run.Errors());
     }
 
-    /// <summary>Job 10: the toggles on Home, Pause, Stapass and Stafail flip both volumes; the music plays by key.</summary>
+    /// <summary>The toggles on Home, Pause, Stapass and Stafail flip both volumes; the music plays by key.</summary>
     [Fact]
     public void Music_and_sound_toggles_flip_the_volumes_on_every_panel()
     {
@@ -166,7 +166,7 @@ public class PanelTests
         Assert.Equal(0f, GameObject.Find("WAudioManager").GetComponents<AudioSource>()[0].volume);
     }
 
-    /// <summary>Job 11: rate from Home marks rated, opens the store and thanks; email opens a mailto with text 108001.</summary>
+    /// <summary>Rate from Home marks rated, opens the store and thanks; email opens a mailto with text 108001.</summary>
     [Fact]
     public void Rate_opens_the_store_and_email_opens_a_mail()
     {
@@ -218,7 +218,7 @@ public class PanelTests
         Assert.Empty(Faults(run));
     }
 
-    /// <summary>Job 12: the shop lists the skins with lock and price; a locked skin is bought and used by the next stage's balls.</summary>
+    /// <summary>The shop lists the skins with lock and price; a locked skin is bought and used by the next stage's balls.</summary>
     [Fact]
     public void Shop_buys_a_skin_that_the_next_stage_uses()
     {

@@ -7,12 +7,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 5, 6 and 7: a turn of play, clearing a stage, failing and reviving, and the rules they rest on.
+/// A turn of play, clearing a stage, failing and reviving, and the rules they rest on.
 /// Physics is the host's part: the tests deliver the contacts the engine would report.
 /// </summary>
 public class PlayTests
 {
-    /// <summary>Job 5: aim and shoot, ball-block and ball-prop contacts, balls back, next line and undo point.</summary>
+    /// <summary>Aim and shoot, ball-block and ball-prop contacts, balls back, next line and undo point.</summary>
     [Fact]
     public void A_turn_shoots_the_balls_hits_blocks_and_props_and_brings_the_next_line()
     {

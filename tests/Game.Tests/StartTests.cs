@@ -5,7 +5,7 @@ using Xunit;
 
 public class StartTests
 {
-    /// <summary>Job 1: two starts of the host program on one data folder.</summary>
+    /// <summary>Two starts of the host program on one data folder.</summary>
     [Fact]
     public void Start_reaches_home_and_a_second_start_keeps_coins_and_counts_two()
     {
