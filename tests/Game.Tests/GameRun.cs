@@ -193,7 +193,7 @@ public sealed class GameRun
         List<Ball> balls = Balls();
         foreach (Ball ball in balls)
             Touch(FailLine.gameObject, ball.collider2D);
-        foreach (Ball ball in balls.Where(b => !b.isDestroyed && b.collider2D.gameObject.layer == 12))
+        foreach (Ball ball in balls.Where(b => !b.isDestroyed && b.collider2D.gameObject.layer == MyDefine.LayerBall))
             Touch(FailLine.gameObject, ball.collider2D);
         float failTop = FailLine.transform.position.y + FailLine.size.y / 2;
         var touched = new HashSet<BounceEntity>();
@@ -219,18 +219,18 @@ public sealed class GameRun
     }
 
     /// <summary>The fail line's trigger below the bottom of the screen.</summary>
-    public static BoxCollider2D FailLine => UnityEngine.Object.FindObjectsOfType<Trigger2DDivertor>().First(t => t.gameObject.layer == 10).GetComponent<BoxCollider2D>();
+    public static BoxCollider2D FailLine => UnityEngine.Object.FindObjectsOfType<Trigger2DDivertor>().First(t => t.gameObject.layer == MyDefine.LayerFailCheck).GetComponent<BoxCollider2D>();
 
     /// <summary>Live balls of the ball manager (shot, copied, new), found through their colliders.</summary>
     public static List<Ball> Balls() => UnityEngine.Object.FindObjectsOfType<Collider2D>()
         .Select(c => Scene.ballMgr.GetEntityByTransform<Ball>(c.transform)).Where(b => b != null && !b.isDestroyed).Distinct().ToList();
 
     /// <summary>Balls in flight: shot (layer 12) or rebounding (layer 15).</summary>
-    public static List<Ball> InPlay() => Balls().Where(b => b.collider2D.gameObject.layer == 12 || b.collider2D.gameObject.layer == 15).ToList();
+    public static List<Ball> InPlay() => Balls().Where(b => b.collider2D.gameObject.layer == MyDefine.LayerBall || b.collider2D.gameObject.layer == MyDefine.LayerBallRebound).ToList();
 
     /// <summary>Live blocks and props on the board.</summary>
     public static List<BounceEntity> Board() => UnityEngine.Object.FindObjectsOfType<Collider2D>()
-        .Where(c => c.gameObject.layer == 11 || c.gameObject.layer == 14)
+        .Where(c => c.gameObject.layer == MyDefine.LayerBlock || c.gameObject.layer == MyDefine.LayerBallProp)
         .Select(c => Scene.blockMgr.GetEntityByTransform<BounceEntity>(c.transform)).Where(e => e != null && !e.isDestroyed).Distinct().ToList();
 
     public static BaseBlock Block(int row, int column) => Board().OfType<BaseBlock>().FirstOrDefault(b => b.row == row && b.column == column);

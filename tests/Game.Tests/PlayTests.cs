@@ -56,7 +56,7 @@ public class PlayTests
         Assert.Empty(run.Errors());
     }
 
-    /// <summary>Job 6: the last block of stage 1 goes in one turn: StapassPanel, 3 stars, saves, unlock, +5 coins, Next.</summary>
+    /// <summary>The last block of stage 1 goes in one turn: StapassPanel, 3 stars, saves, unlock, +5 coins, Next.</summary>
     [Fact]
     public void Clearing_a_stage_opens_stapass_saves_unlocks_pays_and_next_starts_the_next_stage()
     {
@@ -82,7 +82,7 @@ public class PlayTests
         Assert.Equal(9, GameRun.Board().OfType<BaseBlock>().Count());
     }
 
-    /// <summary>Job 7: a block at the fail line opens RevivePanel; its countdown ends in StafailPanel; after Replay, Continue clears three rows and play goes on.</summary>
+    /// <summary>A block at the fail line opens RevivePanel; its countdown ends in StafailPanel; after Replay, Continue clears three rows and play goes on.</summary>
     [Fact]
     public void Failing_offers_a_revive_whose_countdown_ends_in_stafail_and_whose_continue_clears_three_rows()
     {
@@ -118,11 +118,11 @@ public class PlayTests
         DataRecord.UnlockStageCount = 3;
         run.PlayStage(3);
         int coins = DataRecord.Coins;
-        Turn(run, B(1, 0), B(1, 3), B(1, 6));
-        Turn(run, B(3, 0), B(3, 6));
-        Turn(run, B(3, 3), B(5, 0));
-        Turn(run, B(4, 3), B(5, 2));
-        Turn(run, B(5, 4), B(5, 6));
+        Turn(run, Cell(1, 0), Cell(1, 3), Cell(1, 6));
+        Turn(run, Cell(3, 0), Cell(3, 6));
+        Turn(run, Cell(3, 3), Cell(5, 0));
+        Turn(run, Cell(4, 3), Cell(5, 2));
+        Turn(run, Cell(5, 4), Cell(5, 6));
         run.Until(() => run.Opened<StapassPanel>());
         Assert.Equal(WTools.GetLanguageText(106006), run.Text(run.Panel<StapassPanel>(), "Text_title"));
         Assert.Equal((180, 1), (DataRecord.GetStageScoreByIndex(3, 0), DataRecord.GetStageStarsByIndex(3)));
@@ -130,10 +130,10 @@ public class PlayTests
 
         run.Click(run.Panel<StapassPanel>(), "Button_replay_over");
         run.Until(() => run.OnTop<GamePanel>() && GameRun.Scene.isReady);
-        Turn(run, B(1, 0), B(1, 3), B(1, 6));
-        Turn(run, B(3, 0), B(3, 6), B(5, 0));
-        Turn(run, B(3, 3), B(5, 2), B(5, 4));
-        Turn(run, B(4, 3), B(5, 6));
+        Turn(run, Cell(1, 0), Cell(1, 3), Cell(1, 6));
+        Turn(run, Cell(3, 0), Cell(3, 6), Cell(5, 0));
+        Turn(run, Cell(3, 3), Cell(5, 2), Cell(5, 4));
+        Turn(run, Cell(4, 3), Cell(5, 6));
         run.Until(() => run.Opened<StapassPanel>());
         Assert.Equal(WTools.GetLanguageText(106007), run.Text(run.Panel<StapassPanel>(), "Text_title"));
         Assert.Equal((210, 2), (DataRecord.GetStageScoreByIndex(3, 0), DataRecord.GetStageStarsByIndex(3)));
@@ -285,11 +285,11 @@ public class PlayTests
         Assert.True(w.y < 0 && Vector2.Angle(v, w) <= 5.01f && Mathf.Abs(w.magnitude - v.magnitude) < 0.01f, "falling ball scattered to " + w);
 
         GameRun.Touch(Prop(2, 1).collider2D.gameObject, balls[2].collider2D);
-        Assert.True(balls[2].isRebounding && balls[2].collider2D.gameObject.layer == 15);
-        GameObject downWall = Object.FindObjectsOfType<Collision2DDivertor>().First(d => d.gameObject.layer == 9).gameObject;
+        Assert.True(balls[2].isRebounding && balls[2].collider2D.gameObject.layer == MyDefine.LayerBallRebound);
+        GameObject downWall = Object.FindObjectsOfType<Collision2DDivertor>().First(d => d.gameObject.layer == MyDefine.LayerDownWall).gameObject;
         downWall.SendMessage("OnCollisionExit2D", new Collision2D(balls[2].collider2D));
         Assert.False(balls[2].isRebounding);
-        Assert.Equal(12, balls[2].collider2D.gameObject.layer);
+        Assert.Equal(MyDefine.LayerBall, balls[2].collider2D.gameObject.layer);
 
         GameRun.Touch(Prop(2, 5).collider2D.gameObject, balls[2].collider2D);
         Assert.True(balls[2].isDestroyed);
@@ -326,7 +326,7 @@ public class PlayTests
         run.EndTurn();
     }
 
-    private static (int, int) B(int row, int column) => (row, column);
+    private static (int, int) Cell(int row, int column) => (row, column);
 
     private static (int, int)[] Cells() => GameRun.Board().OfType<BaseBlock>().Select(b => (b.row, b.column)).OrderBy(c => c).ToArray();
 
