@@ -13,9 +13,9 @@ public class GameAtlasPool : WAtlasPool
     }
     private Dictionary<EAtlasType, WAtlas> _etype2Atlas = new Dictionary<EAtlasType, WAtlas>();
 
-    protected override void OnAssetLoadBack(string interim, Object asset)
+    protected override void OnAssetLoadBack(string shortPath, Object asset)
     {
-        base.OnAssetLoadBack(interim, asset);
+        base.OnAssetLoadBack(shortPath, asset);
         if (asset is GameObject)
         {
             WAtlas atlasCom = ((GameObject)asset).GetComponent<WAtlas>();
@@ -36,7 +36,7 @@ public class GameAtlasPool : WAtlasPool
             }
             else
             {
-                Debug.LogError("图集 " + interim + " 加载完成，但是没有图集UGUIAtlas组件!");
+                Debug.LogError("图集 " + shortPath + " 加载完成，但是没有图集UGUIAtlas组件!");
             }
         }
     }

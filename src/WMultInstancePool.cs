@@ -128,7 +128,7 @@ public abstract class WMultInstancePool : WLogic
     /// <summary>
     /// Called once for each asset loaded, with the asset itself.
     /// </summary>
-    protected virtual void OnAssetLoadBack(string interim, Object asset)
+    protected virtual void OnAssetLoadBack(string shortPath, Object asset)
     {
     }
 

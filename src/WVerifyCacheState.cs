@@ -55,15 +55,15 @@ public sealed class WVerifyCacheState : WGameState
     //临时的资源
     private AssetBundle _tempAssetBundle;
 
-    //内置资源加载的www对版本信息的映射
-    private Dictionary<EResourcesProject, AssetsVersionInfo> _packWWW2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
+    //内置资源加载的项目对版本信息的映射
+    private Dictionary<EResourcesProject, AssetsVersionInfo> _packProject2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
     //内置资源加载的www对项目的映射
     private Dictionary<UnityWebRequest, EResourcesProject> _packWWW2ProjectDict = new Dictionary<UnityWebRequest, EResourcesProject>();
     //内置资源加载的项目对配置的映射
     private Dictionary<EResourcesProject, AssetBundleManifest> _packProject2ManifestDict = new Dictionary<EResourcesProject, AssetBundleManifest>();
 
-    //服务器资源加载的www对版本信息的映射
-    private Dictionary<EResourcesProject, AssetsVersionInfo> _serverWWW2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
+    //服务器资源加载的项目对版本信息的映射
+    private Dictionary<EResourcesProject, AssetsVersionInfo> _serverProject2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
     //服务器资源加载的www对项目的映射
     private Dictionary<UnityWebRequest, EResourcesProject> _serverWWW2ProjectDict = new Dictionary<UnityWebRequest, EResourcesProject>();
     //服务器资源加载的项目对配置的映射
@@ -163,7 +163,7 @@ public sealed class WVerifyCacheState : WGameState
                                 if (_tempAssetBundle != null)
                                 {
                                     Debug.Log("缓存内嵌资源版本信息文件成功,url" + _inChachingWWWList[i].url);
-                                    AssetsVersionInfo versionInfo = _tempAssetBundle.LoadAsset<AssetsVersionInfo>(Path.GetFileNameWithoutExtension(_tempAssetBundle.name.Replace(".bundle", string.Empty)));
+                                    AssetsVersionInfo versionInfo = _tempAssetBundle.LoadAsset<AssetsVersionInfo>(Path.GetFileNameWithoutExtension(_tempAssetBundle.name.Replace(WDefine.BUNDLE_SUFFIX, string.Empty)));
                                     // Unload(false) drops only the bundle container; the loaded
                                     // AssetsVersionInfo object stays usable after this call.
                                     _tempAssetBundle.Unload(false);
@@ -172,18 +172,18 @@ public sealed class WVerifyCacheState : WGameState
                                         Debug.LogError("内嵌资源版本信息读取失败,url " + _inChachingWWWList[i].url);
                                         // A null entry is stored so the compatibility check below
                                         // rejects the whole pack instead of skipping this project.
-                                        _packWWW2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]], null);
+                                        _packProject2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]], null);
                                     }
                                     else
                                     {
                                         Debug.Log("内嵌资源版本信息 " + _packWWW2ProjectDict[_inChachingWWWList[i]] + " 这套资源支持的最低应用程序版本 " + versionInfo.supportMinVersionCode);
-                                        _packWWW2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]], versionInfo);
+                                        _packProject2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]], versionInfo);
                                     }
                                 }
                                 else
                                 {
                                     Debug.LogError("缓存内嵌版本信息文件成功,但是没有有效的Assetbundle,url " + _inChachingWWWList[i].url);
-                                    _packWWW2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]], null);
+                                    _packProject2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]], null);
                                 }
                             }
                             else
@@ -191,7 +191,7 @@ public sealed class WVerifyCacheState : WGameState
                                 // A failed request records a null entry, so the compatibility
                                 // check below rejects the pack on its account.
                                 Debug.LogError("缓存内嵌资源版本信息失败,url " + _inChachingWWWList[i].url + " error " + _inChachingWWWList[i].error);
-                                _packWWW2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]], null);
+                                _packProject2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]], null);
                             }
                             // Dispose, unmap and remove first, then step i and len back by one so
                             // the element shifted into slot i is not skipped.
@@ -212,7 +212,7 @@ public sealed class WVerifyCacheState : WGameState
                     if (_inChachingWWWList.Count == 0)
                     {
                         bool canCacheInPackAsset = true;
-                        foreach (var eachInPackAssetInfo in _packWWW2VersionInfo.Values)
+                        foreach (var eachInPackAssetInfo in _packProject2VersionInfo.Values)
                         {
                             // A null version info disables caching from the pack. The
                             // !canCacheInPackAsset test also ends the outer loop once the inner
@@ -380,7 +380,7 @@ public sealed class WVerifyCacheState : WGameState
                 {
                     if (_allWaitingCacheBundleDict.Count > 0)
                     {
-                        // The number of requests in flight is capped at www_max_num. Each pass of
+                        // The number of requests in flight is capped at WWW_SYNC_NUM. Each pass of
                         // foreach starts at most one new request and then breaks, so the while
                         // loop re-enters it until the cap is reached or nothing is left.
                         while (_allWaitingCacheBundleDict.Count > 0 && _inChachingWWWList.Count < ClientConfig.WWW_SYNC_NUM)
@@ -500,25 +500,25 @@ public sealed class WVerifyCacheState : WGameState
                                 if (_tempAssetBundle != null)
                                 {
                                     Debug.Log("缓存服务器资源版本信息文件成功,url" + _inChachingWWWList[i].url);
-                                    AssetsVersionInfo versionInfo = _tempAssetBundle.LoadAsset<AssetsVersionInfo>(Path.GetFileNameWithoutExtension(_tempAssetBundle.name.Replace(".bundle", string.Empty)));
+                                    AssetsVersionInfo versionInfo = _tempAssetBundle.LoadAsset<AssetsVersionInfo>(Path.GetFileNameWithoutExtension(_tempAssetBundle.name.Replace(WDefine.BUNDLE_SUFFIX, string.Empty)));
                                     _tempAssetBundle.Unload(false);
                                     if (versionInfo == null)
                                     {
                                         Debug.LogError("服务器资源版本信息读取失败,url " + _inChachingWWWList[i].url);
                                         // As with the pack, a null entry makes the server
                                         // compatibility check below reject every server update.
-                                        _serverWWW2VersionInfo.Add(_serverWWW2ProjectDict[_inChachingWWWList[i]], null);
+                                        _serverProject2VersionInfo.Add(_serverWWW2ProjectDict[_inChachingWWWList[i]], null);
                                     }
                                     else
                                     {
                                         Debug.Log("服务器资源版本信息 " + _serverWWW2ProjectDict[_inChachingWWWList[i]] + " supportMinVersionCode " + versionInfo.supportMinVersionCode);
-                                        _serverWWW2VersionInfo.Add(_serverWWW2ProjectDict[_inChachingWWWList[i]], versionInfo);
+                                        _serverProject2VersionInfo.Add(_serverWWW2ProjectDict[_inChachingWWWList[i]], versionInfo);
                                     }
                                 }
                                 else
                                 {
                                     Debug.LogError("缓存服务器资源版本信息文件成功,但是没有有效的Assetbundle,url " + _inChachingWWWList[i].url);
-                                    _serverWWW2VersionInfo.Add(_serverWWW2ProjectDict[_inChachingWWWList[i]], null);
+                                    _serverProject2VersionInfo.Add(_serverWWW2ProjectDict[_inChachingWWWList[i]], null);
                                 }
                             }
                             else
@@ -542,7 +542,7 @@ public sealed class WVerifyCacheState : WGameState
                     if (_inChachingWWWList.Count == 0)
                     {
                         bool canCacheServerAsset = true;
-                        foreach (var eachServerAssetInfo in _serverWWW2VersionInfo.Values)
+                        foreach (var eachServerAssetInfo in _serverProject2VersionInfo.Values)
                         {
                             if (eachServerAssetInfo == null || !canCacheServerAsset)
                             {
@@ -852,9 +852,9 @@ public sealed class WVerifyCacheState : WGameState
         _currentCheckLoadedProgress = 0;
         _currentCheckInLoadingProgress = 0;
         //发送缓存AssetBundle的www
-        foreach (var eachAssetMgr in WMainfestPool.project2versionInfoPath)
+        foreach (var eachProject in WMainfestPool.project2versionInfoPath)
         {
-            string url = ClientConfig.PACK_ASSET_ROOT_PATH + eachAssetMgr.Value;
+            string url = ClientConfig.PACK_ASSET_ROOT_PATH + eachProject.Value;
             // Only http urls are escaped. Local file paths from the pack root are passed as they
             // are.
             if (url.Contains("http"))
@@ -865,7 +865,7 @@ public sealed class WVerifyCacheState : WGameState
             www.Send();
             Debug.Log("加载内嵌资源包资源包版本信息,url " + www.url);
             _inChachingWWWList.Add(www);
-            _packWWW2ProjectDict.Add(www, eachAssetMgr.Key);
+            _packWWW2ProjectDict.Add(www, eachProject.Key);
             ++_currentCheckTotalProgress;
         }
         _checkState = ECheckState.CachingPackVersionInfo;
@@ -887,9 +887,9 @@ public sealed class WVerifyCacheState : WGameState
         _currentCheckLoadedProgress = 0;
         _currentCheckInLoadingProgress = 0;
         //发送缓存AssetBundle的www
-        foreach (var eachAssetMgr in WMainfestPool.project2manifestPath)
+        foreach (var eachProject in WMainfestPool.project2manifestPath)
         {
-            string url = ClientConfig.PACK_ASSET_ROOT_PATH + eachAssetMgr.Value;
+            string url = ClientConfig.PACK_ASSET_ROOT_PATH + eachProject.Value;
             if (url.Contains("http"))
             {
                 url = Uri.EscapeUriString(url);
@@ -900,7 +900,7 @@ public sealed class WVerifyCacheState : WGameState
             www.Send();
             Debug.Log("加载内嵌资源配置,url " + www.url + " version " + _pre_manifest_version_code);
             _inChachingWWWList.Add(www);
-            _packWWW2ProjectDict.Add(www, eachAssetMgr.Key);
+            _packWWW2ProjectDict.Add(www, eachProject.Key);
             ++_currentCheckTotalProgress;
         }
         _checkState = ECheckState.CachingPackManifest;
@@ -924,9 +924,9 @@ public sealed class WVerifyCacheState : WGameState
             _currentCheckLoadedProgress = 0;
             _currentCheckInLoadingProgress = 0;
             //发送缓存AssetBundle的www
-            foreach (var eachAssetMgr in WMainfestPool.project2versionInfoPath)
+            foreach (var eachProject in WMainfestPool.project2versionInfoPath)
             {
-                string url = ClientConfig.REOMTE_ASSET_ROOT_PATH + eachAssetMgr.Value;
+                string url = ClientConfig.REOMTE_ASSET_ROOT_PATH + eachProject.Value;
                 if (url.Contains("http"))
                 {
                     url = Uri.EscapeUriString(url);
@@ -935,7 +935,7 @@ public sealed class WVerifyCacheState : WGameState
                 www.Send();
                 Debug.Log("开始加载服务器资源版本信息,url " + www.url);
                 _inChachingWWWList.Add(www);
-                _serverWWW2ProjectDict.Add(www, eachAssetMgr.Key);
+                _serverWWW2ProjectDict.Add(www, eachProject.Key);
                 ++_currentCheckTotalProgress;
             }
             _checkState = ECheckState.CachingServerVersionInfo;
@@ -969,9 +969,9 @@ public sealed class WVerifyCacheState : WGameState
         PlayerPrefs.SetInt(WPlayerPrefsKey.Pre_manifest_version_code.ToString(), (int)_pre_manifest_version_code);
 
         //发送缓存AssetBundle的www
-        foreach (var eachAssetMgr in WMainfestPool.project2manifestPath)
+        foreach (var eachProject in WMainfestPool.project2manifestPath)
         {
-            string url = ClientConfig.REOMTE_ASSET_ROOT_PATH + eachAssetMgr.Value;
+            string url = ClientConfig.REOMTE_ASSET_ROOT_PATH + eachProject.Value;
             if (url.Contains("http"))
             {
                 url = Uri.EscapeUriString(url);
@@ -980,7 +980,7 @@ public sealed class WVerifyCacheState : WGameState
             www.Send();
             Debug.Log("加载服务器资源配置,url " + www.url + " version " + _pre_manifest_version_code);
             _inChachingWWWList.Add(www);
-            _serverWWW2ProjectDict.Add(www, eachAssetMgr.Key);
+            _serverWWW2ProjectDict.Add(www, eachProject.Key);
             ++_currentCheckTotalProgress;
         }
         _checkState = ECheckState.CachingServerManifest;
