@@ -49,7 +49,7 @@ public class WConnectsManager : WLogicManager
     public void AddOnMessageHandler(MsgID messageID, Action<WReadMessage> handler, bool isRequest)
     {
         // IDs under 1000 are ignored and never registered.
-        if ((int)messageID < 1000)
+        if (messageID < MsgID.Min)
         {
             return;
         }

@@ -28,7 +28,7 @@ public abstract class WGameObject : WLogic
         // name is virtual and read inside the base constructor, so an override cannot yet see
         // state set by its subclass constructor. Its setter ignores the value.
         transform.gameObject.name = name;
-        WTools.SetLayer(transform.gameObject, 0);
+        WTools.SetLayer(transform.gameObject, WDefine.Layer_Default);
     }
 
     public virtual string name

@@ -336,8 +336,7 @@ public class WNetConnect : WLogic
                     continue;
                 }
                 ushort length = (ushort)bufs.Length; 
-                ushort msgid = (ushort)((int)_sendMessageList[i].messageID);
-                byte[] sendByte;
+                ushort msgid = (ushort)_sendMessageList[i].messageID;
                 byte[] sendBytes= new byte[0];
                 
                     if (WEntry.instance.GetManager<WConnectsManager>().encryptNetMsg && !_notEncryptReqMsgList.Contains(_sendMessageList[i].messageID))
@@ -346,19 +345,16 @@ public class WNetConnect : WLogic
                     }
                     else
                     {
-                        sendByte = new byte[length];
-                        sendBytes = new byte[length];
-                        bufs.CopyTo(sendByte, 0);
                         sendBytes = bufs;
                     }
 
                 //　切记， 目前为了小字节，长度和ID 都用　ushort 类型
-                byte[] sendbytes = new byte[length + 4];
+                byte[] sendbytes = new byte[length + HEAD_SIZE];
                 sendbytes[0] = (byte)(msgid & 0x00ff);
                 sendbytes[1] = (byte)((msgid & 0xff00) >> 8);
                 sendbytes[2] = (byte)(length & 0xff);
                 sendbytes[3] = (byte)((length & 0xff00) >> 8);
-                sendBytes.CopyTo(sendbytes, 4);
+                sendBytes.CopyTo(sendbytes, HEAD_SIZE);
                 try
                 {
                     NetworkStream ns = _tcpClient.GetStream();

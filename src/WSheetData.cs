@@ -105,8 +105,7 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData, new()
 		{
 			// Values outside 0..255 throw OverflowException inside Convert, and that is swallowed
 			// here, so "300" reads as 0.
-			byte data = Convert.ToByte(s);
-			return data;
+			return Convert.ToByte(s);
 		}
 		catch
 		{
@@ -119,8 +118,7 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData, new()
 	{
 		try
 		{
-			float data = Convert.ToSingle(s);
-			return data;
+			return Convert.ToSingle(s);
 		}
 		catch
 		{
@@ -133,8 +131,7 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData, new()
 	{
 		try
 		{
-			int data = Convert.ToInt32(s);
-			return data;
+			return Convert.ToInt32(s);
 		}
 		catch
 		{
@@ -146,8 +143,7 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData, new()
 	{
 		try
 		{
-			string data = Convert.ToString(s);
-			return data;
+			return Convert.ToString(s);
 		}
 		catch
 		{
@@ -209,13 +205,13 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData, new()
 		string str = Convert.ToString(arg);
 		// Blank or "0" gives white, not black. Alpha always stays at 1.
 		if (string.IsNullOrEmpty(str) || str.Equals("0")) { return Color.white; }
-		string[] array = str.Split(separator1.ToCharArray());
-		if (array.Length != 3) { return defaultColor; }
+		string[] rgb = str.Split(separator1.ToCharArray());
+		if (rgb.Length != 3) { return defaultColor; }
 		// Table colours are written as 0..255 channels, for example "255,128,0" becomes (1, 0.502,
 		// 0, 1).
-		defaultColor.r = GetFloat(array[0]) / 255.0f;
-		defaultColor.g = GetFloat(array[1]) / 255.0f;
-		defaultColor.b = GetFloat(array[2]) / 255.0f;
+		defaultColor.r = GetFloat(rgb[0]) / 255.0f;
+		defaultColor.g = GetFloat(rgb[1]) / 255.0f;
+		defaultColor.b = GetFloat(rgb[2]) / 255.0f;
 		return defaultColor;
 	}
 
