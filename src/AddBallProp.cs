@@ -3,7 +3,7 @@ using UnityEngine;
 public class AddBallProp : BaseProp
 {
     public AddBallProp(int row, int column, GamingScene scene)
-        : base(10002, row, column, 21, scene)
+        : base(10002, row, column, MyDefine.AddBallProp, scene)
     {
 
     }
@@ -12,11 +12,11 @@ public class AddBallProp : BaseProp
     /// Colliders on layer 10 destroy the prop without giving a ball; any other collider spawns one
     /// ball where it was hit.
     /// </summary>
-    protected override void OnTriggerEnter2D(Collider2D obj)
+    protected override void OnTriggerEnter2D(Collider2D other)
     {
-        if (obj.gameObject.layer != 10)
+        if (other.gameObject.layer != MyDefine.LayerFailCheck)
         {
-            ownerScene.GetEntityManager<BallMgr>().AddNewBall(obj.gameObject.transform.position);
+            ownerScene.GetEntityManager<BallMgr>().AddNewBall(other.gameObject.transform.position);
             AudioRowData ard = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<AudioSheetData>().GetRowData(_rowData.hitaudio);
             if (ard != null)
             {

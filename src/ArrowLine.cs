@@ -73,27 +73,27 @@ public class ArrowLine : BounceEntity
         if(_lineSpriteRenderer != null)
         {
             // 设置预瞄线长度
-            Vector2 s = Vector2.zero;
+            Vector2 direction = Vector2.zero;
             // A unit direction from the angle in degrees: 0 points right, 90 points up.
-            s.x = Mathf.Cos((angle) * Mathf.PI/180);
-            s.y = Mathf.Sin((angle) * Mathf.PI/180);
+            direction.x = Mathf.Cos((angle) * Mathf.PI/180);
+            direction.y = Mathf.Sin((angle) * Mathf.PI/180);
             Vector2 position = new Vector2(transform.position.x, transform.position.y);
             // The ray hits only layer 8 and reaches twice the given height.
-            RaycastHit2D hit = Physics2D.Raycast(position, s, height*2f, 1 << 8);
+            RaycastHit2D hit = Physics2D.Raycast(position, direction, height*2f, 1 << MyDefine.LayerWall);
                 // The length is 12 scaled by rate and floored at 3, then capped at the hit
                 // distance when the ray hit something. The cap comes last, so a hit closer than 3
                 // still shortens the line. For example, rate 0.5 gives 6, and a hit at 4 gives 4.
-                Vector2 v = new Vector2(_lineSpriteRenderer.size.x, 12f);
-                v.y = v.y * rate;
-                if(v.y <= 3)
+                Vector2 lineSize = new Vector2(_lineSpriteRenderer.size.x, 12f);
+                lineSize.y = lineSize.y * rate;
+                if(lineSize.y <= 3)
                 {
-                    v.y = 3;
+                    lineSize.y = 3;
                 }
-                if(hit.collider != null && v.y >= Vector2.Distance(hit.point, position))
+                if(hit.collider != null && lineSize.y >= Vector2.Distance(hit.point, position))
                 {
-                    v.y = Vector2.Distance(hit.point, position);
+                    lineSize.y = Vector2.Distance(hit.point, position);
                 }
-                _lineSpriteRenderer.size = v;
+                _lineSpriteRenderer.size = lineSize;
         }
     }
 }

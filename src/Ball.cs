@@ -79,7 +79,7 @@ public class Ball : BounceEntity {
         if(loadGameobject != null)
         {
             // Balls start on layer 13 and only join play when DoUpdate fires the shot.
-            loadGameobject.layer = 13;
+            loadGameobject.layer = MyDefine.LayerBallPre;
             _trailRenderer = loadGameobject.GetComponent<TrailRenderer>();
             _trailRenderer.enabled = false;
             _rigidBody2D = loadGameobject.GetComponent<Rigidbody2D>();
@@ -110,7 +110,7 @@ public class Ball : BounceEntity {
             {
                 if(ColorUtility.TryParseHtmlString(_rowData.copyCol, out picColor))
                 {
-                    string sprite_name = rowData.resPath.Replace("bundle_resources/assets/wmodels/balls/ball_", string.Empty).Replace(".prefab.bundle", string.Empty);
+                    string sprite_name = rowData.resPath.Replace(MyDefine.StartPathName, string.Empty).Replace(MyDefine.EndPathName, string.Empty);
                     spriteRenderer.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Ball_bw_Atlas, sprite_name);
                     spriteRenderer.color = picColor;
                 }
@@ -124,7 +124,7 @@ public class Ball : BounceEntity {
             {
                 if(ColorUtility.TryParseHtmlString(_rowData.newCol, out picColor))
                 {
-                    string sprite_name = rowData.resPath.Replace("bundle_resources/assets/wmodels/balls/ball_", string.Empty).Replace(".prefab.bundle", string.Empty);
+                    string sprite_name = rowData.resPath.Replace(MyDefine.StartPathName, string.Empty).Replace(MyDefine.EndPathName, string.Empty);
                     spriteRenderer.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Ball_bw_Atlas, sprite_name);
                     spriteRenderer.color = picColor;
                 }
@@ -158,14 +158,14 @@ public class Ball : BounceEntity {
     /// <summary>
     /// 回调中处理球撞击墙壁的物理参数问题，确保球不会彻底垂直的射击和彻底水平的射击
     /// </summary>
-    private void _collision2DDivertor_onCollisionEnter2D(Collision2D obj)
+    private void _collision2DDivertor_onCollisionEnter2D(Collision2D collision)
     {
         // Any contact that is not layer 8 ends the wall streak.
-        if(obj.gameObject.layer != 8)
+        if(collision.gameObject.layer != MyDefine.LayerWall)
         {
             wallCounter=0;
             // 球的x轴向量为0时，球会在方块上垂直反弹
-            if(obj.gameObject.layer == 11)
+            if(collision.gameObject.layer == MyDefine.LayerBlock)
             {
                 // Only an exactly zero x velocity counts. Four such block hits in a row zero the
                 // block's number, and any sideways hit restarts the count.
@@ -182,7 +182,7 @@ public class Ball : BounceEntity {
                 {
                     blockCounter = 0;
                     Debug.LogWarning("垂直运动，直接销毁。");
-                    BaseBlock logicBlock = ((GamingScene)ownerScene).blockMgr.GetEntityByTransform<BaseBlock>(obj.transform);
+                    BaseBlock logicBlock = ownerScene.blockMgr.GetEntityByTransform<BaseBlock>(collision.transform);
                     if(logicBlock != null)
                     {
                         logicBlock.number = 0;
@@ -225,7 +225,7 @@ public class Ball : BounceEntity {
         {
             if(loadGameobject != null)
             {
-                _rigidBody2D.gameObject.layer = 13;
+                _rigidBody2D.gameObject.layer = MyDefine.LayerBallPre;
                 _rigidBody2D.velocity = Vector2.zero;
                 loadGameobject.transform.position = Vector3.Lerp(loadGameobject.transform.position, _aimPosition, Time.deltaTime * 6);
                 if(Vector2.Distance(loadGameobject.transform.position, _aimPosition) < 0.05f)
@@ -244,7 +244,7 @@ public class Ball : BounceEntity {
         if(_needToShoot && _rigidBody2D != null)
         {
             _rigidBody2D.gameObject.transform.position = _shootPosition;
-            _rigidBody2D.gameObject.layer = 12;//小球正式化、一个生命周期循环的开始
+            _rigidBody2D.gameObject.layer = MyDefine.LayerBall;//小球正式化、一个生命周期循环的开始
             _rigidBody2D.AddForce(_shootForce);
             _animation.Play();
             if(_trailRenderer!=null)
@@ -269,7 +269,7 @@ public class Ball : BounceEntity {
         if(spriteRenderer != null)
         {
             // 设置球精灵
-            string sprite_name = rowData.resPath.Replace("bundle_resources/assets/wmodels/balls/ball_", string.Empty).Replace(".prefab.bundle", string.Empty);
+            string sprite_name = rowData.resPath.Replace(MyDefine.StartPathName, string.Empty).Replace(MyDefine.EndPathName, string.Empty);
             // The coloured atlas sprite and white tint replace any copy or rebound tint.
             spriteRenderer.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Ball_Atlas, sprite_name);
             spriteRenderer.color = Color.white;
@@ -286,7 +286,7 @@ public class Ball : BounceEntity {
         {
             _rigidBody2D.velocity = Vector2.zero;
             _rigidBody2D.gameObject.transform.localRotation = Quaternion.identity;
-            _rigidBody2D.gameObject.layer = 13;
+            _rigidBody2D.gameObject.layer = MyDefine.LayerBallPre;
             _rigidBody2D = null;
         }
         if(_trailRenderer != null)
@@ -318,10 +318,10 @@ public class Ball : BounceEntity {
         // 存放球的开始投射位置
         this._shootPosition = shootPosition;
         // 将角度转换为弧度，计算投射力
-        float val = angle * Mathf.Deg2Rad;
+        float radians = angle * Mathf.Deg2Rad;
         // For example, angle 90 with _force 5 gives a force of about (0, 5).
-        this._shootForce.x = Mathf.Cos(val)*_force;
-        this._shootForce.y = Mathf.Sin(val)*_force;
+        this._shootForce.x = Mathf.Cos(radians)*_force;
+        this._shootForce.y = Mathf.Sin(radians)*_force;
     }
 
 
@@ -331,7 +331,7 @@ public class Ball : BounceEntity {
         // Layer 13 and zero velocity take the ball out of play before it drifts to aimPosition.
         if(_rigidBody2D != null)
         {
-            _rigidBody2D.gameObject.layer = 13;
+            _rigidBody2D.gameObject.layer = MyDefine.LayerBallPre;
             _rigidBody2D.velocity = Vector2.zero;
         }
         _isDownBall = true;
@@ -376,7 +376,7 @@ public class Ball : BounceEntity {
 
             if(ColorUtility.TryParseHtmlString(_rowData.ReboundCol, out picColor))
             {
-                string sprite_name = rowData.resPath.Replace("bundle_resources/assets/wmodels/balls/ball_", string.Empty).Replace(".prefab.bundle", string.Empty);
+                string sprite_name = rowData.resPath.Replace(MyDefine.StartPathName, string.Empty).Replace(MyDefine.EndPathName, string.Empty);
                 spriteRenderer.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Ball_bw_Atlas, sprite_name);
                 spriteRenderer.color = picColor;
                 Debug.Log("this._rowData.ReboundPic");
@@ -386,7 +386,7 @@ public class Ball : BounceEntity {
                 Debug.LogError("this._rowData.ReboundPic 不合理！");
             }
             
-            loadGameobject.layer = 15;
+            loadGameobject.layer = MyDefine.LayerBallRebound;
             _isReboundedBall = true;
         }
 
@@ -399,7 +399,7 @@ public class Ball : BounceEntity {
     {
         // Back to the in-play layer, but isCanTouchReboundProp stays false, so the ball cannot
         // rebound again before Reset2NormalBall.
-        loadGameobject.layer = 12;
+        loadGameobject.layer = MyDefine.LayerBall;
         _isReboundedBall = false;
     }
 
@@ -424,7 +424,7 @@ public class Ball : BounceEntity {
         // becomes normal.
         _ballState = BallState.normal;
         // 设置球精灵
-        string sprite_name = rowData.resPath.Replace("bundle_resources/assets/wmodels/balls/ball_", string.Empty).Replace(".prefab.bundle", string.Empty);
+        string sprite_name = rowData.resPath.Replace(MyDefine.StartPathName, string.Empty).Replace(MyDefine.EndPathName, string.Empty);
         spriteRenderer.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Ball_Atlas, sprite_name);
         spriteRenderer.color = Color.white;
 

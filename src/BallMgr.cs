@@ -302,12 +302,12 @@ public class BallMgr : WLogic
 
         _arrowBall = new Ball(_gamingScene, this, _ballKey, false, BallState.normal);
         _arrowBall.transform.SetParent(transform);
-        _arrowBall.transform.gameObject.layer = 0;
+        _arrowBall.transform.gameObject.layer = MyDefine.LayerDefault;
         _arrowBall.transform.gameObject.SetActive(false);
 
         _downBall = new Ball(_gamingScene, this, _ballKey, false, BallState.normal);
         _downBall.transform.SetParent(transform);
-        _downBall.transform.gameObject.layer = 0;
+        _downBall.transform.gameObject.layer = MyDefine.LayerDefault;
         _downBall.transform.gameObject.SetActive(false);
     }
 
@@ -645,7 +645,7 @@ public class BallMgr : WLogic
         }
         _arrowBall = new Ball(_gamingScene, this, _ballKey, false, BallState.normal);
         _arrowBall.transform.SetParent(transform);
-        _arrowBall.transform.gameObject.layer = 0;
+        _arrowBall.transform.gameObject.layer = MyDefine.LayerDefault;
         _arrowBall.transform.gameObject.SetActive(false);
         if (_downBall != null && _downBall.isDestroyed == false)
         {
@@ -653,7 +653,7 @@ public class BallMgr : WLogic
         }
         _downBall = new Ball(_gamingScene, this, _ballKey, false, BallState.normal);
         _downBall.transform.SetParent(transform);
-        _downBall.transform.gameObject.layer = 0;
+        _downBall.transform.gameObject.layer = MyDefine.LayerDefault;
         _downBall.transform.gameObject.SetActive(false);
     }
     #region 增加和回收的相关函数

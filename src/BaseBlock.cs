@@ -136,7 +136,7 @@ public class BaseBlock : BounceEntity
         if (collider2D != null)
         {
             // Block colliders are placed on physics layer 11.
-            collider2D.gameObject.layer = 11;
+            collider2D.gameObject.layer = MyDefine.LayerBlock;
             _collision2DDivertor = collider2D.gameObject.AddComponent<Collision2DDivertor>();
             _collision2DDivertor.onCollisionEnter2D += OnCollisionEnter2D;
         }
@@ -167,7 +167,7 @@ public class BaseBlock : BounceEntity
             }
         }
     }
-    protected virtual void OnCollisionEnter2D(Collision2D obj)
+    protected virtual void OnCollisionEnter2D(Collision2D collision)
     {
         WEntry.instance.GetManager<WAudioManager>().Play(_rowData.hitaudio);
         number--;
@@ -219,8 +219,8 @@ public class BaseBlock : BounceEntity
     {
         WEffect effect = new WEffect(rowDate.hiteffect, null, null);
         effect.transform.position = transform.position;
-        ((GamingScene)ownerScene).AddEffect(effect);
-        WEntry.instance.GetManager<WAudioManager>().Play(10015);
+        ownerScene.AddEffect(effect);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BLOCKDIE_AUDIO);
     }
     #endregion
     #endregion

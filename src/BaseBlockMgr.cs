@@ -295,32 +295,32 @@ public abstract class BaseBlockMgr : WLogic
             return;
         }
 
-        BaseBlock entity = null;
-        BaseProp ent = null;
+        BaseBlock block = null;
+        BaseProp prop = null;
         // A positive number makes a block; zero or less makes a power-up, since power-ups have no
         // hit count.
         if (number > 0)
         {
-            entity = BounceFactory.CreateBaseBlockByType(type, number, row, column, this, gamingScene);
+            block = BounceFactory.CreateBaseBlockByType(type, number, row, column, this, gamingScene);
         }
         else
         {
-            ent = BounceFactory.CreateBasePropByType(type, row, column, gamingScene);
+            prop = BounceFactory.CreateBasePropByType(type, row, column, gamingScene);
         }
         
-        if (entity != null)
+        if (block != null)
         {
-            entity.transform.SetParent(blocksTf.transform);
+            block.transform.SetParent(blocksTf.transform);
             // Children are positioned in grid units inside the parent, so moving the parent moves
             // the whole board together.
-            entity.transform.localPosition = new Vector3(column * blockSize.x, row * blockSize.y, 0);
-            _allBlocksEntityList.Add(entity);
+            block.transform.localPosition = new Vector3(column * blockSize.x, row * blockSize.y, 0);
+            _allBlocksEntityList.Add(block);
         }
-        if (ent != null)
+        if (prop != null)
         {
-            ent.transform.SetParent(blocksTf.transform);
-            ent.transform.localPosition = new Vector3(column * blockSize.x, row * blockSize.y, 0);
-            _allPropsEntityList.Add(ent);
+            prop.transform.SetParent(blocksTf.transform);
+            prop.transform.localPosition = new Vector3(column * blockSize.x, row * blockSize.y, 0);
+            _allPropsEntityList.Add(prop);
         }
     }
 
@@ -423,12 +423,12 @@ public abstract class BaseBlockMgr : WLogic
     {
         // The bounds are swapped if given in reverse and both ends are inclusive, e.g. columns 5
         // and 2 hit 2 through 5.
-        int temColumn = Mathf.Min(minColumn, maxColumn);
-        int temColumn1 = Mathf.Max(minColumn, maxColumn);
+        int firstColumn = Mathf.Min(minColumn, maxColumn);
+        int lastColumn = Mathf.Max(minColumn, maxColumn);
 
         for (int i = 0, max = _allBlocksEntityList.Count; i < max; i++)
         {
-            if (_allBlocksEntityList[i].row == row && _allBlocksEntityList[i].isDestroyed == false && _allBlocksEntityList[i].column >= temColumn && _allBlocksEntityList[i].column <= temColumn1)
+            if (_allBlocksEntityList[i].row == row && _allBlocksEntityList[i].isDestroyed == false && _allBlocksEntityList[i].column >= firstColumn && _allBlocksEntityList[i].column <= lastColumn)
             {
                 if (!isCrashed)
                 {
@@ -463,12 +463,12 @@ public abstract class BaseBlockMgr : WLogic
 
     public void HitBlocksByColumn(int column, int minRow, int maxRow, int damage, bool isCrashed = false)
     {
-        int temRow = Mathf.Min(minRow, maxRow);
-        int temRow1 = Mathf.Max(minRow, maxRow);
+        int firstRow = Mathf.Min(minRow, maxRow);
+        int lastRow = Mathf.Max(minRow, maxRow);
 
         for (int i = 0, max = _allBlocksEntityList.Count; i < max; i++)
         {
-            if (_allBlocksEntityList[i].column == column && _allBlocksEntityList[i].isDestroyed == false && _allBlocksEntityList[i].row >= temRow && _allBlocksEntityList[i].row <= temRow1)
+            if (_allBlocksEntityList[i].column == column && _allBlocksEntityList[i].isDestroyed == false && _allBlocksEntityList[i].row >= firstRow && _allBlocksEntityList[i].row <= lastRow)
             {
                 if (!isCrashed)
                 {

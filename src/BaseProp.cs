@@ -46,7 +46,7 @@ public abstract class BaseProp : BounceEntity
         if (loadGameobject != null)
         {
             // Props go on layer 14 so physics and raycasts can tell them apart from blocks.
-            loadGameobject.layer = 14;
+            loadGameobject.layer = MyDefine.LayerBallProp;
             if (spriteRenderer != null) {
                 // The original sprite size is captured here so the hit pulse in DoUpdate can scale
                 // from it and restore it.
@@ -84,7 +84,7 @@ public abstract class BaseProp : BounceEntity
         }
     }
 
-    protected virtual void OnTriggerEnter2D(Collider2D obj)
+    protected virtual void OnTriggerEnter2D(Collider2D other)
     {
 
     }

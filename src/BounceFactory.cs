@@ -28,37 +28,37 @@ public class BounceFactory
         BaseBlock entity = null;
         switch (type)
         {
-            case 1:
+            case MyDefine.SquareBlock:
                 entity = new SquareBlock(number, row, column, blockMgr, scene);
                 break;
-            case 2:
+            case MyDefine.DBSquareBlock:
                 // Type 2 is a square block whose starting number is doubled, e.g. a level value of
                 // 7 gives 14.
                 entity = new SquareBlock(number * 2, row, column, blockMgr, scene);
                 break;
-            case 3:
+            case MyDefine.TriangleBlockBL:
                 entity = new TriangleBL(number, row, column, blockMgr, scene);
                 break;
-            case 4:
+            case MyDefine.TriangleBlockBR:
                 entity = new TriangleBR(number, row, column, blockMgr, scene);
                 break;
-            case 6:
+            case MyDefine.TriangleBlockTL:
                 entity = new TriangleTL(number, row, column, blockMgr, scene);
                 break;
             // Codes 5 and 6 do not follow the order of the triangle names: 6 is TL and 5 is TR.
-            case 5:
+            case MyDefine.TriangleBlockTR:
                 entity = new TriangleTR(number, row, column, blockMgr, scene);
                 break;
-            case 7:
+            case MyDefine.ColumnBoomBlock:
                 entity = new ColumnBoomBlock(number, row, column, blockMgr, scene);
                 break;
-            case 10:
+            case MyDefine.RowBoomBlock:
                 entity = new RowBoomBlock(number, row, column, blockMgr, scene);
                 break;
-            case 8:
+            case MyDefine.DoubleBoomBlock:
                 entity = new DoubleBoomBlock(number, row, column, blockMgr, scene);
                 break;
-            case 9:
+            case MyDefine.RoundBoomBlock:
                 entity = new RoundBoomBlock(number, row, column, blockMgr, scene);
                 break;
             default:
@@ -74,31 +74,31 @@ public class BounceFactory
         BaseProp entity = null;
         switch (type)
         {
-            case 21:
+            case MyDefine.AddBallProp:
                 entity = new AddBallProp(row, column, scene);
                 break;
-            case 32:
+            case MyDefine.AddStarProp:
                 entity = new AddStarProp(row, column, scene);
                 break;
-            case 31:
+            case MyDefine.CopyProp:
                 entity = new CopyBallProp(row, column, scene);         
                 break;
-            case 24:
+            case MyDefine.ScatterProp:
                 entity = new ScatterProp(row, column, scene);
                 break;
-            case 18:
+            case MyDefine.RaycastPropR:
                 entity = new RaycastPropR(row, column, scene);
                 break;
-            case 19:
+            case MyDefine.RaycastPropC:
                 entity = new RaycastPropC(row, column, scene);
                 break;
-            case 20:
+            case MyDefine.RaycastPropCR:
                 entity = new RaycastPropCR(row, column, scene);
                 break;
-            case 33:
+            case MyDefine.ReboundProp:
                 entity = new ReboundProp(row, column, scene);
                 break;
-            case 34:
+            case MyDefine.DeadProp:
                 entity = new DeadProp(row, column, scene);
                 break;
             default:

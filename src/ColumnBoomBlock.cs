@@ -14,10 +14,10 @@ public class ColumnBoomBlock : BaseBlock
 
     protected override void Deal2DeadAndCalScore()
     {
-        WEffect effect = new WEffect(10008);
+        WEffect effect = new WEffect(MyDefine.COLUMNBOOM_EFFECT);
         effect.transform.position = transform.position;
         ownerScene.AddEffect(effect);
-        WEntry.instance.GetManager<WAudioManager>().Play(10011);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BOOMBLOCK_AUDIO);
         // Base scoring runs before the column clear, so this block is counted before the blocks it
         // takes out.
         base.Deal2DeadAndCalScore();

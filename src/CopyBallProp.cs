@@ -3,7 +3,7 @@ using UnityEngine;
 public class CopyBallProp : BaseProp {
 
     public CopyBallProp(int row, int column, GamingScene scene)
-        : base(10010, row, column, 31, scene)
+        : base(10010, row, column, MyDefine.CopyProp, scene)
     {
     
     }
@@ -11,13 +11,13 @@ public class CopyBallProp : BaseProp {
     /// <summary>
     /// Stays on the board and can fire on many hits; only a layer 10 collider removes it.
     /// </summary>
-    protected override void OnTriggerEnter2D(Collider2D obj)
+    protected override void OnTriggerEnter2D(Collider2D other)
     {
-        base.OnTriggerEnter2D(obj);
-        if (obj.gameObject.layer != 10)
+        base.OnTriggerEnter2D(other);
+        if (other.gameObject.layer != MyDefine.LayerFailCheck)
         {
             _isTouch = true;
-            Ball ball = ownerScene.GetEntityManager<BallMgr>().GetEntityByTransform<Ball>(obj.transform);
+            Ball ball = ownerScene.GetEntityManager<BallMgr>().GetEntityByTransform<Ball>(other.transform);
 
             if (ball != null)
             {

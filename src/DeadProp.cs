@@ -4,7 +4,7 @@ public class DeadProp : BaseProp
 {
 
     public DeadProp(int row, int column, GamingScene scene)
-        : base(10015, row, column, 34, scene)
+        : base(10015, row, column, MyDefine.DeadProp, scene)
     {
 
     }
@@ -13,13 +13,13 @@ public class DeadProp : BaseProp
     /// Removes one ball per touch and stays on the board; only a layer 10 collider removes the
     /// prop.
     /// </summary>
-    protected override void OnTriggerEnter2D(Collider2D obj)
+    protected override void OnTriggerEnter2D(Collider2D other)
     {
-        base.OnTriggerEnter2D(obj);
-        if (obj.gameObject.layer != 10)
+        base.OnTriggerEnter2D(other);
+        if (other.gameObject.layer != MyDefine.LayerFailCheck)
         {
             _isTouch = true;
-            Ball ball = ownerScene.GetEntityManager<BallMgr>().GetEntityByTransform<Ball>(obj.transform);
+            Ball ball = ownerScene.GetEntityManager<BallMgr>().GetEntityByTransform<Ball>(other.transform);
             if (ball != null)
             {
                 ownerScene.GetEntityManager<BallMgr>().KillOneBall(ball);

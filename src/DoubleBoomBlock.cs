@@ -13,14 +13,14 @@ public class DoubleBoomBlock : BaseBlock
 
     protected override void Deal2DeadAndCalScore()
     {
-        WEffect effect = new WEffect(10008);
+        WEffect effect = new WEffect(MyDefine.COLUMNBOOM_EFFECT);
         effect.transform.position = transform.position;
         ownerScene.AddEffect(effect);
-        effect = new WEffect(10009);
+        effect = new WEffect(MyDefine.ROWBOOM_EFFECT);
         effect.transform.position = transform.position;
         ownerScene.AddEffect(effect);
 
-        WEntry.instance.GetManager<WAudioManager>().Play(10011);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BOOMBLOCK_AUDIO);
         base.Deal2DeadAndCalScore();
         // Row first, then column; the base call before them scores this block first.
         ownerScene.CrashBlocksByRow(this.row);

@@ -4,7 +4,7 @@ public class RaycastPropC : BaseProp
 {
     private Animator _animator;
     public RaycastPropC(int row, int column, GamingScene scene)
-        : base(10011, row, column, 19, scene)
+        : base(10011, row, column, MyDefine.RaycastPropC, scene)
     {
 
     }
@@ -37,10 +37,10 @@ public class RaycastPropC : BaseProp
     /// Hits every block in this column each time a ball passes; a layer 10 collider removes the
     /// prop.
     /// </summary>
-    protected override void OnTriggerEnter2D(Collider2D obj)
+    protected override void OnTriggerEnter2D(Collider2D other)
     {
-        base.OnTriggerEnter2D(obj);
-        if (obj.gameObject.layer != 10)
+        base.OnTriggerEnter2D(other);
+        if (other.gameObject.layer != MyDefine.LayerFailCheck)
         {
             _isTouch = true;
             if (_animator != null)

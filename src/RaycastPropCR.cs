@@ -5,7 +5,7 @@ public class RaycastPropCR : BaseProp
 
     private Animator _animator;
     public RaycastPropCR(int row, int column, GamingScene scene)
-        : base(10016, row, column, 20, scene)
+        : base(10016, row, column, MyDefine.RaycastPropCR, scene)
     {
 
     }
@@ -37,10 +37,10 @@ public class RaycastPropCR : BaseProp
     /// Hits both this column and this row on every ball touch; a layer 10 collider removes the
     /// prop.
     /// </summary>
-    protected override void OnTriggerEnter2D(Collider2D obj)
+    protected override void OnTriggerEnter2D(Collider2D other)
     {
-        base.OnTriggerEnter2D(obj);
-        if (obj.gameObject.layer != 10)
+        base.OnTriggerEnter2D(other);
+        if (other.gameObject.layer != MyDefine.LayerFailCheck)
         {
             _isTouch = true;
             if (_animator != null)

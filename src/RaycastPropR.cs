@@ -4,7 +4,7 @@ public class RaycastPropR : BaseProp
 {
     private Animator _animator;
     public RaycastPropR(int row, int column, GamingScene scene)
-        : base(10012, row, column, 18, scene)
+        : base(10012, row, column, MyDefine.RaycastPropR, scene)
     {
 
     }
@@ -36,10 +36,10 @@ public class RaycastPropR : BaseProp
     /// <summary>
     /// Hits every block in this row on each ball touch; a layer 10 collider removes the prop.
     /// </summary>
-    protected override void OnTriggerEnter2D(Collider2D obj)
+    protected override void OnTriggerEnter2D(Collider2D other)
     {
-        base.OnTriggerEnter2D(obj);
-        if (obj.gameObject.layer != 10)
+        base.OnTriggerEnter2D(other);
+        if (other.gameObject.layer != MyDefine.LayerFailCheck)
         {
             _isTouch = true;
             if (_animator != null)

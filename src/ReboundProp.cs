@@ -4,7 +4,7 @@ public class ReboundProp : BaseProp
 {
 
     public ReboundProp(int row, int column, GamingScene scene)
-        : base(10014, row, column, 33, scene)
+        : base(10014, row, column, MyDefine.ReboundProp, scene)
     {
 
     }
@@ -13,13 +13,13 @@ public class ReboundProp : BaseProp
     /// Changes the path of each ball that touches it and stays on the board; only a layer 10
     /// collider removes it.
     /// </summary>
-    protected override void OnTriggerEnter2D(Collider2D obj)
+    protected override void OnTriggerEnter2D(Collider2D other)
     {
-        base.OnTriggerEnter2D(obj);
-        if (obj.gameObject.layer != 10)
+        base.OnTriggerEnter2D(other);
+        if (other.gameObject.layer != MyDefine.LayerFailCheck)
         {
             _isTouch = true;
-            Ball ball = ownerScene.GetEntityManager<BallMgr>().GetEntityByTransform<Ball>(obj.transform);
+            Ball ball = ownerScene.GetEntityManager<BallMgr>().GetEntityByTransform<Ball>(other.transform);
             if (ball != null)
             {
                 // How the bounce works is decided by the Ball; this prop only triggers it.

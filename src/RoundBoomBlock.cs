@@ -14,11 +14,11 @@ public class RoundBoomBlock : BaseBlock
 
     protected override void Deal2DeadAndCalScore()
     {
-        WEffect effect = new WEffect(10007);
+        WEffect effect = new WEffect(MyDefine.ROUNDBOOM_EFFECT);
         effect.transform.position = transform.position;
         ownerScene.AddEffect(effect);
 
-        WEntry.instance.GetManager<WAudioManager>().Play(10011);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BOOMBLOCK_AUDIO);
         base.Deal2DeadAndCalScore();
         // Each call clears one column from row - 1 to row + 1; together the three columns cover
         // the square.

@@ -13,11 +13,11 @@ public class RowBoomBlock : BaseBlock
 
     protected override void Deal2DeadAndCalScore()
     {
-        WEffect effect = new WEffect(10009);
+        WEffect effect = new WEffect(MyDefine.ROWBOOM_EFFECT);
         effect.transform.position = transform.position;
         ownerScene.AddEffect(effect);
 
-        WEntry.instance.GetManager<WAudioManager>().Play(10011);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BOOMBLOCK_AUDIO);
         base.Deal2DeadAndCalScore();
         // Called after base scoring so this block is counted before the row is cleared.
         ownerScene.CrashBlocksByRow(this.row);

@@ -5,16 +5,16 @@ using UnityEngine;
 /// </summary>
 public class ScatterProp : BaseProp
 {
-    public ScatterProp(int row, int column, GamingScene scene) : base(10013, row, column, 24, scene)
+    public ScatterProp(int row, int column, GamingScene scene) : base(10013, row, column, MyDefine.ScatterProp, scene)
     {
     }
-    protected override void OnTriggerEnter2D(Collider2D obj)
+    protected override void OnTriggerEnter2D(Collider2D other)
     {
-        base.OnTriggerEnter2D(obj);
+        base.OnTriggerEnter2D(other);
         // Anything on layer 10 destroys the prop instead of being scattered.
-        if (obj.gameObject.layer != 10)
+        if (other.gameObject.layer != MyDefine.LayerFailCheck)
         {
-            Ball ball = ((GamingScene)ownerScene).GetEntityManager<BallMgr>().GetEntityByTransform<Ball>(obj.transform);
+            Ball ball = ownerScene.GetEntityManager<BallMgr>().GetEntityByTransform<Ball>(other.transform);
             _isTouch = true;
             if (ball != null)
             {
@@ -22,9 +22,9 @@ public class ScatterProp : BaseProp
                 WEntry.instance.GetManager<WAudioManager>().Play(_rowData.hitaudio);
                 if (ballVelocity.y < 0)
                 {
-                    // Atan gives -90..90 degrees; 57.29578 converts radians to degrees. A
+                    // Atan gives -90..90 degrees; Rad2Deg converts radians to degrees. A
                     // horizontal velocity of zero divides by zero here.
-                    float angle = Mathf.Atan(ballVelocity.y / ballVelocity.x) * 57.29578f;
+                    float angle = Mathf.Atan(ballVelocity.y / ballVelocity.x) * Mathf.Rad2Deg;
                     if (ballVelocity.x < 0)
                     {
                         // Atan loses the quadrant, so leftward velocities are moved into 90..270
