@@ -48,7 +48,7 @@ public class ADTipsPanel : CPanel
         // The offer closes itself 10 seconds after opening if neither button is pressed.
         _timer = new WTimer(10f);
         // The 45 shown here must match the 45 credited in OnStart and shown in the reward notice.
-        _diamond_text.text = "+" + 45;
+        _diamond_text.text = "+" + DataRecord.WATCH_AD_COIN;
     }
 
     public override void UpdateLanguage(SystemLanguage currentLanguage)
@@ -90,12 +90,12 @@ public class ADTipsPanel : CPanel
         // The coins are credited as soon as the video is requested; nothing here waits for it to
         // finish or checks that it played.
         MagicSDKUtil.MagicShowVideo();
-        MagicSDKUtil.MagicOnEvent("ADTips_Video");
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
-        XSingleton<DataSingleton>.Instance.GameCoin += 45;
+        MagicSDKUtil.MagicOnEvent(MyDefine.ADTips_Video);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
+        XSingleton<DataSingleton>.Instance.GameCoin += DataRecord.WATCH_AD_COIN;
         // This panel closes before the reward notice opens, so the two are never shown together.
         OnClose();
-        WEntry.instance.GetManager<GameUIManager>().OpenPanel<GiftTipsPanel>(true, null, new GiftTipsArgs(EGiftType.Coin, 45, WTools.GetLanguageText(110001), WTools.GetLanguageText(110002)));
+        WEntry.instance.GetManager<GameUIManager>().OpenPanel<GiftTipsPanel>(true, null, new GiftTipsArgs(EGiftType.Coin, DataRecord.WATCH_AD_COIN, WTools.GetLanguageText(110001), WTools.GetLanguageText(110002)));
     }
 
     private void OnCancel()

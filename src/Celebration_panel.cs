@@ -85,7 +85,7 @@ public class Celebration_panel : CPanel
 
     private void OnClose()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         WEntry.instance.GetManager<GameUIManager>().ClosePanel(this.GetType());
     }
 
@@ -125,8 +125,8 @@ public class Celebration_panel : CPanel
                 {
                     // The sprite name is the bundle path with its prefix and suffix removed, so
                     // the atlas sprite has to share the name of the ball prefab.
-                    string spriteName = ballRowData.resPath.Replace("bundle_resources/assets/wmodels/balls/ball_", string.Empty);
-                    spriteName = spriteName.Replace(".prefab.bundle", string.Empty);
+                    string spriteName = ballRowData.resPath.Replace(MyDefine.StartPathName, string.Empty);
+                    spriteName = spriteName.Replace(MyDefine.EndPathName, string.Empty);
                     Sprite _sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Ball_Atlas, spriteName);
 
                     for (int i = 0, max = _ballImages.Length; i < max; i++)

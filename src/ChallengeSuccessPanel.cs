@@ -34,15 +34,15 @@ public class ChallengeSuccessPanel : CPanel
       this._successEffect.transform.parent = this._crown_image.transform;
       this._successEffect.transform.localPosition = Vector3.forward * 1f;
       // Layer 5 is Unity's built-in UI layer, so the effect is drawn by the UI camera.
-      WTools.SetLayer(this._successEffect.transform.gameObject, 5, true);
+      WTools.SetLayer(this._successEffect.transform.gameObject, MyDefine.LayerUI, true);
       gamingScene.AddEffect(this._successEffect);
       // The field is reassigned, so only this second effect is tracked; its end starts the scene
       // change in DoUpdate.
-      this._successEffect = new WEffect(10003);
+      this._successEffect = new WEffect(MyDefine.FIREWORKS_EFFECT);
       this._successEffect.transform.parent = this.gameObject.transform;
       this._successEffect.transform.localScale = Vector3.one;
       this._successEffect.transform.localPosition = Vector3.forward * 1f;
-      WTools.SetLayer(this._successEffect.transform.gameObject, 5, true);
+      WTools.SetLayer(this._successEffect.transform.gameObject, MyDefine.LayerUI, true);
       gamingScene.AddEffect(this._successEffect);
     }
 
@@ -55,11 +55,11 @@ public class ChallengeSuccessPanel : CPanel
         return;
       LoadingStateArgs args = new LoadingStateArgs(WEntry.instance.GetLogic<MainSceneLoader>(), new object[2]
       {
-        (object) WEntry.instance.GetLogic<MainScene>(),
-        (object) 10000
-      }, typeof (GamingState), (StateArgs) null, (Action<bool>) (obj => WEntry.instance.GetManager<WUIManager>().OpenPanel<ChallengePanel>(false, (Action<WPanel>) null, new object[0])));
-      WEntry.instance.gameMachine.Enter<WLoadingState>((StateArgs) args);
-      this._successEffect = (WEffect) null;
+        WEntry.instance.GetLogic<MainScene>(),
+        MyDefine.EMPTY_SCENE_ID
+      }, typeof (GamingState), null, obj => WEntry.instance.GetManager<WUIManager>().OpenPanel<ChallengePanel>(false, null, new object[0]));
+      WEntry.instance.gameMachine.Enter<WLoadingState>(args);
+      this._successEffect = null;
       WEntry.instance.GetManager<WUIManager>().ClosePanel(this.GetType());
     }
 
@@ -68,7 +68,7 @@ public class ChallengeSuccessPanel : CPanel
       // Closing early stops the effect, and the transition never runs.
       if (this._successEffect != null && !this._successEffect.isDestroyed)
         this._successEffect.DoDestroy();
-      this._successEffect = (WEffect) null;
+      this._successEffect = null;
       base.Close(direct);
     }
 

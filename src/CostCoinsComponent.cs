@@ -42,12 +42,12 @@ public class CostCoinsComponent : WPoolUIComponent
     public override void DoDestroy()
     {
         _timer = null;
-        Color color_text = _text_cost.color;
-        color_text.a = 1;
-        _text_cost.color = color_text;
-        color_text = _img_coin.color;
-        color_text.a = 1;
-        _img_coin.color = color_text;
+        Color color = _text_cost.color;
+        color.a = 1;
+        _text_cost.color = color;
+        color = _img_coin.color;
+        color.a = 1;
+        _img_coin.color = color;
         base.DoDestroy();
     }
 }

@@ -83,7 +83,7 @@ public class DailyGiftPanel : CPanel
 
     private void OnClose()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         WEntry.instance.GetManager<GameUIManager>().ClosePanel(this.GetType());
     }
 
@@ -106,7 +106,7 @@ public class DailyGiftPanel : CPanel
 
 
         Debug.Log("DataSingleton.Instance.DailyLoginTrack = " + XSingleton<DataSingleton>.Instance.DailyLoginTrack);
-        for (int i = 1; i <= 7; i++)
+        for (int i = 1; i <= DataSingleton.DAILY_LOGIN_MAX_DAY; i++)
         {
             _itemList.Add(new DailyItemComp(GetComponentInNode<RectTransform>("item_" + i).gameObject, _rect_itemParent, new DailyItemArgs(rowList[i - 1].reward, i, GetRewardType(i))));
         }
@@ -186,7 +186,7 @@ public class DailyItemComp : WUIComponent
         _text_day.text = WTools.GetLanguageText(114002, _itemArgs.day);
         _text_num.text = "x" + _itemArgs.reward;
 
-        switch (_itemArgs.isGot)
+        switch (_itemArgs.claimState)
         {
 			case 0://已经领取
                 _img_mask.gameObject.SetActive(true);
@@ -222,11 +222,11 @@ public class DailyItemArgs
     /// 0 means already claimed, 1 means claimable today, and 2 means not yet reached, as produced
     /// by GetRewardType.
     /// </summary>
-    public int isGot;
-    public DailyItemArgs(int number, int day, int isGot)
+    public int claimState;
+    public DailyItemArgs(int reward, int day, int claimState)
     {
-        this.reward = number;
+        this.reward = reward;
         this.day = day;
-        this.isGot = isGot;
+        this.claimState = claimState;
     }
 }

@@ -96,12 +96,12 @@ public class GamePanel : CPanel
       this._btn_downball = this.GetComponentInNode<Button>("Button_downball");
       this._btn_addballs = this.GetComponentInNode<Button>("Button_addballs");
       // The three helper buttons all show a price of 30, matching the 30 coins that their click
-      // handlers charge; change both together.
-      this._btn_addballs.GetComponentInChildren<Text>().text = 30.ToString();
+      // handlers charge.
+      this._btn_addballs.GetComponentInChildren<Text>().text = DataRecord.ADDBALL_DIAMOND.ToString();
       this._btn_hitblocks = this.GetComponentInNode<Button>("Button_hitblocks");
-      this._btn_hitblocks.GetComponentInChildren<Text>().text = 30.ToString();
+      this._btn_hitblocks.GetComponentInChildren<Text>().text = DataRecord.HITBLOCK_DIAMOND.ToString();
       this._btn_backstep = this.GetComponentInNode<Button>("Button_backstep");
-      this._btn_backstep.GetComponentInChildren<Text>().text = 30.ToString();
+      this._btn_backstep.GetComponentInChildren<Text>().text = DataRecord.BACKSTEP_DIAMOND.ToString();
       this._btn_pause.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnPause));
       this._btn_openshop.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnOpenShop));
       this._btn_downball.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnDownBall));
@@ -126,21 +126,20 @@ public class GamePanel : CPanel
     {
       MagicSDKUtil.ShowBannerAD(DataRecord.IsShowRateBoard == 1 || DataRecord.IsRate, DataRecord.PlayStageTrack);
       this.isAutoAddSpeed = true;
-      this._currentGamingScene = (GamingScene) null;
+      this._currentGamingScene = null;
       // The field is cleared first so that a failed cast leaves null rather than the previous
       // level's scene; the code after the log still dereferences it.
       this._currentGamingScene = WEntry.instance.GetManager<GameSceneManager>().currentScene as GamingScene;
       if (this._currentGamingScene == null)
-        Debug.LogError((object) "获取gamingscene失败！");
+        Debug.LogError("获取gamingscene失败！");
       this._text_staSort.text = WTools.GetLanguageText(Language.ID.CurrentSort, new object[0]) + WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<LevelInfoSheetData>(string.Empty).GetRowData(this._currentGamingScene.blockMgr.key).sortIndex;
       this._text_ballCount.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, 0.0f);
-      this._text_ballCount.text = "X" + (object) WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<LevelInfoSheetData>(string.Empty).GetRowData(this._currentGamingScene.blockMgr.key).ballCount;
+      this._text_ballCount.text = "X" + WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<LevelInfoSheetData>(string.Empty).GetRowData(this._currentGamingScene.blockMgr.key).ballCount;
       this._text_staScore.text = "0";
       Rect rect = this.GetComponentInNode<RectTransform>(this.prefabName).rect;
       // The play area's height is converted from screen pixels to canvas units. Example: UI_Rect.y
       // 1000 on a 2000 px screen with a 1600-unit-tall canvas gives 800.
-      Vector2 vector2 = new Vector2(rect.width, this._currentGamingScene.UI_Rect.y * (rect.height / Screen.height));
-      this._rectTf_gameworld.sizeDelta = vector2;
+      this._rectTf_gameworld.sizeDelta = new Vector2(rect.width, this._currentGamingScene.UI_Rect.y * (rect.height / Screen.height));
       // The leftover height is split in half, with 10 units moved from the top bar to the bottom
       // bar. Example: 1600 - 800 = 800, so the top gets 390 and the bottom gets 410.
       this._rectTf_topPanel.sizeDelta = new Vector2(this._rectTf_gameworld.sizeDelta.x, (rect.height - this._rectTf_gameworld.sizeDelta.y) / 2f - 10f);
@@ -178,7 +177,7 @@ public class GamePanel : CPanel
       // restored when leaving.
       Time.timeScale = 1f;
       this._text_ballCount.text = string.Empty;
-      this._currentGamingScene = (GamingScene) null;
+      this._currentGamingScene = null;
       int index = 0;
       // Coin fly-outs still running are destroyed here; DoUpdate prunes them from the list
       // afterwards.
@@ -226,7 +225,7 @@ public class GamePanel : CPanel
     private void OnUpdateCoins(int coins)
     {
       // The Text may already be destroyed, because this handler lives on a global singleton event.
-      if (!(bool) ((UnityEngine.Object) this._text_coins))
+      if (!this._text_coins)
         return;
       this._text_coins.text = coins.ToString();
     }
@@ -235,11 +234,11 @@ public class GamePanel : CPanel
     {
       // The incoming value is one less than the number shown. Example: 4 displays 5 rows; -1 or
       // lower clears the tip.
-      int num = config_1 + 1;
-      if (num <= 0)
+      int remainRows = config_1 + 1;
+      if (remainRows <= 0)
         this._text_remainRows.text = string.Empty;
       else
-        this._text_remainRows.text = WTools.GetLanguageText(Language.ID.Remain_Rows, "<size=30>" + (object) num + "</size>");
+        this._text_remainRows.text = WTools.GetLanguageText(Language.ID.Remain_Rows, "<size=30>" + remainRows + "</size>");
     }
 
     private void OnChangeScore(int score, float fillCount)
@@ -250,25 +249,25 @@ public class GamePanel : CPanel
       this._img_staProgress.fillAmount = fillCount;
       // The first star lights for any non-negative fill, and so at the first score update of a
       // level.
-      if ((double) fillCount >= 0.0 && this._img_stars[0].sprite != this._star_1)
+      if (fillCount >= 0.0 && this._img_stars[0].sprite != this._star_1)
         this._img_stars[0].sprite = this._star_1;
       // The second star lights at 70% fill and the third at 100%; stars only turn on and are never
       // turned back off here.
-      if ((double) fillCount >= 0.699999988079071 && this._img_stars[1].sprite != this._star_1)
+      if (fillCount >= MyDefine.TwoStarsRate && this._img_stars[1].sprite != this._star_1)
         this._img_stars[1].sprite = this._star_1;
-      if ((double) fillCount < 1.0 || !(this._img_stars[2].sprite != this._star_1))
+      if (fillCount < 1.0 || !(this._img_stars[2].sprite != this._star_1))
         return;
       this._img_stars[2].sprite = this._star_1;
     }
 
     private void OnBallPositionChange(float ballCount, Vector2 pos)
     {
-      if ((UnityEngine.Object) this._text_ballCount == (UnityEngine.Object) null)
+      if (this._text_ballCount == null)
         return;
-      if ((double) ballCount <= 0.0)
+      if (ballCount <= 0.0)
         this._text_ballCount.text = string.Empty;
       else
-        this._text_ballCount.text = "X" + (object) ballCount;
+        this._text_ballCount.text = "X" + ballCount;
       Vector2 localPoint;
       // The ball's world position is mapped to screen space and then into the UI canvas; if the
       // point cannot be mapped, the label keeps its old spot.
@@ -284,7 +283,7 @@ public class GamePanel : CPanel
       // The scene-driven speed is applied only while auto speed is on; any value other than 2 or 4
       // then forces the speed back to 1 anyway.
       if (this.isAutoAddSpeed)
-        Time.timeScale = (float) speed;
+        Time.timeScale = speed;
       switch (speed)
       {
         case 2:
@@ -306,7 +305,7 @@ public class GamePanel : CPanel
           this._btn_addSpeed.gameObject.SetActive(false);
           break;
       }
-      Debug.Log((object) ("Time.timeScale = " + (object) Time.timeScale));
+      Debug.Log("Time.timeScale = " + Time.timeScale);
     }
 
     private void OnShowRecycleButton(bool isShooting, bool[] enableArray)
@@ -318,7 +317,7 @@ public class GamePanel : CPanel
         this._btn_backstep.interactable = true;
         this._btn_addballs.gameObject.SetActive(false);
         this._btn_hitblocks.gameObject.SetActive(false);
-        Debug.Log((object) "发射");
+        Debug.Log("发射");
       }
       else
       {
@@ -328,7 +327,7 @@ public class GamePanel : CPanel
         this._btn_addballs.interactable = true;
         this._btn_hitblocks.gameObject.SetActive(true);
         this._btn_hitblocks.interactable = true;
-        Debug.Log((object) "回收完毕");
+        Debug.Log("回收完毕");
       }
       // Per-button enable flags apply only when exactly three are given, in the order back step,
       // add balls, hit blocks; otherwise the defaults set above stay.
@@ -355,44 +354,44 @@ public class GamePanel : CPanel
 
     private void OnPause()
     {
-      WEntry.instance.GetManager<WAudioManager>().Play(10003);
-      WEntry.instance.GetManager<GameUIManager>().OpenPanel<PausePanel>(false, (Action<WPanel>) null, new object[0]);
+      WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
+      WEntry.instance.GetManager<GameUIManager>().OpenPanel<PausePanel>(false, null, new object[0]);
     }
 
     private void OnOpenShop()
     {
-      WEntry.instance.GetManager<GameUIManager>().OpenPanel<ShopPanel>(false, (Action<WPanel>) null, new object[0]);
+      WEntry.instance.GetManager<GameUIManager>().OpenPanel<ShopPanel>(false, null, new object[0]);
     }
 
     private void OnDownBall()
     {
-      WEntry.instance.GetManager<WAudioManager>().Play(10016);
+      WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.COLLECTED_AUDIO);
       this._currentGamingScene.Deal2RecycleAllBalls();
     }
 
     private void OnAddTempBalls()
     {
-      if (!XSingleton<DataSingleton>.Instance.CostCoins(30))
+      if (!XSingleton<DataSingleton>.Instance.CostCoins(DataRecord.ADDBALL_DIAMOND))
         return;
       // Coins are taken before the attempt; if the scene refuses the extra balls, the 30 coins are
       // added back and no coin animation is shown.
       if (this._currentGamingScene.AddTempBalls(50, 1))
-        this._costCompList.Add(new CostCoinsComponent(30, this._btn_addballs.GetComponent<RectTransform>(), true));
+        this._costCompList.Add(new CostCoinsComponent(DataRecord.ADDBALL_DIAMOND, this._btn_addballs.GetComponent<RectTransform>(), true));
       else
-        XSingleton<DataSingleton>.Instance.GameCoin += 30;
+        XSingleton<DataSingleton>.Instance.GameCoin += DataRecord.ADDBALL_DIAMOND;
       // The button is disabled whether or not the purchase succeeded; OnShowRecycleButton
       // re-enables it when the balls are recycled.
       this._btn_addballs.interactable = false;
-      MagicSDKUtil.MagicOnEvent("addball");
+      MagicSDKUtil.MagicOnEvent(MyDefine.UmengADDBALL);
     }
 
     private void OnBackStep()
     {
-      if (!XSingleton<DataSingleton>.Instance.CostCoins(30))
+      if (!XSingleton<DataSingleton>.Instance.CostCoins(DataRecord.BACKSTEP_DIAMOND))
         return;
-      this._costCompList.Add(new CostCoinsComponent(30, this._btn_backstep.GetComponent<RectTransform>(), true));
+      this._costCompList.Add(new CostCoinsComponent(DataRecord.BACKSTEP_DIAMOND, this._btn_backstep.GetComponent<RectTransform>(), true));
       this._currentGamingScene.Back2LastStep();
-      MagicSDKUtil.MagicOnEvent("backstep");
+      MagicSDKUtil.MagicOnEvent(MyDefine.UmengBACKSTEP);
       this._btn_backstep.interactable = false;
       // The button is re-enabled after 1 second, which stops a double charge from fast repeated
       // taps.
@@ -401,11 +400,11 @@ public class GamePanel : CPanel
 
     private void OnHitBlocks()
     {
-      if (!XSingleton<DataSingleton>.Instance.CostCoins(30))
+      if (!XSingleton<DataSingleton>.Instance.CostCoins(DataRecord.HITBLOCK_DIAMOND))
         return;
-      this._costCompList.Add(new CostCoinsComponent(30, this._btn_hitblocks.GetComponent<RectTransform>(), true));
+      this._costCompList.Add(new CostCoinsComponent(DataRecord.HITBLOCK_DIAMOND, this._btn_hitblocks.GetComponent<RectTransform>(), true));
       this._currentGamingScene.HitAllBlock(35f);
-      MagicSDKUtil.MagicOnEvent("hitblocks");
+      MagicSDKUtil.MagicOnEvent(MyDefine.UmengHITBLOCKS);
       this._btn_hitblocks.interactable = false;
       // A shorter 0.3 second lockout is used here.
       WEntry.instance.GetManager<WCallBackManager>().AddCallBack(0.3f, new RegisterEvent(args => this._btn_hitblocks.interactable = true), new object[0]);

@@ -107,8 +107,8 @@ public class GiftTipsPanel : CPanel
                 BallRowData ballRowData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BallSheetData>().GetRowData(number);
                 if (ballRowData != null)
                 {
-                    string spriteName = ballRowData.resPath.Replace("bundle_resources/assets/wmodels/balls/ball_", string.Empty);
-                    spriteName = spriteName.Replace(".prefab.bundle", string.Empty);
+                    string spriteName = ballRowData.resPath.Replace(MyDefine.StartPathName, string.Empty);
+                    spriteName = spriteName.Replace(MyDefine.EndPathName, string.Empty);
                     Sprite _sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Ball_Atlas, spriteName);
 
                     for (int i = 0, max = _ballImages.Length; i < max; i++)

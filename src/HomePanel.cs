@@ -53,10 +53,10 @@ public class HomePanel : CPanel
         base.DoStart();
         // Audio-toggle sprites are loaded once here and swapped later. Open and the toggle
         // handlers depend on all four being non-null.
-        _sound_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_sound_medium");
-        _sound_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_sound_off_medium");
-        _music_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_music_medium");
-        _music_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_music_off_medium");
+        _sound_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.SOUND_ON);
+        _sound_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.SOUND_OFF);
+        _music_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.MUSIC_ON);
+        _music_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.MUSIC_OFF);
         _stage_rect = GetComponentInNode<RectTransform>("Stage");
         _play_rect = GetComponentInNode<RectTransform>("Play");
         _prop_rect = GetComponentInNode<RectTransform>("Prop");
@@ -199,7 +199,7 @@ public class HomePanel : CPanel
     }
     private void OnPlayClassic()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         // Opening inside the close callback means the next panel appears only after this panel's
         // close animation has finished.
         WEntry.instance.GetManager<GameUIManager>().ClosePanel(this.GetType(), false, obj =>
@@ -210,7 +210,7 @@ public class HomePanel : CPanel
     }
     private void OnPlayProp()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         WEntry.instance.GetManager<GameUIManager>().ClosePanel(this.GetType(), false, panel =>
         {
             // 关闭动画动画结束之后打开，保证层次
@@ -219,7 +219,7 @@ public class HomePanel : CPanel
      }
     private void OnPlayStage()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
        WEntry.instance.GetManager<GameUIManager>().ClosePanel(this.GetType(), false, obj =>
         {
             // 关闭动画动画结束之后打开，保证层次
@@ -228,7 +228,7 @@ public class HomePanel : CPanel
     }
     private void OnShop()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         WEntry.instance.GetManager<GameUIManager>().OpenPanel<ShopPanel>();
         // The cross-promotion icon is moved offscreen so it does not sit above the shop or rate
         // panel.
@@ -236,7 +236,7 @@ public class HomePanel : CPanel
     }
     private void OnRate()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         WEntry.instance.GetManager<GameUIManager>().OpenPanel<RatePanel>();
         HideIcon();
     }
@@ -244,7 +244,7 @@ public class HomePanel : CPanel
     {
         // The click sound plays before the toggle, so when turning sound on, it plays at the old
         // volume of 0.
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         // Sound is an on/off toggle. Any positive volume becomes 0, and 0 becomes full volume 1.
         // Partial volumes are not kept.
         if (WEntry.instance.GetManager<WAudioManager>().effect_volume > 0f)
@@ -260,7 +260,7 @@ public class HomePanel : CPanel
     }
     private void OnMusic()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         // Music uses the same binary toggle as sound: above 0 becomes 0, otherwise 1.
         if (WEntry.instance.GetManager<WAudioManager>().music_volume > 0f)
         {
@@ -275,21 +275,21 @@ public class HomePanel : CPanel
     }
     private void OnFacebook()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
-        int reward = 0; EGiftType tempType = EGiftType.Ball;
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
+        int reward = 0; EGiftType rewardType = EGiftType.Ball;
         // The reward type and amount come from config id 10015. The defaults of 0 and Ball apply
         // only if that call leaves them unset.
-        MyTools.Easy2VerifyReward(10015, out reward, out tempType);
+        MyTools.Easy2VerifyReward(10015, out reward, out rewardType);
         ButtonStyle button = new ButtonStyle(WTools.GetLanguageText(111003), new Color(45f/255,168f/255,1),WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "img_facebook"));
-        WEntry.instance.GetManager<GameUIManager>().OpenPanel<Celebration_panel>(false, null, new CelebrationArgs(tempType, reward, WTools.GetLanguageText(111001), WTools.GetLanguageText(111002), () =>
+        WEntry.instance.GetManager<GameUIManager>().OpenPanel<Celebration_panel>(false, null, new CelebrationArgs(rewardType, reward, WTools.GetLanguageText(111001), WTools.GetLanguageText(111002), () =>
         {
             // Everything below runs only when the player confirms in the celebration panel. At
             // that point the click is recorded, the reward is granted and the link is opened.
             DataRecord.IsClickFacebook = true;
-            WEntry.instance.GetManager<GameUIManager>().OpenPanel<GiftTipsPanel>(true, null, new GiftTipsArgs(tempType, reward, WTools.GetLanguageText(110001), WTools.GetLanguageText(110002)));
-            MyTools.Easy2GetReward(tempType, reward);
+            WEntry.instance.GetManager<GameUIManager>().OpenPanel<GiftTipsPanel>(true, null, new GiftTipsArgs(rewardType, reward, WTools.GetLanguageText(110001), WTools.GetLanguageText(110002)));
+            MyTools.Easy2GetReward(rewardType, reward);
             Application.OpenURL("http://webappcallup.example/transfer.html?fbUrl=fb://page/0000000000000000&normalUrl=https://short.example/placeholder");
-            MagicSDKUtil.MagicOnEvent("Facebook_btn");
+            MagicSDKUtil.MagicOnEvent(MyDefine.Facebook_btn);
             // Refreshes the rate button after the reward.
             RateButtonChange();
         }, button));

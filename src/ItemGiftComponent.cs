@@ -101,8 +101,8 @@ public class ItemGiftComponent:WPoolUIComponent
                     // The sprite name is the resPath with its fixed folder prefix and bundle
                     // suffix stripped, e.g.
                     // "bundle_resources/assets/wmodels/balls/ball_7.prefab.bundle" becomes "7".
-                    res = res.Replace("bundle_resources/assets/wmodels/balls/ball_",string.Empty);
-                    res = res.Replace(".prefab.bundle", string.Empty);
+                    res = res.Replace(MyDefine.StartPathName,string.Empty);
+                    res = res.Replace(MyDefine.EndPathName, string.Empty);
                     Sprite ballSprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Ball_Atlas, res);
                     // Every Image under the balls object gets the same sprite, including any frame
                     // image.

@@ -78,11 +78,11 @@ public class ItemIconComponent : WPoolUIComponent
         {
             case IconType.homeIcon:
                 url = MagicSDKUtil.ParseUMengOnlineConfig(iconJsonString,"guide_icon_url_home");
-                eventId = "Guide_btn_home";
+                eventId = MyDefine.Guide_btn_home;
                 break;
             case IconType.overIcon:
                 url = MagicSDKUtil.ParseUMengOnlineConfig(iconJsonString, "guide_icon_url_result");
-                eventId = "Guide_btn_result";
+                eventId = MyDefine.Guide_btn_result;
                 break;
         }
 		Debug.Log("url = "+url);
@@ -195,11 +195,11 @@ public class ItemIconComponent : WPoolUIComponent
         mat.renderQueue = 3010;
 
         // Each child is set to layer 5 as well, because layer is not inherited from the parent.
-        _quan_effect.layer = 5; // layer为5才是影响UI
+        _quan_effect.layer = MyDefine.LayerUI; // layer为5才是影响UI
         for (int i = 0,iMax= _quan_effect.transform.childCount;i<iMax;i++)
         {
             GameObject child = _quan_effect.transform.GetChild(i).gameObject;
-            child.layer = 5;
+            child.layer = MyDefine.LayerUI;
             // This assumes every effect child has a MeshRenderer. A child without one throws
             // before the null-material check is reached.
             Material mat2 = child.GetComponent<MeshRenderer>().material;
@@ -213,11 +213,11 @@ public class ItemIconComponent : WPoolUIComponent
             }
         }
 
-        _guang_effect.layer = 5;
+        _guang_effect.layer = MyDefine.LayerUI;
         for (int i = 0, iMax = _guang_effect.transform.childCount; i < iMax; i++)
         {
             GameObject child = _guang_effect.transform.GetChild(i).gameObject;
-            child.layer = 5;
+            child.layer = MyDefine.LayerUI;
             Material mat2 = child.GetComponent<MeshRenderer>().material;
             if (mat2 == null)
             {

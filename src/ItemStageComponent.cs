@@ -124,11 +124,11 @@ public class ItemStageComponent : WPoolUIComponent
             _img_lock.SetActive(false);
             _img_unlock.SetActive(true);
 
-            int starIndex = DataRecord.GetStageStarsByIndex(_levelRowdata.sortIndex);
+            int starCount = DataRecord.GetStageStarsByIndex(_levelRowdata.sortIndex);
 
             // Star counts 1 to 3 fill that many stars in order; any other value, such as 0, shows
             // all three empty.
-            switch (starIndex)
+            switch (starCount)
             {
                 case 1:
                     _img_stars[0].sprite = _star_1;

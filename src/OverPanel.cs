@@ -48,10 +48,10 @@ public class OverPanel : CPanel
     {
         base.DoStart();
 
-        _sound_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_sound_medium");
-        _sound_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_sound_off_medium");
-        _music_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_music_medium");
-        _music_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_music_off_medium");
+        _sound_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.SOUND_ON);
+        _sound_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.SOUND_OFF);
+        _music_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.MUSIC_ON);
+        _music_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.MUSIC_OFF);
 
         _newRecord_obj = GetComponentInNode<RectTransform>("NewRecordScore").gameObject;
         _gameOver_obj = GetComponentInNode<RectTransform>("GameOverScore").gameObject;
@@ -207,7 +207,7 @@ public class OverPanel : CPanel
     /// </summary>
     public void OnSoundAction()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         if (WEntry.instance.GetManager<WAudioManager>().effect_volume > 0)
         {
             _image_sound_btn.sprite = _sound_off;
@@ -226,7 +226,7 @@ public class OverPanel : CPanel
     /// </summary>
     public void OnMusicAction()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         if (WEntry.instance.GetManager<WAudioManager>().music_volume > 0)
         {
             _image_music_btn.sprite = _music_off;
@@ -241,7 +241,7 @@ public class OverPanel : CPanel
 
     public void OnRateAction()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         WEntry.instance.GetManager<GameUIManager>().OpenPanel<RatePanel>();
     }
     
@@ -262,7 +262,7 @@ public class OverPanel : CPanel
                     ClosePanel<OverPanel>(false, (panel) =>
                     {
                         LoadingStateArgs lArgs = new LoadingStateArgs(WEntry.instance.GetLogic<MainSceneLoader>(),
-                            new object[] { WEntry.instance.GetLogic<MainScene>(), 10000 }, 
+                            new object[] { WEntry.instance.GetLogic<MainScene>(), MyDefine.EMPTY_SCENE_ID }, 
                             typeof(GamingState),
                             null,
                             (obj) =>

@@ -31,10 +31,10 @@ public class PausePanel : CPanel
     public override void DoStart()
     {
         base.DoStart();
-        _sound_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_sound_medium");
-        _sound_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_sound_off_medium");
-        _music_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_music_medium");
-        _music_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_music_off_medium");
+        _sound_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.SOUND_ON);
+        _sound_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.SOUND_OFF);
+        _music_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.MUSIC_ON);
+        _music_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.MUSIC_OFF);
 
         _button_continue = GetComponentInNode<Button>("Button_continue_pause");
         _button_restart = GetComponentInNode<Button>("Button_restart_pause");
@@ -107,13 +107,13 @@ public class PausePanel : CPanel
 
     void OnContinue()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         WEntry.instance.GetManager<GameUIManager>().ClosePanel(GetType(), false, null);
     }
 
     void OnRestart()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         // The restart runs after Closed has restored the time scale. The cast assumes the current
         // scene is a GamingScene.
         WEntry.instance.GetManager<GameUIManager>().ClosePanel(GetType(), false, (WPanel obj) =>
@@ -124,7 +124,7 @@ public class PausePanel : CPanel
 
     void OnBackHome()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         WEntry.instance.GetManager<GameUIManager>().ClosePanel(GetType(), false, (WPanel obj) =>
         {
             ((GamingScene)WEntry.instance.GetManager<GameSceneManager>().currentScene).BackToStagePanel();
@@ -133,7 +133,7 @@ public class PausePanel : CPanel
 
     void OnSound()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
 
         if (WEntry.instance.GetManager<WAudioManager>().effect_volume > 0)
         {
@@ -149,7 +149,7 @@ public class PausePanel : CPanel
 
     void OnMusic()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         if (WEntry.instance.GetManager<WAudioManager>().music_volume > 0)
         {
             _button_music.GetComponentInChildren<Image>().sprite = _music_off;

@@ -103,7 +103,7 @@ public class RevivePanel : CPanel
 
     void OnWatchAD()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         // The countdown stops first, so OnOverGame cannot fire while the panel is closing.
         _timeClock = -1;
         WEntry.instance.GetManager<GameUIManager>().ClosePanel(GetType(), false, (WPanel panel) =>
@@ -117,7 +117,7 @@ public class RevivePanel : CPanel
         // The revive callback runs when the panel has closed, not when the video finishes, and
         // this code never checks the result of the video.
         Debug.Log("<color=blue>播放视频广告</color>");
-        MagicSDKUtil.MagicOnEvent("revive_video");
+        MagicSDKUtil.MagicOnEvent(MyDefine.Revive_Video);
         MagicSDKUtil.MagicShowVideo();
     }
 

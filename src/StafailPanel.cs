@@ -33,10 +33,10 @@ public class StafailPanel : CPanel
 	public override void DoStart()
 	{
 		base.DoStart();
-		_sound_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_sound_medium");
-		_sound_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_sound_off_medium");
-		_music_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_music_medium");
-		_music_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_music_off_medium");
+		_sound_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.SOUND_ON);
+		_sound_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.SOUND_OFF);
+		_music_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.MUSIC_ON);
+		_music_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.MUSIC_OFF);
 
 		_image_home_btn = GetComponentInNode<Image>("Button_home_over");
 		_image_sound_btn = GetComponentInNode<Image>("Button_sound_over");
@@ -118,7 +118,7 @@ public class StafailPanel : CPanel
 			});
 
 		// The stage-failed sound plays after the rate board request, once the panel is open.
-		WEntry.instance.GetManager<WAudioManager>().Play(10006);
+		WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.GAMEOVER_AUDIO);
 	}
 
 	/// <summary>
@@ -172,7 +172,7 @@ public class StafailPanel : CPanel
 	/// </summary>
 	public void OnSoundAction()
 	{
-		WEntry.instance.GetManager<WAudioManager>().Play(10003);
+		WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
 		if (WEntry.instance.GetManager<WAudioManager>().effect_volume > 0)
 		{
 			_image_sound_btn.sprite = _sound_off;
@@ -187,7 +187,7 @@ public class StafailPanel : CPanel
 
 	public void OnMusicAction()
 	{
-		WEntry.instance.GetManager<WAudioManager>().Play(10003);
+		WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
 		if (WEntry.instance.GetManager<WAudioManager>().music_volume > 0)
 		{
 			_image_music_btn.sprite = _music_off;
@@ -202,7 +202,7 @@ public class StafailPanel : CPanel
 
 	public void OnRateAction()
 	{
-		WEntry.instance.GetManager<WAudioManager>().Play(10003);
+		WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
 		WEntry.instance.GetManager<GameUIManager>().OpenPanel<RatePanel>();
 	}
 

@@ -75,10 +75,10 @@ public class StapassPanel : CPanel
     public override void DoStart()
     {
         base.DoStart();
-        _sound_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_sound_medium");
-        _sound_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_sound_off_medium");
-        _music_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_music_medium");
-        _music_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "btn_music_off_medium");
+        _sound_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.SOUND_ON);
+        _sound_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.SOUND_OFF);
+        _music_on = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.MUSIC_ON);
+        _music_off = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, MyDefine.MUSIC_OFF);
 
         _image_home_btn = GetComponentInNode<Image>("Button_home_over");
         _image_sound_btn = GetComponentInNode<Image>("Button_sound_over");
@@ -348,7 +348,7 @@ public class StapassPanel : CPanel
     public void OnSoundAction()
     {
         // The click sound plays before muting, so turning sound off still gives audible feedback.
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         if (WEntry.instance.GetManager<WAudioManager>().effect_volume > 0)
         {
             _image_sound_btn.sprite = _sound_off;
@@ -363,7 +363,7 @@ public class StapassPanel : CPanel
 
     public void OnMusicAction()
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BUTTON_AUDIO);
         if (WEntry.instance.GetManager<WAudioManager>().music_volume > 0)
         {
             _image_music_btn.sprite = _music_off;
@@ -402,11 +402,11 @@ public class StapassPanel : CPanel
         canvasGroup.interactable = false;
         _img_bubble.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "img_bubble_2");
         _img_bubDiamond.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "img_diamond_2");
-        WEffect effect = new WEffect(10003, null);
+        WEffect effect = new WEffect(MyDefine.FIREWORKS_EFFECT, null);
         effect.transform.parent = gameObject.transform;
         effect.transform.localScale = Vector3.one;
         effect.transform.localPosition = Vector3.forward * 1.0f;
-        WTools.SetLayer(effect.transform.gameObject, 5);
+        WTools.SetLayer(effect.transform.gameObject, MyDefine.LayerUI);
         _currentGamingScene.AddEffect(effect);
         if (_openArgs != null && _openArgs.Length == 3)
         {
@@ -414,29 +414,29 @@ public class StapassPanel : CPanel
             {
                 case 1:
                     _img_bubble.gameObject.SetActive(true);
-                    WEntry.instance.GetManager<WAudioManager>().Play(10006);
+                    WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.GAMEOVER_AUDIO);
                     _img_crown.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "crown_copper");
                     _img_stars[0].gameObject.SetActive(true);
-                    WEntry.instance.GetManager<WAudioManager>().Play(10013);
+                    WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.STARS_AUDIO);
                     canvasGroup.interactable = true;
                     break;
                 case 2:
                     _img_bubble.gameObject.SetActive(true);
-                    WEntry.instance.GetManager<WAudioManager>().Play(10006);
+                    WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.GAMEOVER_AUDIO);
                     _img_crown.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "crown_silver");
                     _img_stars[0].gameObject.SetActive(true);
-                    WEntry.instance.GetManager<WAudioManager>().Play(10013);
+                    WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.STARS_AUDIO);
                     // The second star appears 0.4 s after the first. Input is re-enabled only
                     // then.
                     _callback[0] = WEntry.instance.GetManager<WCallBackManager>().AddCallBack(0.4f, (args) =>
                     {
                         _img_stars[1].gameObject.SetActive(true);
-                        WEntry.instance.GetManager<WAudioManager>().Play(10013);
+                        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.STARS_AUDIO);
                         canvasGroup.interactable = true;
                     });
                     break;
                 case 3:
-                    WEntry.instance.GetManager<WAudioManager>().Play(10007);
+                    WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.NEWRECORD_AUDIO);
 
                     // The bonus bubble and its sprites appear only when the gold result carries
                     // the bonus flag.
@@ -453,25 +453,25 @@ public class StapassPanel : CPanel
 
                     _img_crown.sprite = WEntry.instance.GetLogic<GameAtlasPool>().GetSprite(EAtlasType.Game_Atlas, "crown_gold");
                     _img_stars[0].gameObject.SetActive(true);
-                    WEntry.instance.GetManager<WAudioManager>().Play(10013);
+                    WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.STARS_AUDIO);
                     // Stars are staggered at 0.4 s and 0.8 s. The bonus comes at 1.2 s, after the
                     // third star.
                     _callback[0] = WEntry.instance.GetManager<WCallBackManager>().AddCallBack(0.4f, (args) =>
                     {
                         _img_stars[1].gameObject.SetActive(true);
-                        WEntry.instance.GetManager<WAudioManager>().Play(10013);
+                        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.STARS_AUDIO);
                     });
                     _callback[1] = WEntry.instance.GetManager<WCallBackManager>().AddCallBack(0.8f, (args) =>
                     {
                         _img_stars[2].gameObject.SetActive(true);
-                        WEntry.instance.GetManager<WAudioManager>().Play(10013);
+                        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.STARS_AUDIO);
                     });
 
                     if (_openArgs[2] == 1)
                     {
                         _callback[2] = WEntry.instance.GetManager<WCallBackManager>().AddCallBack(1.2f, (args) =>
                         {
-                            WEntry.instance.GetManager<WAudioManager>().Play(10012);
+                            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.DIAMOND_AUDIO);
                             // The old total is captured before adding, so DoUpdate can count up
                             // from it to the new value.
                             _lastDimondCount = XSingleton<DataSingleton>.Instance.GameCoin;

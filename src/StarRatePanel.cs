@@ -9,7 +9,7 @@ using XFramework;
 /// </summary>
 public class StarRatePanel : CPanel
 {
-    private Text _text_thank;
+    private Text _text_title;
     private Text _text_content;
 
     private Image[] stars = new Image[5];
@@ -23,7 +23,7 @@ public class StarRatePanel : CPanel
     public override void DoStart()
     {
         base.DoStart();
-        _text_thank = GetComponentInNode<Text>("Text_title");
+        _text_title = GetComponentInNode<Text>("Text_title");
         _text_content = GetComponentInNode<Text>("Text_starrate");
 
         stars[0] = GetComponentInNode<Image>("Image_star1");
@@ -43,7 +43,7 @@ public class StarRatePanel : CPanel
     {
         base.UpdateLanguage(currentLanguage);
 
-        _text_thank.text = WTools.GetLanguageText(101001, currentLanguage);
+        _text_title.text = WTools.GetLanguageText(101001, currentLanguage);
         _text_content.text = WTools.GetLanguageText(101002, currentLanguage);
     }
 
