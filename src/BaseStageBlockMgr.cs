@@ -100,8 +100,8 @@ public class BaseStageBlockMgr : BaseBlockMgr
     public override int RestartGame()
     {
         ++DataRecord.PlayStageTrack;
-        MagicSDKUtil.MagicOnEvent("Game_start_challenge");
-        MagicSDKUtil.MagicStartLevel("Stage_" + stageRowdata.sortIndex);
+        MagicSDKUtil.MagicOnEvent(MyDefine.Game_start_challenge);
+        MagicSDKUtil.MagicStartLevel(MyDefine.UmengStage + stageRowdata.sortIndex);
         DestoryAllBlocksEntity();
         DestoryAllPropsEntity();
         ResetBlocksParentTF();
@@ -179,7 +179,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
             _num2WillShowRow--;
         }
 
-        WEntry.instance.GetManager<WAudioManager>().Play(0010004);
+        WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.DELINE_AUDIO);
 
         // Resets the per-turn combo counter; no score is added.
         CalculateCrashedScore(0, true);
@@ -311,7 +311,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
         // means win, 2 means fail.
         Begin2SendHTTPMessage(stageRowdata.sortIndex, scoreSection, _presentScore, 1, stageRowdata.key);
 
-        MagicSDKUtil.MagicFinishLevel("Stage_" + stageRowdata.sortIndex);
+        MagicSDKUtil.MagicFinishLevel(MyDefine.UmengStage + stageRowdata.sortIndex);
 
         // The pass panel opens only after GamePanel has closed, with score, stars and the reward
         // flag.
@@ -324,7 +324,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
 
     public override void Deal2FailedGame()
     {
-        MagicSDKUtil.MagicFailLevel("Stage_" + stageRowdata.sortIndex);
+        MagicSDKUtil.MagicFailLevel(MyDefine.UmengStage + stageRowdata.sortIndex);
 
         int scoreSection = Mathf.FloorToInt(_presentScore / 50f);
         Begin2SendHTTPMessage(stageRowdata.sortIndex, scoreSection, _presentScore, 2, stageRowdata.key);
@@ -524,8 +524,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
     /// </summary>
     private string URL2SendHTTP(int sortIndex, int section, int score, int winOrfail, int key)
     {
-        string temp = MyDefine.SendHTTPMsg + "game_name=" + Application.productName + "&stcs_type=2&i_param1=" + sortIndex + "&i_param2=" + section + "&i_param3=" + score + "&i_param4="+ winOrfail + "&i_param9=" + key + "&str_param7=" + Application.version;
-        return temp;
+        return MyDefine.SendHTTPMsg + MyDefine.Game_name + Application.productName + "&" + MyDefine.Stcs_type + "2&" + MyDefine.Param1 + sortIndex + "&" + MyDefine.Param2 + section + "&" + MyDefine.Param3 + score + "&" + MyDefine.Param4 + winOrfail + "&" + MyDefine.Param9 + key + "&" + MyDefine.ParamVerson + Application.version;
     }
     private void Begin2SendHTTPMessage(int sortIndex, int section, int score, int winOrfail, int key)
     {

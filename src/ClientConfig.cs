@@ -280,7 +280,7 @@ public static class ClientConfig
             }
         }
 
-        CONFIG_FILE_PATH = UnityEngine.Application.streamingAssetsPath + "/config.ini";
+        CONFIG_FILE_PATH = UnityEngine.Application.streamingAssetsPath + "/" + WDefine.config_file;
 
         Debug.Log("配置文件地址 ：" + CONFIG_FILE_PATH);
 

@@ -118,17 +118,17 @@ public static class DataRecord
     /// </summary>
     public static bool UnLockedBall(int key)
     {
-        var array = UnLockedBalls;
-        for (int i = 0; i < array.Length; i++)
+        var unlockedKeys = UnLockedBalls;
+        for (int i = 0; i < unlockedKeys.Length; i++)
         {
-            if (key == array[i])
+            if (key == unlockedKeys[i])
             {
                 return false;
             }
         }
         // The list grows by one each time, so it stays in unlock order.
-        int[] newArray = new int[array.Length + 1];
-        Array.Copy(array, newArray, array.Length);
+        int[] newArray = new int[unlockedKeys.Length + 1];
+        Array.Copy(unlockedKeys, newArray, unlockedKeys.Length);
         newArray[newArray.Length - 1] = key;
         PlayerPrefsX.SetIntArray(PlayerPrefsKey.UnLockedBallsList.ToString(), newArray);
         return true;
@@ -136,10 +136,10 @@ public static class DataRecord
 
     public static bool IsUnLockBall(int key)
     {
-        var array = UnLockedBalls;
-        for (int i = 0; i < array.Length; i++)
+        var unlockedKeys = UnLockedBalls;
+        for (int i = 0; i < unlockedKeys.Length; i++)
         {
-            if (key == array[i])
+            if (key == unlockedKeys[i])
             {
                 return true;
             }

@@ -138,8 +138,7 @@ public class DataSingleton : XFramework.XSingleton<DataSingleton>
 
     public bool CheckDailyLogin()
     {
-        DateTime NowDate = DateTime.Now;
-        DateTime CompareDate = NowDate.Date;
+        DateTime CompareDate = DateTime.Now.Date;
         // Calendar dates are compared in local time, so this returns true at most once per date.
         // The second call on the same day returns false.
         if (CompareDate.CompareTo(DailyLoginDate.Date) > 0)
@@ -159,15 +158,15 @@ public class DataSingleton : XFramework.XSingleton<DataSingleton>
         {
             //修复老海星玩家
             //从10001开始遍历完所有的关卡，将其中的数据存储到新的存档里面去。
-            int j = 10001;
+            int oldStageKey = 10001;
             // Old key 10001 maps to index 1, 10002 to index 2, and so on up to UnlockStageCount.
             // The by-index setters only raise values, so a repeat run cannot lower them.
             for (int i = 1; i <= DataRecord.UnlockStageCount; i++)
             {
-                DataRecord.SetStageScoreByIndex(i, DataRecord.GetStageScore(j));
-                DataRecord.SetStageStarsByIndex(i, DataRecord.GetStageStars(j));
-                Debug.Log("<color=yellow>原key = " + j + "的存档，转换为 index = " + i + "的存档");
-                j++;
+                DataRecord.SetStageScoreByIndex(i, DataRecord.GetStageScore(oldStageKey));
+                DataRecord.SetStageStarsByIndex(i, DataRecord.GetStageStars(oldStageKey));
+                Debug.Log("<color=yellow>原key = " + oldStageKey + "的存档，转换为 index = " + i + "的存档");
+                oldStageKey++;
             }
 
             Debug.Log("迁移数据完毕");
@@ -190,13 +189,13 @@ public class DataSingleton : XFramework.XSingleton<DataSingleton>
     /// </summary>
     private int[] GetArrayByVersonString(string verson)
     {
-        string[] ver = verson.Split('.');
-        int[] _verson = new int[ver.Length];
-        for (int m = 0; m < ver.Length; ++m)
+        string[] segments = verson.Split('.');
+        int[] versionNumbers = new int[segments.Length];
+        for (int m = 0; m < segments.Length; ++m)
         {
-            _verson[m] = string.IsNullOrEmpty(ver[m]) ? 0 : int.Parse(ver[m]);
+            versionNumbers[m] = string.IsNullOrEmpty(segments[m]) ? 0 : int.Parse(segments[m]);
         }
-        return _verson;
+        return versionNumbers;
     }
 
     private bool CheckIsNewVerson(int[] oldVer, int[] newVer)

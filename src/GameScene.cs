@@ -113,12 +113,12 @@ public abstract class GameScene : WScene
     /// </summary>
     public T GetCamera<T>() where T : WCamera
     {
-        var fType = typeof(T);
+        var cameraType = typeof(T);
         foreach (var item in _type2LCameraDict.Values)
         {
             // Returns the first camera of type T or a subclass; dictionary order decides among
             // several.
-            if (item.GetType().IsSubclassOf(fType) || item.GetType() == fType)
+            if (item.GetType().IsSubclassOf(cameraType) || item.GetType() == cameraType)
             {
                 return (T)item;
             }

@@ -21,9 +21,9 @@ public class GameSceneLoader : WSceneLoader
         WEntry.instance.GetLogic<WComponentPool>().Preload(WEntry.instance.GetManager<GameUIManager>().GetUIAssetShortPath("item_challenge_component", UIAssetType.Component), 55u);
         WEntry.instance.GetLogic<WComponentPool>().Preload(WEntry.instance.GetManager<GameUIManager>().GetUIAssetShortPath("costcoins_component", UIAssetType.Component), 2u);
         var audioSheet = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<AudioSheetData>();
-        // Audio row 10003 is preloaded only when the sheet has it; a missing row is skipped
-        // quietly.
-        var data = audioSheet.GetRowData(10003);
+        // The button sound's audio row is preloaded only when the sheet has it; a missing row is
+        // skipped quietly.
+        var data = audioSheet.GetRowData(MyDefine.BUTTON_AUDIO);
         if (data != null)
         {
             WEntry.instance.GetLogic<WAudioPool>().Preload(data.path);
@@ -60,42 +60,42 @@ public class GamingSceneLoader : GameSceneLoader
                 WEntry.instance.GetLogic<WAudioPool>().Preload(audioData.path);
             }
         }
-        //预加载跳球效果组
-        var jumpBallNumberData = effectSheet.GetRowData(10009);
+        //预加载横向爆炸特效
+        var rowBoomEffectData = effectSheet.GetRowData(MyDefine.ROWBOOM_EFFECT);
         // Each fixed effect is skipped if its sheet row is absent; counts are 1 or 2 instances.
-        if (jumpBallNumberData != null)
+        if (rowBoomEffectData != null)
         {
-            WEntry.instance.GetLogic<WEffectPool>().Preload(jumpBallNumberData.resPath, 2u);
+            WEntry.instance.GetLogic<WEffectPool>().Preload(rowBoomEffectData.resPath, 2u);
         }
-        //预加载红砖撞击
-        var redBrickHitData = effectSheet.GetRowData(10008);
-        if (redBrickHitData != null)
+        //预加载纵向爆炸特效
+        var columnBoomEffectData = effectSheet.GetRowData(MyDefine.COLUMNBOOM_EFFECT);
+        if (columnBoomEffectData != null)
         {
-            WEntry.instance.GetLogic<WEffectPool>().Preload(redBrickHitData.resPath, 2u);
+            WEntry.instance.GetLogic<WEffectPool>().Preload(columnBoomEffectData.resPath, 2u);
         }
-        //预加载黄砖撞击
-        var yellowBrickHitData = effectSheet.GetRowData(10007);
-        if (yellowBrickHitData != null)
+        //预加载圆形爆炸特效
+        var roundBoomEffectData = effectSheet.GetRowData(MyDefine.ROUNDBOOM_EFFECT);
+        if (roundBoomEffectData != null)
         {
-            WEntry.instance.GetLogic<WEffectPool>().Preload(yellowBrickHitData.resPath, 2u);
+            WEntry.instance.GetLogic<WEffectPool>().Preload(roundBoomEffectData.resPath, 2u);
         }
-        //预加载绿砖撞击
-        var greenBrickHKitData = effectSheet.GetRowData(10006);
-        if (greenBrickHKitData != null)
+        //预加载加球特效
+        var addBallEffectData = effectSheet.GetRowData(MyDefine.ADDBALL_EFFECT);
+        if (addBallEffectData != null)
         {
-            WEntry.instance.GetLogic<WEffectPool>().Preload(greenBrickHKitData.resPath, 1u);
+            WEntry.instance.GetLogic<WEffectPool>().Preload(addBallEffectData.resPath, 1u);
         }
-        //预加载蓝砖撞击
-        var blueBrickHKitData = effectSheet.GetRowData(10005);
-        if (blueBrickHKitData != null)
+        //预加载闪电特效
+        var thunderEffectData = effectSheet.GetRowData(MyDefine.THUNDER_EFFECT);
+        if (thunderEffectData != null)
         {
-            WEntry.instance.GetLogic<WEffectPool>().Preload(blueBrickHKitData.resPath, 1u);
+            WEntry.instance.GetLogic<WEffectPool>().Preload(thunderEffectData.resPath, 1u);
         }
-        //预加载球消失
-        var destroyBallData = effectSheet.GetRowData(10003);
-        if (destroyBallData != null)
+        //预加载烟花特效
+        var fireworksEffectData = effectSheet.GetRowData(MyDefine.FIREWORKS_EFFECT);
+        if (fireworksEffectData != null)
         {
-            WEntry.instance.GetLogic<WEffectPool>().Preload(destroyBallData.resPath, 1u);
+            WEntry.instance.GetLogic<WEffectPool>().Preload(fireworksEffectData.resPath, 1u);
         }
     }
 }

@@ -178,7 +178,7 @@ public class GamingScene : GameScene
             _failCheckLine.size = new Vector2(_gamingCamera.view_Rect.width, 0.2f);
             // The centre sits 0.15 below the bottom edge, so with a height of 0.2 the line covers
             // the band from 0.25 to 0.05 below the screen.
-            _failCheckLine.gameObject.transform.position = (Vector3)new Vector2(0, - (_gamingCamera.view_Rect.height / 2 + 0.15f));
+            _failCheckLine.gameObject.transform.position = new Vector2(0, - (_gamingCamera.view_Rect.height / 2 + 0.15f));
             Trigger2DDivertor failCheck2DDivertor = _failCheckLine.gameObject.AddComponent<Trigger2DDivertor>();
             failCheck2DDivertor.onTriggerEnter2D += _failCheck2DDivertor_onTriggerEnter2D;
             #endregion
@@ -225,7 +225,7 @@ public class GamingScene : GameScene
             #endregion
 
 
-            WEntry.instance.GetManager<WAudioManager>().Play(10008);
+            WEntry.instance.GetManager<WAudioManager>().Play(MyDefine.BGM_AUDIO);
             // The first launch, detected by the missing coin key, grants 500 coins once.
             if (!PlayerPrefs.HasKey(PlayerPrefsKey.CoinsNumber.ToString()))
             {
@@ -609,11 +609,11 @@ public class GamingScene : GameScene
     /// <summary>
     /// 对应每个球的位置和数量变化的实时处理 Config
     /// </summary>
-    protected virtual void OnBallPositionChange(float ballCount, Vector2 posx)
+    protected virtual void OnBallPositionChange(float ballCount, Vector2 pos)
     {
         if (onBallCountChange != null)
         {
-            onBallCountChange(ballCount, posx);
+            onBallCountChange(ballCount, pos);
         }
     }
     /// <summary>
@@ -700,26 +700,26 @@ public class GamingScene : GameScene
             onChangeConfig(config_1, config_2);
         }
     }
-    void _failCheck2DDivertor_onTriggerEnter2D(Collider2D obj)
+    void _failCheck2DDivertor_onTriggerEnter2D(Collider2D other)
     {
         // Balls that cross the loss line are only dropped. The game fails only when a block
         // reaches the line.
-        if (obj.gameObject.layer == BallLayer
-            || obj.gameObject.layer == TempBallLayer)
+        if (other.gameObject.layer == BallLayer
+            || other.gameObject.layer == TempBallLayer)
         {
-            _ballMgr.DownBall(_ballMgr.GetEntityByTransform<Ball>(obj.gameObject.transform));
+            _ballMgr.DownBall(_ballMgr.GetEntityByTransform<Ball>(other.gameObject.transform));
         }
-        if (obj.gameObject.layer == BlockLayer && !_isFailing)
+        if (other.gameObject.layer == BlockLayer && !_isFailing)
         {
             _isFailing = true;
-            FailedCheck(obj.gameObject.transform);
+            FailedCheck(other.gameObject.transform);
         }
     }
-    void _downWall2DDivertor_onCollisionExit2D(Collision2D obj)
+    void _downWall2DDivertor_onCollisionExit2D(Collision2D collision)
     {
-        if (obj.gameObject.layer == BallBulletLayer)
+        if (collision.gameObject.layer == BallBulletLayer)
         {
-            _ballMgr.GetEntityByTransform<Ball>(obj.gameObject.transform).CanCelRebouding();
+            _ballMgr.GetEntityByTransform<Ball>(collision.gameObject.transform).CanCelRebouding();
         }
     }
     /// <summary>
@@ -770,12 +770,12 @@ public class GamingScene : GameScene
     /// </summary>
     public void Back2LastStep()
     {
-        int itemUseCount = 0;
-        float LineCount = 0;
-        int tempCount = 0;
-        _blockMgr.Deal2BackLastStep(out itemUseCount, out tempCount, out LineCount);
-        _ballMgr.RestartGame(itemUseCount, LineCount);
-        _ballMgr.AddTempBalls(tempCount, 1);
+        int ballCount = 0;
+        float positionX = 0;
+        int tempBallCount = 0;
+        _blockMgr.Deal2BackLastStep(out ballCount, out tempBallCount, out positionX);
+        _ballMgr.RestartGame(ballCount, positionX);
+        _ballMgr.AddTempBalls(tempBallCount, 1);
         Deal2UpdateGameUIInfo();
     }
 
@@ -817,7 +817,7 @@ public class GamingScene : GameScene
     /// </summary>
     public void HitAllBlock(float percent)
     {
-        WEffect effect = new WEffect(10005);
+        WEffect effect = new WEffect(MyDefine.THUNDER_EFFECT);
         effect.transform.position = _gamingCamera.transform.position;
         AddEffect(effect);
         _blockMgr.HitAllBlocks(percent);

@@ -38,7 +38,7 @@ public class LaunchLoader : WMultBatchLoader
     private void LoadAllShader()
     {
         //预加载所有shader
-        string fileSuffix = ".shader" + WGlobal.ABBundlSuffix;
+        string fileSuffix = WDefine.SHADER_SUFFIX + WGlobal.ABBundlSuffix;
         // Keys are copied to a list before looping over the dictionary.
         var projects = WTools.ToDynList<EResourcesProject>(WEntry.instance.GetLogic<WMainfestPool>().project2manifest.Keys);
         for (int j = 0, len = projects.Count; j < len; j++)

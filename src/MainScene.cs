@@ -7,7 +7,7 @@ public class MainScene : GameScene
         if (base.Enter(loader))
         {
             // Plays the scene's configured music key when entering.
-            WEntry.instance.GetManager<WAudioManager>().Play((int)sceneLoader.sceneRowData.music);
+            WEntry.instance.GetManager<WAudioManager>().Play(sceneLoader.sceneRowData.music);
             return true;
         }
         return false;
